@@ -1,0 +1,37 @@
+using Newtonsoft.Json.Linq;
+using Newtonsoft.Json;
+using Microsoft.Office.Core;
+using System.Reflection.Emit;
+using DalraNor.Common;
+using static System.Net.Mime.MediaTypeNames;
+using DalraNor.Utils;
+using System.Windows.Forms;
+using DalraNor.TaskPane;
+using MsoTriState = Microsoft.Office.Core.MsoTriState;
+
+namespace DalraNor
+{
+    /// <summary>
+    /// Each Router member's name is sent as text by openTemplateTaskPane, so renaming a member
+    /// changes the panel name the script receives.
+    /// </summary>
+    public class Config
+    {
+
+        public enum Router
+        {
+            suit,
+            color,
+            gradient,
+            theme,
+            font,
+            page,
+            photo,
+            icon,
+            shape,
+            illustration,
+        }
+
+    }
+    
+ }
