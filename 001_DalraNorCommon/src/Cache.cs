@@ -10,14 +10,34 @@ namespace DalraNor.Common
         public static class CacheId
         {
             public static string Temp;
+            public static Cache Log, Ppt, Img;
             static CacheId()
             {
                 // The Temp path is fixed the first time CacheId is touched.
                 Temp = Path.Combine(Environment.GetEnvironmentVariable("APPDATA"), @"DalraNor\Cache");
+                // The folder Log.WriteLocalLog writes to.
+                Log = getCache(Environment.GetEnvironmentVariable("APPDATA") + @"\DalraNor\log\");
+                Ppt = getCache(Path.Combine(Temp, "ppt"));
+                Img = getCache(Path.Combine(Temp, "img"));
+            }
+        }
+
+        public static class CachePath
+        {
+            public static string userPng, userTxt, koutuPng, koutuCompletePng;
+            static CachePath()
+            {
+                var user = getCache(Path.Combine(CacheId.Temp, "user")).path;
+                userPng = Path.Combine(user, "user.png");
+                userTxt = Path.Combine(user, "user.txt");
+                var koutu = getCache(Path.Combine(CacheId.Temp, "koutu")).path;
+                koutuPng = Path.Combine(koutu, "koutu.png");
+                koutuCompletePng = Path.Combine(koutu, "koutu_complete.png");
             }
         }
 
         public string cachePath;
+        public string path => cachePath;
 
         /// <summary>
         /// One Cache exists per exact path string. The keys are not normalized, and the map is not
@@ -48,6 +68,17 @@ namespace DalraNor.Common
                         File.Delete(file);
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// Cleans the log, template and picture caches, keeping the newest KeepCount files of each.
+        /// </summary>
+        public static void CleanAll(int KeepCount = 10)
+        {
+            foreach (var cache in new[] { CacheId.Log, CacheId.Ppt, CacheId.Img })
+            {
+                cache.Clean(KeepCount);
             }
         }
 

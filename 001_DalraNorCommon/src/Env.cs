@@ -20,6 +20,16 @@ namespace DalraNor.Common
         public static string CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
 
         /// <summary>
+        /// The installed version, as install.ini beside the add-in gives it.
+        /// </summary>
+        public static string Version => ParseIni.localUpdater.getConfig("version");
+
+        /// <summary>
+        /// Handed to the companion app after the pipe name.
+        /// </summary>
+        public static string channel = modeName;
+
+        /// <summary>
         /// Fingerprint failures are swallowed, leaving deviceId empty.
         /// </summary>
         static Env()
@@ -49,6 +59,14 @@ namespace DalraNor.Common
             {
                 return Env.CurrentDirectory;
             }
+        }
+
+        /// <summary>
+        /// The companion app (process name Config.Constant.WebName) lies beside the add-in.
+        /// </summary>
+        public static string getElectronPath()
+        {
+            return System.IO.Path.Combine(Env.CurrentDirectory, "水晶球App.exe");
         }
 
         public static string getImage(string name, string parentName = "", string baseName = "icon")

@@ -16,6 +16,8 @@ namespace DalraNor.Common
 {
     public class Log
     {
+        public const string LEVEL_ERROR = "error";
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         static Log()
         {
@@ -25,7 +27,7 @@ namespace DalraNor.Common
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void WriteLog(string msg, string funcName, string filePath)
+        public static void WriteLog(string msg, string funcName = "", string filePath = "")
         {
             // The built report is not used here: only the local file is written and nothing is
             // posted.
