@@ -136,7 +136,7 @@ namespace DalraNor.RegAsm
             try
             {
                 RegistryKey[] keys = getKeys(keyName, isLocalMachine);
-                Config values = RegisterAddin.GetConfig("DalraNorAddinDebug");
+                Config values = RegisterAddin.GetConfig();
                 string loadBehaviorKeyPath = "LoadBehavior";
                 string manifestKeyPath = "Manifest";
                 bool isOk = true;
@@ -164,12 +164,17 @@ namespace DalraNor.RegAsm
                                 addKey.SetValue(manifestKeyPath, values.Manifest);
                             }
                         }
-                        addKey.Close();
                     }
                     else
                     {
                         isOk = false;
                     }
+                }
+                // Closed only after every view is read: Mono's registry gives both views one
+                // store, and closing one handle empties the other.
+                foreach (RegistryKey addKey in keys)
+                {
+                    addKey?.Close();
                 }
                 // Reached when a view lacks the key; every view is rewritten from scratch.
                 if (isFix && (!isOk))
