@@ -1,17 +1,13 @@
 using DalraNor.Common;
 using Config;
-using DalraNor.Common.Interface;
 using Microsoft.Office.Interop.PowerPoint;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.IO;
 using System.Collections.Generic;
-using DalraNor.PowerPoint;
 using System.Windows.Interop;
 using SortedList = System.Collections.SortedList;
-using DalraNor.Common.Event;
 using Microsoft.Win32;
-using DalraNor.Common.AsyncCollection;
 using Microsoft.Office.Core;
 using DalraNor.Utils;
 

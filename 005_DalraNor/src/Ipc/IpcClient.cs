@@ -5,7 +5,7 @@ using System.Security.Principal;
 using System.IO;
 using Config;
 using System.Threading;
-using DalraNor.Patch;
+using DalraNor.Utils;
 
 namespace DalraNor.Ipc
 {
@@ -85,7 +85,15 @@ namespace DalraNor.Ipc
                         if (string.IsNullOrEmpty(str))
                             continue;
 
-                        _onMessage?.Invoke(str);
+                        // A message its handler fails on is logged, and reading goes on.
+                        try
+                        {
+                            _onMessage?.Invoke(str);
+                        }
+                        catch (Exception ex)
+                        {
+                            DalraNor.Common.Log.WriteLog(ex.Message, "onMessage", "err");
+                        }
                     }
                 }, cancelTokenSource, TaskCreationOptions.LongRunning
             );

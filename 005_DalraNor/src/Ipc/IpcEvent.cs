@@ -6,6 +6,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using DalraNor.Common;
+using DalraNor.Utils;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.PowerPoint;
 using Newtonsoft.Json;
@@ -109,7 +110,9 @@ namespace DalraNor.Ipc
                     height = (int)koutuShape.Height;
                 }
                 koutuShape.Delete();
-                Utils.AddInInfo.app.ActiveWindow.View.Slide.Shapes.AddPicture(completePath, MsoTriState.msoFalse, MsoTriState.msoTrue, left, top, width, height).Name = name;
+                // The new picture takes the deleted shape's place, so a later replace acts on it.
+                koutuShape = Utils.AddInInfo.app.ActiveWindow.View.Slide.Shapes.AddPicture(completePath, MsoTriState.msoFalse, MsoTriState.msoTrue, left, top, width, height);
+                koutuShape.Name = name;
             }
         }
 
@@ -379,7 +382,7 @@ namespace DalraNor.Ipc
 
             Thread thread = new Thread(delegate ()
             {
-                Utils.AddInInfo.app.DisplayAlerts = MsoTriState.msoFalse;
+                Utils.AddInInfo.app.DisplayAlerts = PpAlertLevel.ppAlertsNone;
                 Presentation openedPre = Utils.AddInInfo.app.Presentations.Open(sPath, MsoTriState.msoTrue, MsoTriState.msoFalse, MsoTriState.msoTrue);
                 foreach (Slide slide in openedPre.Slides)
                 {

@@ -5,7 +5,7 @@ using System.Security.Principal;
 using System.IO;
 using Config;
 using System.Threading;
-using DalraNor.Patch;
+using DalraNor.Utils;
 
 namespace DalraNor.Ipc
 {

@@ -27,6 +27,8 @@ namespace DalraNor.Utils
             get => _pipeName;
         }
 
+        public bool IsConnected => client.IsConnected;
+
         Action<string> onMessageX;
 
         public event Action<string> onMessage

@@ -10,6 +10,8 @@ namespace DalraNor.Utils
     {
         string pipeName { get; }
 
+        bool IsConnected { get; }
+
         event Action<string> onMessage;
 
         /// <summary>

@@ -1,4 +1,5 @@
 using DalraNor.Common;
+using DalraNor.Ipc;
 using System.Diagnostics;
 using System.IO;
 using Newtonsoft.Json.Linq;
