@@ -13,10 +13,10 @@ using System.Text;
 using System.IO;
 using Microsoft.Office.Interop;
 using DalraNor.Ipc;
-using DalraNor.TaskPane;
 using Microsoft.Office.Tools;
 using Request = DalraNor.Utils.Request;
 using Shape = Microsoft.Office.Interop.PowerPoint.Shape;
+using Slide = Microsoft.Office.Interop.PowerPoint.Slide;
 using Message = DalraNor.Ipc.Message;
 using static DalraNor.Common.ParseIni;
 using MsoTriState = Microsoft.Office.Core.MsoTriState;
@@ -82,7 +82,7 @@ namespace DalraNor
         }
 
         private void rename() {
-            if (SystemInfo.osLanguage == "fr-FR")
+            if (SystemInfo.osLanguage == "fr-fr")
             {
                 tab1.Label = "DalraNor";
             } else {
@@ -563,13 +563,13 @@ namespace DalraNor
         }
 
         /// <summary>
-        /// The log window opens only if today's file, named yyyyMMdd-Log.txt, exists. A form that
+        /// The log window opens only if today's file, named yyyy_MM_dd.log, exists. A form that
         /// is already open is brought forward rather than recreated.
         /// </summary>
         private void other_log_Click(object sender, RibbonControlEventArgs e)
         {
             string path = Cache.CacheId.Log.path;
-            var txtPath = DateTime.Now.ToString("yyyyMMdd") + @"-Log.txt";
+            var txtPath = DateTime.Now.ToString("yyyy_MM_dd") + @".log";
 
             if (!File.Exists(Path.Combine(path, txtPath)))
             {
@@ -716,6 +716,45 @@ namespace DalraNor
         internal RibbonGroup group6;
         internal System.Windows.Forms.NotifyIcon notifyIcon1;
         internal RibbonBox box1;
+        internal RibbonMenu menu1;
+        internal RibbonButton user_memberCenter;
+        internal RibbonButton user_memberValidity;
+        internal RibbonButton user_buyToken;
+        internal RibbonButton user_rewardPanel;
+        internal RibbonButton user_logout;
+        internal RibbonButton user_login;
+        internal RibbonButton tem_suitPage;
+        internal RibbonButton tem_backCover;
+        internal RibbonButton tem_picture;
+        internal RibbonButton tem_icon;
+        internal RibbonButton tem_illustration;
+        internal RibbonButton tem_graphical;
+        internal RibbonButton analysisTool;
+        internal RibbonButton chartTool;
+        internal RibbonButton layoutTool;
+        internal RibbonButton koutu;
+        internal RibbonButton layout_jigsawPuzzle;
+        internal RibbonButton other_help;
+        internal RibbonButton other_update;
+        internal RibbonButton other_log;
+        internal RibbonButton toolbox;
+        internal RibbonButton vipBtn;
+        internal RibbonButton other_about;
+        internal RibbonMenu envMenu;
+        internal RibbonButton devBtn;
+        internal RibbonButton stageBtn;
+        internal RibbonButton prodBtn;
+        internal RibbonButton addShape;
+        internal RibbonButton createdPPT;
+        internal RibbonButton button2;
+        internal RibbonButton button1;
+        internal RibbonButton button3;
+
+        public Menu()
+            : base(Globals.Factory.GetRibbonFactory())
+        {
+            InitializeComponent();
+        }
 
         /// <summary>
         /// The tray icon is also disposed here, so it is released even when Close does not run.

@@ -26,6 +26,17 @@ namespace DalraNor
         internal PowerPoint.Application Application;
 
         private Dictionary<int, List<int>> taskPaneMap = new Dictionary<int, List<int>>();
+        [GeneratedCode("Microsoft.VisualStudio.Tools.Office.ProgrammingModel.dll", "16.0.0.0")]
+        internal CustomTaskPaneCollection CustomTaskPanes;
+        internal CustomTaskPane layoutTaskPane;
+        internal CustomTaskPane treeTaskPane;
+
+        [DebuggerNonUserCode, GeneratedCode("Microsoft.VisualStudio.Tools.Office.ProgrammingModel.dll", "16.0.0.0")]
+        public ThisAddIn(Microsoft.Office.Tools.Factory factory, IServiceProvider serviceProvider) :
+                base(factory, serviceProvider, "AddIn", "ThisAddIn")
+        {
+            Globals.Factory = factory;
+        }
 
 
         #region -- func --
@@ -263,9 +274,33 @@ namespace DalraNor
             Shutdown += new EventHandler(ThisAddIn_Shutdown);
         }
 
+        /// <summary>
+        /// Each activated window gets its task panes, a closing presentation loses them, and the
+        /// window selection is passed on to the Design pane.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ThisAddIn_Startup(object sender, EventArgs e)
+        {
+            Application.WindowActivate += AddTaskPanes;
+            Application.PresentationClose += RemoveTaskPanes;
+            Application.WindowSelectionChange += Application_WindowSelectionChange;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void Application_WindowSelectionChange(PowerPoint.Selection Sel)
+        {
+            (layoutTaskPane?.Control as DesignTaskPane)?.App_WindowSelectionChange(Sel);
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ThisAddIn_Shutdown(object sender, EventArgs e)
         {
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining), GeneratedCode("Microsoft.VisualStudio.Tools.Office.ProgrammingModel.dll", "16.0.0.0")]
+        protected override Microsoft.Office.Core.IRibbonExtensibility CreateRibbonExtensibilityObject()
+        {
+            return Globals.Factory.GetRibbonFactory().CreateRibbonManager(new Microsoft.Office.Tools.Ribbon.IRibbonExtension[] { new Menu() });
         }
         #endregion
 

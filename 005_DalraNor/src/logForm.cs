@@ -21,8 +21,8 @@ namespace DalraNor
         {
             // 程序启动的时候从最新从的日志文件中读出日志并粘贴到标logbox中
             DateTime temp = DateTime.Now;
-            // Only today's log is shown, named yyyyMMdd.log in the log cache folder.
-            string sDate = Path.Combine(logCache.path,$"{temp:yyyyMMdd}.log");
+            // Only today's log is shown, named yyyy_MM_dd.log in the log cache folder.
+            string sDate = Path.Combine(logCache.path,$"{temp:yyyy_MM_dd}.log");
             if (Environment.Is64BitOperatingSystem)
             {
                 textBox1.Text = new Microsoft.VisualBasic.Devices.ComputerInfo().OSFullName + "64位";
