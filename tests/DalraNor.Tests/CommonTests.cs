@@ -1,0 +1,93 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using DalraNor.Common;
+using Xunit;
+
+namespace DalraNor.Tests
+{
+    public class CommonTests
+    {
+        [Fact]
+        public void ParseIni_reads_writes_and_yields_empty_for_missing()
+        {
+            var file = Path.Combine(TestEnvironment.AppData, "install.ini");
+            File.WriteAllText(file, "[m]\nversion=2.0.1\npath=http://127.0.0.1/update.ini\n");
+            var ini = new ParseIni(file).setMainKey("m");
+            Assert.Equal("2.0.1", ini.getConfig("version"));
+            // A missing key or section comes back as IniParser gives it (null), a missing file as "".
+            Assert.True(string.IsNullOrEmpty(ini.getConfig("nothing")));
+            Assert.True(string.IsNullOrEmpty(new ParseIni(file).setMainKey("x").getConfig("version")));
+
+            Assert.True(ini.SetConfig("version", "2.0.2"));
+            Assert.Equal("2.0.2", new ParseIni(file).setMainKey("m").getConfig("version"));
+
+            var text = new ParseIni("[Updater]\nversion=3.1\n", false).setMainKey("Updater");
+            Assert.Equal("3.1", text.getConfig("version"));
+            Assert.False(text.SetConfig("version", "4"));
+
+            var missing = new ParseIni(Path.Combine(TestEnvironment.AppData, "none.ini")).setMainKey("m");
+            Assert.False(missing.hasData);
+            Assert.Equal("", missing.getConfig("version"));
+            Assert.False(missing.SetConfig("version", "1"));
+        }
+
+        [Fact]
+        public void CleanAll_keeps_the_newest_files_of_each_cache()
+        {
+            var dir = Cache.CacheId.Img.path;
+            Directory.CreateDirectory(Path.Combine(dir, "sub"));
+            for (int i = 0; i < 12; i++)
+            {
+                var f = Path.Combine(dir, i + ".png");
+                File.WriteAllText(f, "x");
+                // Older index = older file (Mono reports the earlier of ctime and mtime as creation time).
+                var t = DateTime.Now.AddHours(i - 20);
+                File.SetCreationTime(f, t);
+                File.SetLastWriteTime(f, t);
+            }
+            Cache.CleanAll();
+            var left = Directory.GetFiles(dir).Select(Path.GetFileName).OrderBy(n => n).ToArray();
+            Assert.Equal(Enumerable.Range(2, 10).Select(i => i + ".png").OrderBy(n => n), left);
+            Assert.True(Directory.Exists(Path.Combine(dir, "sub")));
+        }
+
+        [Fact]
+        public void WriteLog_writes_and_appends_the_day_file_in_the_log_cache()
+        {
+            Log.WriteLog("first entry");
+            Log.WriteLog("second entry", "WriteLog_test", Log.LEVEL_ERROR);
+            var file = Path.Combine(Cache.CacheId.Log.path, DateTime.Now.ToString("yyyy_MM_dd") + ".log");
+            var text = File.ReadAllText(file);
+            Assert.Contains("Message:first entry", text);
+            Assert.Contains("Last:WriteLog_test\nMessage:second entry".Replace("\n", Environment.NewLine), text);
+            Assert.Contains("Source:" + Log.LEVEL_ERROR, text);
+            Assert.Contains(nameof(WriteLog_writes_and_appends_the_day_file_in_the_log_cache), text);
+        }
+
+        enum Plain { [Description("described")] A, B }
+
+        [Fact]
+        public void EnumHelper_descriptions()
+        {
+            Assert.Equal("Office 2019 家庭和学生版", EnumHelper.getDescription<OfficeInfo.OfficeID>("HomeStudent2019Retail"));
+            Assert.Equal("described", EnumHelper.GetDescription(Plain.A));
+            Assert.Null(EnumHelper.GetDescription((Plain)7));
+            Assert.Null(ExtensionMethods.EnumHelper.GetDescription(Plain.B));
+            Assert.Equal("Office 365 个人版、家庭版", ExtensionMethods.EnumHelper.getDescription<OfficeInfo.OfficeID>("O365HomePremRetail"));
+            Assert.Throws<ArgumentException>(() => ExtensionMethods.EnumHelper.getDescription<OfficeInfo.OfficeID>("Unknown"));
+        }
+
+        [Theory]
+        [InlineData("42", true)]
+        [InlineData("1e3", true)]
+        [InlineData("99999999999", true)]
+        [InlineData("abc", false)]
+        public void IsNumeric(string value, bool expected)
+        {
+            Assert.Equal(expected, Helper.IsNumeric(value));
+            Assert.Equal(expected, Utils.IsNumeric(value));
+        }
+    }
+}
