@@ -113,8 +113,7 @@ namespace DalraNor.WpfControl
                 string writePath = AppDomain.CurrentDomain.BaseDirectory + @"DalraNorLib\setting\xml\guideDataBackup.xml";
                 if (File.Exists(readPath))//ファイルが存在するかどうか　(英語) Whether or not the file exists
                 {
-                    File.Copy(readPath, writePath);
-                    File.Delete(readPath);
+                    File.Copy(readPath, writePath, true);
                 }
                 this.XmlDoc = new XmlDocument();
                 var xmlSettings = new XmlReaderSettings();
@@ -293,7 +292,7 @@ namespace DalraNor.WpfControl
             addForm.BackColor = System.Drawing.Color.White;
             addForm.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             // アイコンを取得
-            System.IO.Stream iStream = System.Windows.Application.GetResourceStream(new System.Uri("appResource/icon.ico", System.UriKind.RelativeOrAbsolute)).Stream;
+            System.IO.Stream iStream = System.Windows.Application.GetResourceStream(new System.Uri("/DalraNor.WpfControl;component/appResource/icon.ico", System.UriKind.RelativeOrAbsolute)).Stream;
             // フォームのアイコンに設定
             addForm.Icon = new System.Drawing.Icon(iStream);
 

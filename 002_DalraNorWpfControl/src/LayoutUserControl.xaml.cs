@@ -143,6 +143,15 @@ namespace DalraNor.WpfControl
 
         public event Action<string> OnClick;
 
+        /// <summary>
+        /// Raises OnClick with the clicked thumbnail's name (its src).
+        /// </summary>
+        private void Image_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+            var source = (imgData)((Image)sender).DataContext;
+            OnClick?.Invoke(source.src);
+        }
+
         public class ViewModel : BaseViewModel
         {
             private List<Data> _dataList;
@@ -165,7 +174,7 @@ namespace DalraNor.WpfControl
         }
         public class imgData : BaseViewModel
         {
-            public imgData(string src,string tips)
+            public imgData(string tips,string src)
             {
                 this.src = src;
                 this.tips = tips;
@@ -177,7 +186,7 @@ namespace DalraNor.WpfControl
             /// Example: counts 3 gives opacity 0.5, while counts 0 or a negative value gives 1.
             /// Opacity is set only here, so later changes to counts do not update it.
             /// </summary>
-            public imgData(string src, string tips,int counts)
+            public imgData(string tips, string src,int counts)
             {
                 this.src = src;
                 this.tips = tips;

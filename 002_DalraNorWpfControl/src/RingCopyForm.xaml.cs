@@ -60,7 +60,7 @@ namespace DalraNor.WpfControl
         {
             // Any other button inside the ConfirmGroup, including one with no name, counts as
             // cancel. A click source that is not a Button makes the cast yield null and throws.
-            if ((e.OriginalSource as Button).Name == "Submit")
+            if ((e.OriginalSource as Button).Name == "submit")
             {
                 // Passes the live list, so the host sees and can alter the dialog's own objects.
                 OnSubmit?.Invoke(DataList);

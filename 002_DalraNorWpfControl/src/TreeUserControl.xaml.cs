@@ -39,13 +39,13 @@ namespace DalraNor.WpfControl
         /// </summary>
         private void Show_Click(object sender, RoutedEventArgs e)
         {
-            showImage.Source = new BitmapImage(new Uri("/CSharpOfficePctDemo;component/AppQuantityControl/ChildPage/TreeUserControl/images/show.png", UriKind.Relative));
-            hideImage.Source = new BitmapImage(new Uri("/CSharpOfficePctDemo;component/AppQuantityControl/ChildPage/TreeUserControl/images/hide1.png", UriKind.Relative));
+            showImage.Source = new BitmapImage(new Uri("/DalraNor.WpfControl;component/images/show.png", UriKind.Relative));
+            hideImage.Source = new BitmapImage(new Uri("/DalraNor.WpfControl;component/images/hide1.png", UriKind.Relative));
         }
         private void Hide_Click(object sender, RoutedEventArgs e)
         {
-            showImage.Source = new BitmapImage(new Uri("/CSharpOfficePctDemo;component/AppQuantityControl/ChildPage/TreeUserControl/images/hide1.png", UriKind.Relative));
-            hideImage.Source = new BitmapImage(new Uri("/CSharpOfficePctDemo;component/AppQuantityControl/ChildPage/TreeUserControl/images/show.png", UriKind.Relative));
+            showImage.Source = new BitmapImage(new Uri("/DalraNor.WpfControl;component/images/hide1.png", UriKind.Relative));
+            hideImage.Source = new BitmapImage(new Uri("/DalraNor.WpfControl;component/images/show.png", UriKind.Relative));
         }
 
         /// <summary>
