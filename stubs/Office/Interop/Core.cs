@@ -62,9 +62,7 @@ namespace Microsoft.Office.Core
     public class COMAddIn
     {
         public string ProgId { get; internal set; }
-        public string Description { get; set; }
         public bool Connect { get; set; }
-        public object Object { get; set; }
     }
 
     /// <summary>The COM add-ins registered with the host; this host has none besides the one it loads.</summary>
@@ -72,11 +70,6 @@ namespace Microsoft.Office.Core
     {
         internal readonly List<COMAddIn> items = new List<COMAddIn>();
         public int Count => items.Count;
-        public COMAddIn Item(ref object Index)
-        {
-            if (Index is string s) return items.Find(a => a.ProgId == s) ?? throw Microsoft.Office.Interop.PowerPoint.PowerPointError.NotFound(s);
-            return items[Convert.ToInt32(Index) - 1];
-        }
         public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 
@@ -87,6 +80,5 @@ namespace Microsoft.Office.Core
         internal TextRange2(Microsoft.Office.Interop.PowerPoint.TextRange range) { this.range = range; }
 
         public string Text { get => range.Text; set => range.Text = value; }
-        public int Length => range.Length;
     }
 }

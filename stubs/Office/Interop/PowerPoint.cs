@@ -50,7 +50,8 @@ namespace Microsoft.Office.Interop.PowerPoint
         {
             if (index == null || index == Type.Missing) return list.ToList();
             if (index is string || !(index is IEnumerable many)) return new List<T> { At(list, index, name) };
-            return many.Cast<object>().Select(i => At(list, i, name)).ToList();
+            var picked = many.Cast<object>().Select(i => At(list, i, name)).ToList();
+            return picked.Count > 0 ? picked : throw Invalid("Range : The array is empty");
         }
     }
 
@@ -236,7 +237,6 @@ namespace Microsoft.Office.Interop.PowerPoint
         public Selection Selection => selection;
         public View View => new View(this);
         public int HWND => hwnd;
-        public MsoTriState Active => AppState.Current.active == this ? MsoTriState.msoTrue : MsoTriState.msoFalse;
 
         public void Activate()
         {
@@ -406,7 +406,6 @@ namespace Microsoft.Office.Interop.PowerPoint
         public IEnumerator GetEnumerator() => list.GetEnumerator();
         private Slide One => list.Count == 1 ? list[0] : throw PowerPointError.Invalid("SlideRange : This member can only be accessed for a single slide");
         public Shapes Shapes => One.Shapes;
-        public int SlideIndex => One.SlideIndex;
 
         public void Select()
         {

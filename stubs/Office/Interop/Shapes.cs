@@ -148,26 +148,15 @@ namespace Microsoft.Office.Interop.PowerPoint
         public IEnumerator GetEnumerator() => list.ToList().GetEnumerator();
 
         private Shape One => list.Count == 1 ? list[0] : throw PowerPointError.Invalid("ShapeRange : This member can only be accessed for a single shape");
-        public string Name { get => One.Name; set => One.Name = value; }
         public int Id => One.Id;
-        public MsoShapeType Type => list.Select(s => s.Type).Distinct().Count() == 1 ? list[0].Type : MsoShapeType.msoShapeTypeMixed;
         public MsoTriState HasTextFrame => One.HasTextFrame;
         public TextFrame TextFrame => One.TextFrame;
-        public TextFrame2 TextFrame2 => One.TextFrame2;
 
         // Several shapes are measured and moved as one block: their bounding box.
         public float Left { get => list.Min(s => s.Left); set { float d = value - Left; list.ForEach(s => s.Left += d); } }
         public float Top { get => list.Min(s => s.Top); set { float d = value - Top; list.ForEach(s => s.Top += d); } }
-        public float Width
-        {
-            get => list.Max(s => s.Left + s.Width) - Left;
-            set { float x = Left, k = value / Width; list.ForEach(s => { s.Left = x + (s.Left - x) * k; s.Width *= k; }); }
-        }
-        public float Height
-        {
-            get => list.Max(s => s.Top + s.Height) - Top;
-            set { float y = Top, k = value / Height; list.ForEach(s => { s.Top = y + (s.Top - y) * k; s.Height *= k; }); }
-        }
+        public float Width => list.Max(s => s.Left + s.Width) - Left;
+        public float Height => list.Max(s => s.Top + s.Height) - Top;
 
         public void Delete() => list.ForEach(s => s.Delete());
         public void Select(MsoTriState Replace = MsoTriState.msoTrue)
@@ -399,7 +388,6 @@ namespace Microsoft.Office.Interop.PowerPoint
         public string Name { get => name; set => name = value; }
         public int Id => id;
         public MsoShapeType Type => type;
-        public MsoAutoShapeType AutoShapeType => type == MsoShapeType.msoAutoShape || type == MsoShapeType.msoFreeform ? autoType : MsoAutoShapeType.msoShapeNotPrimitive;
         public MsoTriState Visible { get => visible ? MsoTriState.msoTrue : MsoTriState.msoFalse; set => visible = value != MsoTriState.msoFalse; }
 
         public int ZOrderPosition => Container.IndexOf(this) + 1;
@@ -473,24 +461,18 @@ namespace Microsoft.Office.Interop.PowerPoint
         }
 
         public void Copy() => Clipboard.content = new List<Shape> { Clone() };
-        public void Cut() { Copy(); Delete(); }
         public ShapeRange Duplicate() => new ShapeRange(new List<Shape> { this }).Duplicate();
 
+        /// <summary>Scales the height (and the width, where the aspect ratio is locked) relative to the
+        /// picture's original size or to the current one, keeping the top-left, the middle or the bottom-right.</summary>
         public void ScaleHeight(float Factor, MsoTriState RelativeToOriginalSize, MsoScaleFrom fScale = MsoScaleFrom.msoScaleFromTopLeft)
-            => Scale(false, Factor, RelativeToOriginalSize, fScale);
-        public void ScaleWidth(float Factor, MsoTriState RelativeToOriginalSize, MsoScaleFrom fScale = MsoScaleFrom.msoScaleFromTopLeft)
-            => Scale(true, Factor, RelativeToOriginalSize, fScale);
-
-        /// <summary>Scales one side (both when the aspect ratio is locked), relative to the picture's
-        /// original size or to the current one, keeping the top-left, the middle or the bottom-right.</summary>
-        private void Scale(bool horizontal, float factor, MsoTriState relative, MsoScaleFrom from)
         {
-            bool rel = relative != MsoTriState.msoFalse;
-            if (rel && image == null && type != MsoShapeType.msoGraphic) throw Invalid("Scale : RelativeToOriginalSize is only for pictures");
+            bool rel = RelativeToOriginalSize != MsoTriState.msoFalse;
+            if (rel && image == null && type != MsoShapeType.msoGraphic) throw Invalid("ScaleHeight : RelativeToOriginalSize is only for pictures");
             float w = Width, h = Height;
-            float nw = horizontal || lockAspect ? (rel ? origW : w) * factor : w;
-            float nh = !horizontal || lockAspect ? (rel ? origH : h) * factor : h;
-            float k = from == MsoScaleFrom.msoScaleFromMiddle ? 0.5f : from == MsoScaleFrom.msoScaleFromBottomRight ? 1 : 0;
+            float nw = lockAspect ? (rel ? origW : w) * Factor : w;
+            float nh = (rel ? origH : h) * Factor;
+            float k = fScale == MsoScaleFrom.msoScaleFromMiddle ? 0.5f : fScale == MsoScaleFrom.msoScaleFromBottomRight ? 1 : 0;
             bool locked = lockAspect;
             lockAspect = false;
             Width = nw; Height = nh;
@@ -618,10 +600,6 @@ namespace Microsoft.Office.Interop.PowerPoint
         public MsoTriState HasText => Shape.Tri(s.text.chars.Count > 0);
         public TextRange TextRange => new TextRange(s, 0, s.text.chars.Count);
         public void DeleteText() => s.text.Replace(0, s.text.chars.Count, "");
-        public float MarginLeft { get => s.text.margins[0]; set => s.text.margins[0] = value; }
-        public float MarginRight { get => s.text.margins[1]; set => s.text.margins[1] = value; }
-        public float MarginTop { get => s.text.margins[2]; set => s.text.margins[2] = value; }
-        public float MarginBottom { get => s.text.margins[3]; set => s.text.margins[3] = value; }
     }
 
     public class TextFrame2
@@ -659,7 +637,6 @@ namespace Microsoft.Office.Interop.PowerPoint
             get => new string(Chars.Select(c => c.c).ToArray());
             set { var n = Chars.Count; owner.text.Replace(start, n, value); length = (value ?? "").Length; }
         }
-        public int Start => start + 1;
         public int Length => Chars.Count;
         public Font Font => new Font(this);
 
