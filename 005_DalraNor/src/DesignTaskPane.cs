@@ -9,7 +9,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Interop;
 using Microsoft.Office.Core;
-using OfficeWindow = Microsoft.Office.Interop.PowerPoint.Window;
 using System.Runtime.InteropServices.ComTypes;
 using DalraNor.Common;
 using DalraNor.Utils;
@@ -49,6 +48,11 @@ namespace DalraNor
         public DesignTaskPane()
         {
             InitializeComponent();
+        }
+
+        private void layoutTaskPane_Load(object sender, EventArgs e)
+        {
+            this.layoutUserControl1.OnClick += execFunc;
         }
 
         /// <summary>
@@ -341,19 +345,19 @@ namespace DalraNor
                 {
                     switch (item.type)
                     {
-                        case SeleteShapeForm.DataType.Picture:
+                        case SeleteShapeForm.DataType.Size:
                             pic = item.isChecked;
                             break;
-                        case SeleteShapeForm.DataType.Table:
+                        case SeleteShapeForm.DataType.Shape:
                             table = item.isChecked;
                             break;
-                        case SeleteShapeForm.DataType.Chart:
+                        case SeleteShapeForm.DataType.Gradient:
                             chart = item.isChecked;
                             break;
-                        case SeleteShapeForm.DataType.Video:
+                        case SeleteShapeForm.DataType.FillColor:
                             video = item.isChecked;
                             break;
-                        case SeleteShapeForm.DataType.Line:
+                        case SeleteShapeForm.DataType.FillType:
                             line = item.isChecked;
                             break;
                     }
@@ -770,11 +774,11 @@ namespace DalraNor
             }
             ringCopyForm = new RingCopyForm();
             WindowManager.setOwner(ringCopyForm);
-            ringCopyForm.OnChange += () =>
+            ringCopyForm.OnChange += (dataList) =>
             {
                 ShapesTraverse.getSelectShapeRange((shapeRange, hasChild) =>
                 {
-                    copy.copyRing(ringCopyForm.viewModel.DataList, shapeRange);
+                    copy.copyRing(dataList, shapeRange);
                 }, () =>
                 {
                     MessageBox.Show("请先选择页面内的图形");

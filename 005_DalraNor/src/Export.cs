@@ -152,15 +152,14 @@ namespace DalraNor
                     Office::PowerPoint.ShapeRange shapeRange = oSelection.ShapeRange;
 
                     String presentationName = AddInInfo.app.ActivePresentation.Name;
-                    // ".ppt" is checked first, so "a.pptx" becomes "ax" here and the ".pptx" check
-                    // after it never matches.
-                    if (presentationName.Contains(".ppt"))
-                    {
-                        presentationName = presentationName.Replace(".ppt", "");
-                    }
+                    // ".pptx" is checked first, so "a.pptx" does not become "ax".
                     if (presentationName.Contains(".pptx"))
                     {
                         presentationName = presentationName.Replace(".pptx", "");
+                    }
+                    if (presentationName.Contains(".ppt"))
+                    {
+                        presentationName = presentationName.Replace(".ppt", "");
                     }
 
                     // Files go into a folder next to the presentation that is named after it, and
@@ -194,13 +193,13 @@ namespace DalraNor
                 else if (oSelection.Type == Office::PowerPoint.PpSelectionType.ppSelectionSlides)
                 {
                     String presentationName = AddInInfo.app.ActivePresentation.Name;
-                    if (presentationName.Contains(".ppt"))
-                    {
-                        presentationName = presentationName.Replace(".ppt", "");
-                    }
                     if (presentationName.Contains(".pptx"))
                     {
                         presentationName = presentationName.Replace(".pptx", "");
+                    }
+                    if (presentationName.Contains(".ppt"))
+                    {
+                        presentationName = presentationName.Replace(".ppt", "");
                     }
 
                     String savePath = AddInInfo.app.ActivePresentation.Path + "\\" + presentationName + "\\";

@@ -1,4 +1,4 @@
-using DalraNor.WpfControl.GuideForm;
+using static DalraNor.WpfControl.GuideForm;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -63,11 +63,12 @@ namespace DalraNor
                             count = MARGIN_RIGHT - (100 - MARGIN_BOTTOM);
                             break;
                         case "靜態安全區-右":
-                            count = MARGIN_BOTTOM;
+                            type = Office.PowerPoint.PpGuideOrientation.ppVerticalGuide;
+                            count = MARGIN_RIGHT;
                             break;
                     }
 
-                    // Guides default to horizontal; only the quick right entry is vertical.
+                    // Guides default to horizontal; only the right entries are vertical.
                     guides.Add(new GuideInfo() { scale = count, orientation = type });
                 }
             }

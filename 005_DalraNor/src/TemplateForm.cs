@@ -1,4 +1,4 @@
-using DalraNor.Config;
+using Config;
 using DalraNor.Utils;
 using Miniblink;
 using Newtonsoft.Json;
@@ -12,15 +12,11 @@ using System.IO;
 using System.Drawing.Imaging;
 using System.Drawing;
 using System.Runtime.InteropServices;
-using DalraNor.Utils.TaskPane;
 using DalraNor.Common;
-using DalraNor.Common.Offical;
-using DalraNor.Common.Upload;
-using DalraNor.Dto;
 using System.Collections.Generic;
-using DalraNor.Common.Helper;
 using Microsoft.Office.Interop.PowerPoint;
 using Application = Microsoft.Office.Interop.PowerPoint.Application;
+using Slide = Microsoft.Office.Interop.PowerPoint.Slide;
 using Microsoft.Office.Core;
 using DalraNor.WpfControl;
 using System.Net;
@@ -30,7 +26,6 @@ using WinForm = System.Windows.Forms;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Text;
-using DalraNor.Common.Jsdto;
 
 namespace DalraNor
 {
@@ -41,11 +36,11 @@ namespace DalraNor
         String tempId = "";
         public Miniblink.WebBrowser webBrowser;
         public WebViewTemplateForm webViewForm;
-        private menu menu;
+        private Menu menu;
         public WebClient webClient;
         String temPath = "";
         int insertIndex;
-        public TemplateForm(menu menu, Router router)
+        public TemplateForm(Menu menu, Router router)
         {
             try
             {
@@ -62,7 +57,7 @@ namespace DalraNor
                 webBrowser.EnableHighDPISupport();
 
 
-                String url = Tools.GetWebUrl(new Dictionary<string, string> { { "router", router.ToString() } });
+                String url = Tools.GetPath(new Dictionary<string, string> { { "router", router.ToString() } });
 
                 webBrowser.LoadUrl(url);
                 webBrowser.RunSafeJs("window.version='" + Constant.Version + "';window.rallevik={type:'offical'};",

@@ -30,7 +30,7 @@ namespace DalraNor
             webBrowser.SetLocalStorageFullPath(Config.Constant.LocalStoragePath);
             webBrowser.SetCookieJarFullPath(Config.Constant.CookiePath, "cookie.dat");
             webBrowser.EnableHighDPISupport();//启用高分屏支持
-            string url = DalraNor.Utils.Tools.GetWebUrl(path);
+            string url = DalraNor.Utils.Tools.GetPath(path);
             webBrowser.LoadUrl(url);
             //注意命名规范，han## 为插件自己端事件监听，han$$事件为原来旧的jsb事件
             webBrowser.addEventListener("han$login", login, "onJSBcalled");

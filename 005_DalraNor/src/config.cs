@@ -6,18 +6,14 @@ using DalraNor.Common;
 using static System.Net.Mime.MediaTypeNames;
 using DalraNor.Utils;
 using System.Windows.Forms;
-using DalraNor.TaskPane;
 using MsoTriState = Microsoft.Office.Core.MsoTriState;
 
-namespace DalraNor
+namespace Config
 {
     /// <summary>
     /// Each Router member's name is sent as text by openTemplateTaskPane, so renaming a member
     /// changes the panel name the script receives.
     /// </summary>
-    public class Config
-    {
-
         public enum Router
         {
             suit,
@@ -31,7 +27,5 @@ namespace DalraNor
             shape,
             illustration,
         }
-
-    }
     
  }

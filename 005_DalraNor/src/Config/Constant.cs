@@ -22,6 +22,15 @@ namespace Config
         public static string WebName;
         // 管道名称
         public static string PipeName;
+
+        // 管道消息里方法名的键，以及水晶球App发来的窗口命令
+        public const string METHOD = "method", ADDOWNER = "setOwner", REMOVE = "removeOwner", ACTIVATE = "activate";
+        // 登录后存在 %APPDATA%\db_cache\resources\ 下的用户与会员文件名
+        public const string UserInfo = "userInfo", VipInfo = "vipInfo";
+        // 网页地址里的 client 参数
+        public const string ClientName = "DalraNor";
+        // 网页服务的地址
+        public static string COM_SERVER_HOST;
         static Constant()
         {
             // 本地存储路径
@@ -39,6 +48,13 @@ namespace Config
             // 管道名称
             PipeName = @"\\.\pipe\";
 
+            // install.ini 的 host 不为空时替换默认的网页服务地址
+            COM_SERVER_HOST = localUpdater.getConfig("host");
+            if (string.IsNullOrEmpty(COM_SERVER_HOST))
+            {
+                COM_SERVER_HOST = "https://www.DalraNor.example";
+            }
+
             // A non-empty Version from the local config replaces the built-in default; a null or
             // empty value keeps the default.
             String localConfigVersion = localUpdater.getConfig("Version");
@@ -50,5 +66,14 @@ namespace Config
         }
 
 
+    }
+
+    /// <summary>
+    /// Tags of the messages the companion app sends to the add-in.
+    /// </summary>
+    public static class IpcEvent
+    {
+        // 抠图完成后替换图片
+        public const string MUSTANG_KOUTU_IMAGE_REPLACE = "koutuImageReplace";
     }
 }

@@ -4,6 +4,7 @@ using PPT = Microsoft.Office.Interop.PowerPoint;
 using OPX = DocumentFormat.OpenXml;
 using OPP = DocumentFormat.OpenXml.Presentation;
 using DPX = DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Packaging;
 using DalraNor.WpfControl;
 using System.Collections.Generic;
 using System.Linq;
@@ -93,9 +94,9 @@ namespace DalraNor.Utils
                                 if (fontData != null) {
                                     using (var s = fontData.GetStream(FileMode.Open, FileAccess.Read))
                                     {
-                                        // Every copied font is stored as a regular-style part
-                                        // whatever style it came from.
-                                        var targetPart = tPart.AddFontPart(DPX.FontPartType.FontTypeRegular);
+                                        // Every copied font is stored as a font-data (.fntdata)
+                                        // part whatever style it came from.
+                                        var targetPart = tPart.AddFontPart(DPX.FontPartType.FontData);
                                         s.CopyTo(targetPart.GetStream(FileMode.Open, FileAccess.ReadWrite));
 
                                         string targetId = tPart.GetIdOfPart(targetPart);

@@ -3,7 +3,6 @@ using System.Net;
 using System.Text;
 using System.IO;
 using Config;
-using DalraNor.Common.Event;
 
 namespace DalraNor.Utils
 {

@@ -7,7 +7,7 @@ namespace DalraNor.Utils
 {
     /// <summary>
     /// Walks shapes from last to first and descends into groups; a single shape given to the
-    /// constructor is walked through its own Shapes.
+    /// constructor is walked through its GroupItems.
     /// </summary>
     public class ShapesTraverse
     {
@@ -91,11 +91,11 @@ namespace DalraNor.Utils
             {
                 if (shapeList != null)
                 {
-                    // Anything that is not a Shapes collection is expected to expose a Shapes
-                    // property; a group shape is passed here when recursing.
+                    // Anything that is not a Shapes collection is a group shape, whose members are
+                    // its GroupItems; a group shape is passed here when recursing.
                     if (!(shapeList is Shapes))
                     {
-                        shapeList = shapeList.Shapes;
+                        shapeList = shapeList.GroupItems;
                     }
                     // The collection is 1-based, so the index runs from Count down to 1.
                     for (int i = shapeList.Count; i > 0; i--)

@@ -9,6 +9,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using DalraNor.Common;
 using DalraNor.WpfControl;
+using Config;
 using PowerPoint = Microsoft.Office.Interop.PowerPoint;
 using Office = Microsoft.Office.Core;
 
@@ -73,7 +74,7 @@ namespace DalraNor.Utils
         }
 
         /// <summary>
-        /// Sets the instance's public "Value" property to val, or, when val is null, to the
+        /// Sets the instance's public "Visible" property to val, or, when val is null, to the
         /// negation of its current value; the null case assumes the property is a bool and throws
         /// otherwise.
         /// </summary>
@@ -85,12 +86,27 @@ namespace DalraNor.Utils
                 return;
             }
 
-            System.Reflection.PropertyInfo prop = instance.GetType().GetProperty("Value");
+            System.Reflection.PropertyInfo prop = instance.GetType().GetProperty("Visible");
 
             if (prop != null)
             {
                 prop.SetValue(instance, val ?? !(bool)prop.GetValue(instance, null), null);
             }
+        }
+
+        /// <summary>
+        /// Deletes the pages' local storage and the cookie jars the web forms set, so the next page
+        /// starts signed out.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void CleanBrowserData()
+        {
+            if (Directory.Exists(Constant.LocalStoragePath))
+            {
+                Directory.Delete(Constant.LocalStoragePath, true);
+            }
+            File.Delete(Path.Combine(Constant.CookiePath, "cookie.dat"));
+            File.Delete(Path.Combine(Constant.CookiePath, "rallevik"));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -100,7 +116,7 @@ namespace DalraNor.Utils
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static System.Windows.Media.Imaging.BitmapImage getBitmapImage(string name, string folder)
+        public static System.Windows.Media.Imaging.BitmapImage getBitmapImage(string name, string folder = "")
         {
             // Returns null when the themed file is absent, so callers must check before use.
             string imageFile = Env.getImage(name, folder);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Forms;
-using DalraNor.Common.Event;
 using System.Windows.Interop;
 using System.Diagnostics;
 
