@@ -26,7 +26,7 @@ namespace DalraNor
     public partial class Menu : RibbonBase
     {
         private logForm logForm;
-        private PictureJigsawForm pictureJigsaw;
+        private dynamic pictureJigsaw; // a WPF window: typed dynamic so the ribbon class loads where WPF is absent
         Process toolBoxProcess;
         public class WindowHandle : IWin32Window
         {
