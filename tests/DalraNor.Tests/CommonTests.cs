@@ -87,7 +87,7 @@ namespace DalraNor.Tests
         public void IsNumeric(string value, bool expected)
         {
             Assert.Equal(expected, Helper.IsNumeric(value));
-            Assert.Equal(expected, Utils.IsNumeric(value));
+            Assert.Equal(expected, Common.Utils.IsNumeric(value));
         }
     }
 }
