@@ -64,9 +64,9 @@ namespace DalraNor
                 int ygap = (int)double.Parse(dataList[3].Counts);//오브젝트간 세로
 
                 matrixShapes = new string[] { };
-                // The array is sized before the loops fill it, so zero columns or rows give an
-                // empty array and no copies.
-                matrixShapes = new string[col * row];
+                // The array is sized before the loops fill it, one grid per source object, so zero
+                // columns or rows give an empty array and no copies.
+                matrixShapes = new string[col * row * range.Count];
                 matrixShapeRange = range[1].Name;
                 for (int v = 1; v <= range.Count; v++)
                 {
@@ -85,10 +85,9 @@ namespace DalraNor
                             // itself stays as column zero. With width 100 and gap 10, j=1 gives
                             // Left+110 and j=2 gives Left+220.
                             shape.Left = obj.Left + (obj.Width * (j)) + (xgap * j);
-                            // The index is row-major and only holds col*row names. With two or
-                            // more source objects, later objects overwrite the earlier names at
-                            // the same slots.
-                            matrixShapes[((i - 1) * col) + (j - 1)] = shape.Name;
+                            // The index is row-major within each source object's grid, so every
+                            // copy's name is kept for the next run to delete.
+                            matrixShapes[((v - 1) * col * row) + ((i - 1) * col) + (j - 1)] = shape.Name;
                         }
                     }
                 }
