@@ -2,7 +2,7 @@
 // The add-in's IpcApp.Start launches it as `<exe> <pipeName> <channel>`. It serves that named pipe
 // (the add-in is the client; one JSON message per line, UTF-8), appends every line it receives to
 // received.txt beside itself, and sends to the add-in every line that is appended to send.txt beside
-// itself (polled every 100 ms). It ends when the add-in closes the pipe.
+// itself (polled every 100 ms). It ends when the add-in closes the pipe, or when none connects within 60 s.
 using System;
 using System.IO;
 using System.IO.Pipes;
@@ -32,7 +32,12 @@ namespace Companion
             {
                 using (var server = new NamedPipeServerStream(args[0], PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous))
                 {
-                    server.WaitForConnection();
+                    // The add-in connects as soon as it has launched this; a launch nobody connects to ends.
+                    if (!server.WaitForConnectionAsync().Wait(TimeSpan.FromSeconds(60)))
+                    {
+                        Console.Error.WriteLine("companion stand-in: no add-in connected within 60 s");
+                        return 1;
+                    }
                     var writer = new StreamWriter(server, Utf8) { AutoFlush = true };
                     var reader = new Thread(() =>
                     {

@@ -1,0 +1,201 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Pipes;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using System.Threading.Tasks;
+using DalraNor.Common;
+using DalraNor.Ipc;
+using DocumentFormat.OpenXml.Packaging;
+using Microsoft.Office.Tools.Ribbon;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using P = DocumentFormat.OpenXml.Presentation;
+using PowerPoint = Microsoft.Office.Interop.PowerPoint;
+
+namespace DalraNor.Tests
+{
+    /// <summary>
+    /// The IPC jobs through IpcApp/IpcEvent, with this test as the companion: it serves the add-in's
+    /// pipe (Constant.PipeName) and a folder of files on 127.0.0.1.
+    /// </summary>
+    public class IpcTests
+    {
+        static readonly Lazy<(RibbonManager ribbon, StreamReader read, StreamWriter write)> Pipe = new Lazy<(RibbonManager, StreamReader, StreamWriter)>(() =>
+        {
+            // The companion the add-in launches gets its pipe name through Process arguments, where
+            // Mono drops the backslashes: this server is the one the add-in's client finds.
+            var server = new NamedPipeServerStream(Config.Constant.PipeName, PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous);
+            var connected = server.WaitForConnectionAsync();
+            var started = typeof(AddInTests).GetField("Started", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            RibbonManager ribbon = ((dynamic)started).Value.Item1;
+            Assert.True(connected.Wait(20000), "the add-in's pipe client did not connect");
+            var pipe = (ribbon, new StreamReader(server), new StreamWriter(server) { AutoFlush = true });
+            // Under Mono the dispatcher's first run fails (WindowManager's WPF-typed fields): retry.
+            for (int i = 0; i < 3 && Menu.user_login.Label != "立即登录 >"; i++)
+            {
+                pipe.Item3.WriteLine(Line("login", new { err = "logout" }));
+                Until(() => Menu.user_login.Label == "立即登录 >", 3000);
+            }
+            return pipe;
+        });
+
+        static readonly Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
+        static readonly Lazy<string> Http = new Lazy<string>(() =>
+        {
+            var port = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            port.Start();
+            var url = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port + "/";
+            port.Stop();
+            var http = new HttpListener();
+            http.Prefixes.Add(url);
+            http.Start();
+            Task.Run(() =>
+            {
+                while (true)
+                {
+                    var c = http.GetContext();
+                    if (c.Request.Url.AbsolutePath == "/slow.pptx") Thread.Sleep(3000);
+                    Files.TryGetValue(c.Request.Url.AbsolutePath.TrimStart('/'), out var body);
+                    c.Response.StatusCode = body == null ? 404 : 200;
+                    if (body != null) c.Response.OutputStream.Write(body, 0, body.Length);
+                    c.Response.Close();
+                }
+            });
+            return url;
+        });
+
+        static Menu Menu => Globals.Ribbons.Ribbon1;
+
+        static string Line(string method, object payload) => JsonConvert.SerializeObject(new { action = "ping", data = "message", method, ping = JsonConvert.SerializeObject(payload) });
+
+        static void Send(string method, object payload) => Pipe.Value.write.WriteLine(Line(method, payload));
+
+        static JObject Receive()
+        {
+            var line = Pipe.Value.read.ReadLineAsync();
+            Assert.True(line.Wait(5000), "no message from the add-in");
+            return JObject.Parse(line.Result);
+        }
+
+        static bool Until(Func<bool> done, int ms = 5000)
+        {
+            for (var end = DateTime.Now.AddMilliseconds(ms); !done() && DateTime.Now < end;) Thread.Sleep(50);
+            return done();
+        }
+
+        [Fact]
+        public void Load_launches_the_companion_and_the_pipe_connects()
+        {
+            _ = Pipe.Value;
+            Assert.Equal(Env.getElectronPath(), IpcApp.electronProcess.StartInfo.FileName);
+            Assert.Equal(Config.Constant.PipeName + " " + Env.channel, IpcApp.electronProcess.StartInfo.Arguments);
+            Assert.True(IpcApp.namedPipeIpc.IsConnected);
+        }
+
+        [Fact]
+        public void Account_and_template_buttons_send_their_route()
+        {
+            Pipe.Value.ribbon.OnAction("user_memberCenter");
+            var m = Receive();
+            Assert.Equal(("render", "eval", "/plugin/open_route"), ((string)m["target"], (string)m["channel"], (string)m["key"]));
+            Assert.Equal(new[] { "open", "/plugin/member_center" }, m["args"].ToObject<string[]>());
+
+            Pipe.Value.ribbon.OnAction("tem_icon");
+            m = Receive();
+            Assert.Equal("evaluateScript", (string)m["key"]);
+            Assert.Equal(new[] { "useInsertTemplateStore.instance.showPanel", "icon" }, m["args"].ToObject<string[]>());
+        }
+
+        [Fact]
+        public void Login_shortens_the_name_and_logout_restores_the_defaults()
+        {
+            _ = Pipe.Value;
+            var png = new MemoryStream();
+            new System.Drawing.Bitmap(40, 40).Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            Files["photo.png"] = png.ToArray();
+            object Info(string name, bool vip) => new { err = "ok", data = new { info = new { photoUrl = Http.Value + "photo.png", name, isVip = vip } } };
+
+            Send("login", Info("ABCDEFG", true));
+            Assert.True(Until(() => Menu.user_login.Label == "ABCD...个性自定义角标"));
+            Assert.Equal(40, Menu.user_login.Image.Width);
+            Assert.Equal("高级版已激活，点此查看会员有效期 >", Menu.vipBtn.Label);
+            Send("login", Info("ABCD", false));
+            Assert.True(Until(() => Menu.user_login.Label == "ABCD个性自定义角标"));
+            Assert.Equal("VIP登录 >>", Menu.vipBtn.Label);
+
+            File.WriteAllText(Cache.CachePath.userTxt, "user");
+            Send("login", new { err = "logout" });
+            Assert.True(Until(() => Menu.user_login.Label == "立即登录 >"));
+            Assert.False(File.Exists(Cache.CachePath.userTxt));
+        }
+
+        [Fact]
+        public void A_message_that_fails_is_logged_and_the_next_ones_are_handled()
+        {
+            _ = Pipe.Value;
+            Menu.user_login.Label = "";
+            Pipe.Value.write.WriteLine("not json");
+            Send("unknown", new { err = "logout" });
+            Send("login", new { data = "no err key" });
+            Send("login", new { err = "logout" });
+            Assert.True(Until(() => Menu.user_login.Label == "立即登录 >"));
+        }
+
+        [Fact]
+        public void Template_download_opens_the_deck_from_the_cache_or_the_url_and_abort_cancels_it()
+        {
+            _ = Pipe.Value;
+            var app = new PowerPoint.Application();
+            Files["tpl.pptx"] = Files["slow.pptx"] = Deck();
+            var cached = Path.Combine(Cache.CacheId.Ppt.path, "cached.pptx");
+            File.WriteAllBytes(cached, Files["tpl.pptx"]);
+            Func<string, PowerPoint.Presentation> opened = prefix => app.Presentations.Cast<PowerPoint.Presentation>().FirstOrDefault(p => p.Name.StartsWith(prefix));
+            object Args(string url, string cache) => new { err = "downTemplate", args = new { downUrl = url, type = "模板", downCachePath = cache, cancelDownId = "1" } };
+
+            // A cached path outside the cache folder is not opened: the URL is downloaded.
+            Send("download", Args(Http.Value + "tpl.pptx", Path.Combine(TestEnvironment.AppData, "..", "DalraNor.Tests.dll")));
+            Assert.True(Until(() => opened("Rallevik_DownFile") != null));
+            Assert.Equal(2, opened("Rallevik_DownFile").Slides.Count);
+            opened("Rallevik_DownFile").Close();
+
+            Send("download", Args(Http.Value + "none.pptx", cached));
+            Assert.True(Until(() => opened("cached.pptx") != null));
+
+            Send("download", Args(Http.Value + "slow.pptx", null));
+            Thread.Sleep(500);
+            Send("abort", "");
+            Thread.Sleep(3500);
+            Assert.Null(opened("Rallevik_DownFile"));
+        }
+
+        /// <summary>A two-slide .pptx with one layout.</summary>
+        static byte[] Deck()
+        {
+            var ms = new MemoryStream();
+            using (var doc = PresentationDocument.Create(ms, DocumentFormat.OpenXml.PresentationDocumentType.Presentation))
+            {
+                var pp = doc.AddPresentationPart();
+                pp.Presentation = new P.Presentation();
+                var mp = pp.AddNewPart<SlideMasterPart>("m");
+                var lp = mp.AddNewPart<SlideLayoutPart>("l");
+                lp.SlideLayout = new P.SlideLayout(new P.CommonSlideData(new P.ShapeTree()) { Name = "Blank" });
+                lp.AddPart(mp);
+                mp.SlideMaster = new P.SlideMaster(new P.CommonSlideData(new P.ShapeTree()), new P.SlideLayoutIdList(new P.SlideLayoutId { Id = 2147483649U, RelationshipId = "l" }));
+                var ids = new P.SlideIdList();
+                for (int i = 0; i < 2; i++)
+                {
+                    var sp = pp.AddNewPart<SlidePart>("s" + i);
+                    sp.Slide = new P.Slide(new P.CommonSlideData(new P.ShapeTree()));
+                    sp.AddPart(lp);
+                    ids.Append(new P.SlideId { Id = (uint)(256 + i), RelationshipId = "s" + i });
+                }
+                pp.Presentation.Append(new P.SlideMasterIdList(new P.SlideMasterId { Id = 2147483648U, RelationshipId = "m" }), ids, new P.SlideSize { Cx = 12192000, Cy = 6858000 });
+            }
+            return ms.ToArray();
+        }
+    }
+}
