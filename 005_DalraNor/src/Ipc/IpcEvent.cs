@@ -95,7 +95,7 @@ namespace DalraNor.Ipc
             bool.TryParse(jsonData["args"]["isResize"]?.ToString(),out isResize);
             string completePath = Cache.CachePath.koutuCompletePng;
             var image = Utils.Tools.base64ToImage(base64);
-            image.Save(completePath);
+            using (var fs = File.Create(completePath)) image.Save(fs, image.RawFormat);
             if (koutuShape != null)
             {
                 var top = koutuShape.Top;
@@ -430,7 +430,8 @@ namespace DalraNor.Ipc
             else
             {
                 var img = Utils.Tools.base64ToImage(base64Str);
-                img.Save(path);
+                // Through a stream: Mono's GDI+ opens a path by itself, without its Windows path mapping.
+                using (var fs = File.Create(path)) img.Save(fs, img.RawFormat);
             }
 
             return path;
