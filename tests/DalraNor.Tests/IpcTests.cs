@@ -114,9 +114,7 @@ namespace DalraNor.Tests
         public void Login_shortens_the_name_and_logout_restores_the_defaults()
         {
             _ = Pipe.Value;
-            var png = new MemoryStream();
-            new System.Drawing.Bitmap(40, 40).Save(png, System.Drawing.Imaging.ImageFormat.Png);
-            Files["photo.png"] = png.ToArray();
+            Files["photo.png"] = Convert.FromBase64String(Png(40, 40).Split(',')[1]);
             object Info(string name, bool vip) => new { err = "ok", data = new { info = new { photoUrl = Http.Value + "photo.png", name, isVip = vip } } };
 
             Send("login", Info("ABCDEFG", true));
@@ -170,6 +168,54 @@ namespace DalraNor.Tests
             Send("abort", "");
             Thread.Sleep(3500);
             Assert.Null(opened("Rallevik_DownFile"));
+        }
+
+        static string Png(int w, int h)
+        {
+            var png = new MemoryStream();
+            new System.Drawing.Bitmap(w, h).Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            return "data:image/png;base64," + Convert.ToBase64String(png.ToArray());
+        }
+
+        static PowerPoint.Slide Slide()
+        {
+            var p = new PowerPoint.Application().Presentations.Add();
+            return p.Slides.AddSlide(1, p.SlideMaster.CustomLayouts[7]);
+        }
+
+        [Fact]
+        public void Material_is_inserted_centred_at_the_slide_scale_and_the_state_replied()
+        {
+            _ = Pipe.Value;
+            var slide = Slide();
+            // Sizes are for a 1920-wide slide: this one is 960 wide, so everything is halved.
+            Send("download", new { err = "downMaterial", args = new { downUrl = Png(10, 10), type = "png", width = 384, height = 216, cancelDownId = "7" } });
+            Assert.Equal(new[] { "insertState", "completed", "7" }, Receive()["args"].ToObject<string[]>());
+            Send("download", new { err = "downMaterial", args = new { downUrl = Png(200, 100), type = "png", width = 0, height = 0, cancelDownId = "8" } });
+            Assert.Equal("8", (string)Receive()["args"][2]);
+            var shapes = slide.Shapes.Cast<PowerPoint.Shape>().Select(x => (x.Left, x.Top, x.Width, x.Height));
+            Assert.Equal(new[] { (384f, 216f, 192f, 108f), (430f, 245f, 100f, 50f) }, shapes);
+            // The pictures the insert cached are not left for the cache-cleaning test.
+            foreach (var f in Directory.GetFiles(Cache.CacheId.Img.path, "*_img.*")) File.Delete(f);
+        }
+
+        [Fact]
+        public void Koutu_replace_swaps_the_picture_at_its_place_and_name_and_again_on_the_new_one()
+        {
+            _ = Pipe.Value;
+            var slide = Slide();
+            var file = Path.Combine(TestEnvironment.AppData, "pic.png");
+            File.WriteAllBytes(file, Convert.FromBase64String(Png(30, 30).Split(',')[1]));
+            IpcEvent.koutuShape = slide.Shapes.AddPicture(file, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoTrue, 100, 50, 120, 80);
+            IpcEvent.koutuShape.Name = "Cut";
+            Func<(string, float, float, float, float)[]> shapes = () => slide.Shapes.Cast<PowerPoint.Shape>().Select(x => (x.Name, x.Left, x.Top, x.Width, x.Height)).ToArray();
+
+            Send(Config.IpcEvent.MUSTANG_KOUTU_IMAGE_REPLACE, new { args = new { option = Png(50, 40), isResize = true } });
+            Assert.True(Until(() => IpcEvent.koutuShape.Width == 120 && slide.Shapes.Count == 1 && shapes()[0].Item1 == "Cut"));
+            Assert.Equal(("Cut", 100f, 50f, 120f, 80f), shapes()[0]);
+            Send(Config.IpcEvent.MUSTANG_KOUTU_IMAGE_REPLACE, new { args = new { option = Png(50, 40), isResize = false } });
+            Assert.True(Until(() => shapes().Length == 1 && shapes()[0].Item4 == 50));
+            Assert.Equal(("Cut", 100f, 50f, 50f, 40f), shapes()[0]);
         }
 
         /// <summary>A two-slide .pptx with one layout.</summary>
