@@ -17,14 +17,18 @@ namespace DalraNor.Tests
         /// into a PowerPoint with one presentation whose window is then activated. That PowerPoint
         /// is ended afterwards, which drops the add-in's event handlers for the tests that follow.
         /// </summary>
-        static readonly Lazy<(RibbonManager ribbon, Exception activation)> Started = new Lazy<(RibbonManager, Exception)>(() =>
+        static readonly Lazy<(RibbonManager ribbon, string activation)> Started = new Lazy<(RibbonManager, string)>(() =>
         {
             var app = new PowerPoint.Application();
             var pres = app.Presentations.Add();
             var ribbon = PowerPointHost.Program.LoadAddIn(app, out _);
-            var activation = Record.Exception(() => pres.Windows[1].Activate());
+            var console = Console.Out;
+            var reported = new System.IO.StringWriter();
+            Console.SetOut(reported);
+            try { pres.Windows[1].Activate(); }
+            finally { Console.SetOut(console); }
             app.Quit();
-            return (ribbon, activation);
+            return (ribbon, reported.ToString());
         });
 
         static XElement Tab(IRibbonExtensibility ribbon) =>
@@ -36,8 +40,10 @@ namespace DalraNor.Tests
         [Fact]
         public void StartedAsTheHostDoes_ActivationBuildsPanesAndCreatedPPTAddsSlide()
         {
-            // Activating a window runs AddTaskPanes; its Design pane is WPF, which Mono lacks.
-            Assert.Contains("DesignTaskPane", Assert.IsType<TypeLoadException>(Started.Value.activation).Message);
+            // Activating a window runs AddTaskPanes; its Design pane is WPF, which Mono lacks, and
+            // PowerPoint reports the handler's error.
+            Assert.Contains("TypeLoadException", Started.Value.activation);
+            Assert.Contains("DesignTaskPane", Started.Value.activation);
 
             var app = new PowerPoint.Application();
             try

@@ -74,9 +74,24 @@ namespace Microsoft.Office.Interop.PowerPoint
         internal void Activate(DocumentWindow w)
         {
             active = w;
-            windowActivate?.Invoke(w.pres, w);
+            Raise(windowActivate, w.pres, w);
         }
-        internal void SelectionChanged(DocumentWindow w) => selectionChange?.Invoke(w.Selection);
+        internal void SelectionChanged(DocumentWindow w) => Raise(selectionChange, w.Selection);
+
+        /// <summary>Calls each handler of an event. As in PowerPoint, a handler that fails stops neither
+        /// the others nor the call that raised the event; its error is reported on the console.</summary>
+        internal static void Raise(Delegate handlers, params object[] args)
+        {
+            if (handlers == null) return;
+            foreach (var handler in handlers.GetInvocationList())
+            {
+                try { handler.DynamicInvoke(args); }
+                catch (System.Reflection.TargetInvocationException e)
+                {
+                    Console.WriteLine("add-in error: " + e.InnerException.GetType().FullName + ": " + e.InnerException.Message);
+                }
+            }
+        }
     }
 
     public class Application
@@ -188,7 +203,7 @@ namespace Microsoft.Office.Interop.PowerPoint
         {
             var s = AppState.Current;
             if (!s.presentations.Contains(this)) throw PowerPointError.Invalid("Presentation.Close");
-            s.presentationClose?.Invoke(this);
+            AppState.Raise(s.presentationClose, this);
             bool wasActive = s.active != null && s.active.pres == this;
             s.windows.RemoveAll(w => w.pres == this);
             s.presentations.Remove(this);

@@ -28,7 +28,13 @@ namespace Microsoft.Office.Interop.PowerPoint
         public Shape Item(object Index) => PowerPointError.At(slide.shapes, Index, s => s.name);
         [IndexerName("_Default")] public Shape this[object Index] => Item(Index);
         public IEnumerator GetEnumerator() => slide.shapes.ToList().GetEnumerator();
-        public ShapeRange Range(object Index = null) => new ShapeRange(PowerPointError.Pick(slide.shapes, Index, s => s.name));
+        /// <summary>By position among the slide's shapes, or by name; as in PowerPoint, a name also
+        /// finds a shape inside a group.</summary>
+        public ShapeRange Range(object Index = null)
+        {
+            bool byName = Index is string || Index is IEnumerable names && names.Cast<object>().All(n => n is string);
+            return new ShapeRange(PowerPointError.Pick(byName ? slide.shapes.SelectMany(s => s.Tree()).ToList() : slide.shapes, Index, s => s.name));
+        }
         public Placeholders Placeholders => new Placeholders(slide);
 
         public Shape AddShape(MsoAutoShapeType Type, float Left, float Top, float Width, float Height)
