@@ -682,14 +682,13 @@ namespace DalraNor
                   shape.Export(path, PpShapeFormat.ppShapeFormatPNG, 0, 0, PpExportMode.ppRelativeToSlide);
 
                     //调用缩放方法使抠图前后尺寸不变
-                    var oldImage= Image.FromFile(path);
+                    // Read and written through streams: Mono's GDI+ opens a path by itself, without its Windows path mapping.
+                    var oldImage= Image.FromStream(new MemoryStream(File.ReadAllBytes(path)));
                     // The export is resized to the shape's size in points, truncated to integers,
                     // so the image keeps its size after background removal.
                     Image newImage = Tools.ResizeImage(oldImage, (int)shape.Width, (int)shape.Height);
-                    // Image.FromFile keeps the file locked, so the old image is disposed before
-                    // Save overwrites the same path.
                     oldImage.Dispose();
-                    newImage.Save(path);
+                    using (var fs = File.Create(path)) newImage.Save(fs, System.Drawing.Imaging.ImageFormat.Png);
 
                     this.sendMessage("/plugin/open_route", @"'/plugin/koutu'", path);
 

@@ -199,14 +199,32 @@ namespace DalraNor.Tests
             foreach (var f in Directory.GetFiles(Cache.CacheId.Img.path, "*_img.*")) File.Delete(f);
         }
 
+        static PowerPoint.Shape Picture(PowerPoint.Slide slide)
+        {
+            var file = Path.Combine(TestEnvironment.AppData, "pic.png");
+            File.WriteAllBytes(file, Convert.FromBase64String(Png(30, 30).Split(',')[1]));
+            return slide.Shapes.AddPicture(file, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoTrue, 100, 50, 120, 80);
+        }
+
+        [Fact]
+        public void Koutu_exports_the_selected_picture_at_its_size_and_sends_it()
+        {
+            _ = Pipe.Value;
+            var picture = Picture(Slide());
+            picture.Select();
+            Pipe.Value.ribbon.OnAction("koutu");
+            Assert.Equal(new[] { "'/plugin/koutu'", Cache.CachePath.koutuPng }, Receive()["args"].ToObject<string[]>());
+            using (var png = System.Drawing.Image.FromStream(new MemoryStream(File.ReadAllBytes(Cache.CachePath.koutuPng))))
+                Assert.Equal((120, 80, System.Drawing.Imaging.ImageFormat.Png), (png.Width, png.Height, png.RawFormat));
+            Assert.Same(picture, IpcEvent.koutuShape);
+        }
+
         [Fact]
         public void Koutu_replace_swaps_the_picture_at_its_place_and_name_and_again_on_the_new_one()
         {
             _ = Pipe.Value;
             var slide = Slide();
-            var file = Path.Combine(TestEnvironment.AppData, "pic.png");
-            File.WriteAllBytes(file, Convert.FromBase64String(Png(30, 30).Split(',')[1]));
-            IpcEvent.koutuShape = slide.Shapes.AddPicture(file, Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState.msoTrue, 100, 50, 120, 80);
+            IpcEvent.koutuShape = Picture(slide);
             IpcEvent.koutuShape.Name = "Cut";
             Func<(string, float, float, float, float)[]> shapes = () => slide.Shapes.Cast<PowerPoint.Shape>().Select(x => (x.Name, x.Left, x.Top, x.Width, x.Height)).ToArray();
 
