@@ -55,9 +55,9 @@ namespace Config
                 COM_SERVER_HOST = "https://www.DalraNor.example";
             }
 
-            // A non-empty Version from the local config replaces the built-in default; a null or
+            // A non-empty "version" from the local config replaces the built-in default; a null or
             // empty value keeps the default.
-            String localConfigVersion = localUpdater.getConfig("Version");
+            String localConfigVersion = localUpdater.getConfig("version");
 
             if (!string.IsNullOrEmpty(localConfigVersion))
             {
