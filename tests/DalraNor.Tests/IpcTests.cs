@@ -170,6 +170,18 @@ namespace DalraNor.Tests
             Assert.Null(opened("Rallevik_DownFile"));
         }
 
+        [Fact]
+        public void Template_download_that_fails_opens_nothing()
+        {
+            _ = Pipe.Value;
+            var log = Path.Combine(Cache.CacheId.Log.path, DateTime.Now.ToString("yyyy_MM_dd") + ".log");
+            Func<int> errors = () => File.Exists(log) ? File.ReadAllText(log).Split(new[] { "OpenTemplateErr" }, StringSplitOptions.None).Length : 0;
+            var before = errors();
+            Send("download", new { err = "downTemplate", args = new { downUrl = Http.Value + "missing.pptx", type = "模板", cancelDownId = "1" } });
+            // Opening the failed download would log OpenTemplateErr.
+            Assert.False(Until(() => errors() > before, 2000));
+        }
+
         static string Png(int w, int h)
         {
             var png = new MemoryStream();

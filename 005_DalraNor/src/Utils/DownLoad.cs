@@ -28,20 +28,19 @@ namespace DalraNor.Utils
         /// <param name="action"></param>
         public static WebClient DownloadFileAsync(string url, string path, Action action)
         {
-            // The client is disposed as soon as this method returns, while the transfer it started
-            // is still running.
-            using (WebClient wc = new WebClient())
+            // The client is disposed by its completed handler, once the transfer has ended.
+            WebClient wc = new WebClient();
             {
-                wc.DownloadFileAsync(new Uri(url), path);
-                // The handler is attached after the transfer starts; the action runs on errors
-                // too, only cancellation skips it.
+                // The action runs only when the file arrived: not on cancellation or an error.
                 wc.DownloadFileCompleted += (sender, e) =>
                 {
-                    if (!e.Cancelled)
+                    wc.Dispose();
+                    if (!e.Cancelled && e.Error == null)
                     {
                         action();
                     }
                 };
+                wc.DownloadFileAsync(new Uri(url), path);
                 return wc;
             }
         }
