@@ -17,7 +17,7 @@ namespace DalraNor.Tests
         /// into a PowerPoint with one presentation whose window is then activated. That PowerPoint
         /// is ended afterwards, which drops the add-in's event handlers for the tests that follow.
         /// </summary>
-        static readonly Lazy<(RibbonManager ribbon, string activation)> Started = new Lazy<(RibbonManager, string)>(() =>
+        internal static readonly Lazy<(RibbonManager ribbon, string activation)> Started = new Lazy<(RibbonManager, string)>(() =>
         {
             var app = new PowerPoint.Application();
             var pres = app.Presentations.Add();

@@ -26,7 +26,7 @@ namespace DalraNor.Tests
         static PowerPoint.Application Load()
         {
             // Globals takes one add-in per process: the one AddInTests loads.
-            _ = ((dynamic)typeof(AddInTests).GetField("Started", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Value;
+            _ = AddInTests.Started.Value;
             return new PowerPoint.Application();
         }
 

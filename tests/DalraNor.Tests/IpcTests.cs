@@ -30,8 +30,7 @@ namespace DalraNor.Tests
             // Mono drops the backslashes: this server is the one the add-in's client finds.
             var server = new NamedPipeServerStream(Config.Constant.PipeName, PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous);
             var connected = server.WaitForConnectionAsync();
-            var started = typeof(AddInTests).GetField("Started", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
-            RibbonManager ribbon = ((dynamic)started).Value.Item1;
+            var ribbon = AddInTests.Started.Value.ribbon;
             Assert.True(connected.Wait(20000), "the add-in's pipe client did not connect");
             var pipe = (ribbon, new StreamReader(server), new StreamWriter(server) { AutoFlush = true });
             // Under Mono the dispatcher's first run fails (WindowManager's WPF-typed fields): retry.
