@@ -22,6 +22,7 @@ namespace DalraNor.Tests
             var app = new PowerPoint.Application();
             var pres = app.Presentations.Add();
             var ribbon = PowerPointHost.Program.LoadAddIn(app, out _);
+            EndCompanion();
             var console = Console.Out;
             var reported = new System.IO.StringWriter();
             Console.SetOut(reported);
@@ -30,6 +31,13 @@ namespace DalraNor.Tests
             app.Quit();
             return (ribbon, reported.ToString());
         });
+
+        /// <summary>Ends the companion a ribbon Load launched: the tests serve its pipe themselves.</summary>
+        static void EndCompanion()
+        {
+            var companion = Ipc.IpcApp.electronProcess;
+            if (companion != null && !companion.HasExited) companion.Kill();
+        }
 
         static XElement Tab(IRibbonExtensibility ribbon) =>
             XElement.Parse(ribbon.GetCustomUI("Microsoft.PowerPoint.Presentation")).Descendants().First(e => e.Name.LocalName == "tab");
@@ -79,6 +87,7 @@ namespace DalraNor.Tests
             {
                 var ribbon = new Factory().GetRibbonFactory().CreateRibbonManager(new IRibbonExtension[] { new Menu() });
                 ((RibbonManager)ribbon).OnLoad();
+                EndCompanion();
                 Assert.Equal(label, (string)Tab(ribbon).Attribute("label"));
             }
             finally { (SystemInfo.osLanguage, Env.isDebug) = (language0, debug0); }
