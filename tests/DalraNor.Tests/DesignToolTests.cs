@@ -139,6 +139,21 @@ namespace DalraNor.Tests
         }
 
         [Fact]
+        public void Select_like_the_first_and_reverse_inside_a_group_cover_its_members()
+        {
+            var s = Deck();
+            Box(s, "A", 0, 0, 100, 50); Box(s, "B", 200, 0, 100, 50); Box(s, "C", 400, 0, 100, 50); Box(s, "D", 0, 200, 80, 50);
+            var selete = new Selete();
+            var g = s.Shapes.Range(new[] { "B", "C", "D" }).Group();
+            g.GroupItems["B"].Select();
+            selete.select(true, false, false, false, false);
+            Assert.Equal(new[] { "B", "C" }, Sel.ChildShapeRange.Cast<PowerPoint.Shape>().Select(x => x.Name).OrderBy(x => x));
+            g.GroupItems["B"].Select();
+            selete.reverse();
+            Assert.Equal(new[] { "C", "D" }, Sel.ChildShapeRange.Cast<PowerPoint.Shape>().Select(x => x.Name).OrderBy(x => x));
+        }
+
+        [Fact]
         public void Traverse_visits_group_members_nested_between_start_and_end()
         {
             var s = Deck();
