@@ -66,6 +66,33 @@ namespace DalraNor.Tests
             Assert.Contains(nameof(WriteLog_writes_and_appends_the_day_file_in_the_log_cache), text);
         }
 
+        [Fact]
+        public void PostFunction_posts_the_report_as_a_base64_gzip_form_to_url_plus_path()
+        {
+            var port = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            port.Start();
+            var url = "http://127.0.0.1:" + ((System.Net.IPEndPoint)port.LocalEndpoint).Port;
+            port.Stop();
+            var http = new System.Net.HttpListener();
+            http.Prefixes.Add(url + "/");
+            http.Start();
+            var got = http.GetContextAsync();
+            var report = Log.getLogData("boom", "func", "file");
+            report.url = url;
+            System.Threading.Tasks.Task.Run(() => Log.PostFunction(report));
+            Assert.True(got.Wait(10000));
+            var form = System.Web.HttpUtility.ParseQueryString(new StreamReader(got.Result.Request.InputStream).ReadToEnd());
+            got.Result.Response.Close();
+            http.Stop();
+            Assert.Equal("/api/log/v1/reports", got.Result.Request.Url.AbsolutePath);
+            Assert.Equal(new[] { "1", "0" }, new[] { form["gzip"], form["web"] });
+            var gz = new System.IO.Compression.GZipStream(new MemoryStream(Convert.FromBase64String(form["data"])), System.IO.Compression.CompressionMode.Decompress);
+            var json = Newtonsoft.Json.Linq.JObject.Parse(new StreamReader(gz, System.Text.Encoding.Default).ReadToEnd());
+            Assert.Null(json["url"]);
+            Assert.Equal("/api/log/v1/reports", (string)json["path"]);
+            Assert.Equal("boom", (string)json["data"]["message"]);
+        }
+
         enum Plain { [Description("described")] A, B }
 
         [Fact]
