@@ -93,6 +93,24 @@ namespace DalraNor.Tests
             Assert.Equal("boom", (string)json["data"]["message"]);
         }
 
+        [Fact]
+        public void OfficeInfo_finds_the_click_to_run_install_and_names_the_product()
+        {
+            var root = Path.Combine(TestEnvironment.AppData, "office");
+            Directory.CreateDirectory(root);
+            File.WriteAllText(Path.Combine(root, "OfficeClickToRun.exe"), "");
+            using (var key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\DalraNorTests\Configuration"))
+            {
+                key.CreateSubKey(@"16\Common\InstallRoot").SetValue("Path", root);
+                key.CreateSubKey(@"15\Common\InstallRoot").SetValue("Path", Path.Combine(root, "none"));
+                key.CreateSubKey("Primary").SetValue("ProductReleaseIds", "O365ProPlusRetail");
+                OfficeInfo.findOfficeInfo(key);
+                Assert.Equal(Path.Combine(root, "OfficeClickToRun.exe"), OfficeInfo.Path.Replace('\\', '/'));
+                Assert.Equal("Office 365 教育版、E3 等", OfficeInfo.getOfficeId(key));
+            }
+            Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(@"Software\DalraNorTests");
+        }
+
         enum Plain { [Description("described")] A, B }
 
         [Fact]
