@@ -94,6 +94,26 @@ namespace DalraNor.Tests
         }
 
         [Theory]
+        [InlineData("2.0.4", "有新版本可以更新")]
+        [InlineData("2.0.3", "DalraNor")]
+        public void Load_ShowsTheUpdateBalloonOnlyForANewerVersion(string remote, string trayText)
+        {
+            _ = Started.Value;
+            var local = ParseIni.localUpdater;
+            var data0 = local.data;
+            local.data = new IniParser.Parser.IniDataParser().Parse("[m]\nversion=2.0.3\npath=" + IpcTests.Http.Value + "update.ini\n");
+            IpcTests.Files["update.ini"] = System.Text.Encoding.ASCII.GetBytes("[Updater]\nversion=" + remote + "\n");
+            try
+            {
+                var menu = new Menu();
+                ((RibbonManager)new Factory().GetRibbonFactory().CreateRibbonManager(new IRibbonExtension[] { menu })).OnLoad();
+                EndCompanion();
+                Assert.Equal(trayText, menu.notifyIcon1.Text);
+            }
+            finally { local.data = data0; }
+        }
+
+        [Theory]
         [InlineData("1.2.10", "1.2.9", true)]
         [InlineData("1.2", "1.10", false)]
         [InlineData("1.3", "1.3.0", false)]

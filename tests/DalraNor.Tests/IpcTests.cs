@@ -42,8 +42,8 @@ namespace DalraNor.Tests
             return pipe;
         });
 
-        static readonly Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
-        static readonly Lazy<string> Http = new Lazy<string>(() =>
+        internal static readonly Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
+        internal static readonly Lazy<string> Http = new Lazy<string>(() =>
         {
             var port = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
             port.Start();
