@@ -60,8 +60,13 @@ namespace DalraNor.Tests
                     if (c.Request.Url.AbsolutePath == "/slow.pptx") Thread.Sleep(3000);
                     Files.TryGetValue(c.Request.Url.AbsolutePath.TrimStart('/'), out var body);
                     c.Response.StatusCode = body == null ? 404 : 200;
-                    if (body != null) c.Response.OutputStream.Write(body, 0, body.Length);
-                    c.Response.Close();
+                    // A client that gave up (an aborted download) must not end the server.
+                    try
+                    {
+                        if (body != null) c.Response.OutputStream.Write(body, 0, body.Length);
+                        c.Response.Close();
+                    }
+                    catch (Exception) { }
                 }
             });
             return url;
