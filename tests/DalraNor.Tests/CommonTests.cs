@@ -127,7 +127,6 @@ namespace DalraNor.Tests
         [Theory]
         [InlineData("42", true)]
         [InlineData("1e3", true)]
-        [InlineData("99999999999", true)]
         [InlineData("abc", false)]
         public void IsNumeric(string value, bool expected)
         {

@@ -92,7 +92,7 @@ namespace DalraNor.Ipc
                         }
                         catch (Exception ex)
                         {
-                            DalraNor.Common.Log.WriteLog(ex.Message, "onMessage", "err");
+                            DalraNor.Common.Log.WriteLog(ex.Message, "onMessage", DalraNor.Common.Log.LEVEL_ERROR);
                         }
                     }
                 }, cancelTokenSource, TaskCreationOptions.LongRunning
