@@ -85,10 +85,13 @@ namespace DalraNor.Tests
             return JObject.Parse(line.Result);
         }
 
+        /// <summary>Waits for done; the add-in's thread may be changing the slide meanwhile, so a check
+        /// that fails on a half-made change counts as not done yet.</summary>
         static bool Until(Func<bool> done, int ms = 5000)
         {
-            for (var end = DateTime.Now.AddMilliseconds(ms); !done() && DateTime.Now < end;) Thread.Sleep(50);
-            return done();
+            Func<bool> check = () => { try { return done(); } catch (Exception) { return false; } };
+            for (var end = DateTime.Now.AddMilliseconds(ms); !check() && DateTime.Now < end;) Thread.Sleep(50);
+            return check();
         }
 
         [Fact]
