@@ -212,8 +212,8 @@ namespace DalraNor
 
                     if (shapeRangeCunt == 1)
                     {
-                        // A lone group has its members graded by index, always ascending;
-                        // brandLess is not applied here.
+                        // A lone group has its members graded by index, from the start size
+                        // and in the direction of brandLess, as several shapes are below.
                         if (shapeRange[1].Type == MsoShapeType.msoGroup)
                         {
                             float minh = shapeRange[1].GroupItems[1].Height;//min y
@@ -234,6 +234,8 @@ namespace DalraNor
 
                             float upstep_h = (maxh - minh) / (shapeRange[1].GroupItems.Count - 1);
                             float upstep_w = (maxw - minw) / (shapeRange[1].GroupItems.Count - 1);
+                            float start_sizeh = type == "ydesc" ? maxh : minh;
+                            float start_sizew = type == "ydesc" ? maxw : minw;
 
                             for (int i = 1; i <= shapeRange[1].GroupItems.Count; i++)
                             {
@@ -241,10 +243,10 @@ namespace DalraNor
                                 // After each resize, Top is moved by half the change so the shape
                                 // keeps its centre. A height going from 40 to 60 moves Top up by
                                 // 10.
-                                shapeRange[1].GroupItems[i].Height = (minh + upstep_h * (i - 1));
+                                shapeRange[1].GroupItems[i].Height = (start_sizeh + upstep_h * (i - 1) * brandLess);
                                 shapeRange[1].GroupItems[i].Top = shapeRange[1].GroupItems[i].Top - (shapeRange[1].GroupItems[i].Height - origh) / 2;
                                 float origw = shapeRange[1].GroupItems[i].Width;
-                                shapeRange[1].GroupItems[i].Width = (minw + upstep_w * (i - 1));
+                                shapeRange[1].GroupItems[i].Width = (start_sizew + upstep_w * (i - 1) * brandLess);
                                 shapeRange[1].GroupItems[i].Left = shapeRange[1].GroupItems[i].Left - (shapeRange[1].GroupItems[i].Width - origw) / 2;
                             }
                         }

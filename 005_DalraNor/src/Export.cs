@@ -46,9 +46,9 @@ namespace DalraNor
                         // The original goes only after the picture has taken its place; deleting
                         // it first would make its position unreadable.
                         sh.Delete();
-                        // Keeps each new picture in the selection so that, once the loop ends,
+                        // Adds each new picture to the selection so that, once the loop ends,
                         // every converted shape is selected.
-                        newShape.Select(Microsoft.Office.Core.MsoTriState.msoTrue);
+                        newShape.Select(Microsoft.Office.Core.MsoTriState.msoFalse);
                     }
                 }
                 else if (oSelection.Type == Office::PowerPoint.PpSelectionType.ppSelectionSlides)
@@ -104,7 +104,7 @@ namespace DalraNor
                         newShape.Left = sh.Left + sh.Width / 2 - newShape.Width / 2;
                         newShape.Top = sh.Top + sh.Height / 2 - newShape.Height / 2;
                         sh.Delete();
-                        newShape.Select(Microsoft.Office.Core.MsoTriState.msoTrue);
+                        newShape.Select(Microsoft.Office.Core.MsoTriState.msoFalse);
                     }
                 }
                 else if (oSelection.Type == Office::PowerPoint.PpSelectionType.ppSelectionSlides)

@@ -93,11 +93,13 @@ namespace DalraNor.Tests
             new Align().ascendingOrder();
             Assert.Equal(new[] { 20f, 40, 60 }, boxes.Select(x => x.Width));
 
-            // One group: its members are graded (always ascending) instead of the group.
+            // One group: its members are graded instead of the group, in the asked direction.
             var g = s.Shapes.Range(new[] { "A", "B", "C" }).Group();
             g.Select();
             new Align().descendingOrder();
-            Assert.Equal(new[] { 20f, 40, 60 }, g.GroupItems.Cast<PowerPoint.Shape>().Select(x => x.Height));
+            Assert.Equal(new[] { 60f, 40, 20 }, g.GroupItems.Cast<PowerPoint.Shape>().Select(x => x.Height));
+            new Align().ascendingOrder();
+            Assert.Equal(new[] { 20f, 40, 60 }, g.GroupItems.Cast<PowerPoint.Shape>().Select(x => x.Width));
         }
 
         [Fact]
@@ -213,7 +215,9 @@ namespace DalraNor.Tests
             new Export().exportToPNG();
             Assert.Equal(new[] { "Picture 100,100 200x100", "Picture 400,100 60x60" },
                 s.Shapes.Cast<PowerPoint.Shape>().Select(x => $"{x.Type.ToString().Substring(3)} {x.Left},{x.Top} {x.Width}x{x.Height}").OrderBy(x => x));
-            Assert.Equal(s.Shapes[2].Name, Sel.ShapeRange[1].Name);
+            Assert.Equal(new[] { s.Shapes[1].Name, s.Shapes[2].Name }.OrderBy(x => x), Selected());
+            new Export().exportToJPG();
+            Assert.Equal(new[] { s.Shapes[1].Name, s.Shapes[2].Name }.OrderBy(x => x), Selected());
         }
 
         [Fact]
