@@ -103,8 +103,80 @@ namespace DalraNor.WpfControl
                     new imgData("更多布局2", "more2", 1)
                 }
             });
+            // The Design pane's tools, grouped as DesignTaskPane.execFunc dispatches them: each src is
+            // the command name execFunc runs, and counts is the number of shapes its handler needs.
+            viewModel.dataList.Add(new Data()
+            {
+                label = "对齐",
+                images = new List<imgData>{
+                    new imgData("左对齐", "layout_orderMergeFormat", 1),
+                    new imgData("水平居中", "layout_orderMergeOutLine", 1),
+                    new imgData("右对齐", "layout_orderMergeClipping", 1),
+                    new imgData("顶端对齐", "layout_orderMergeMerge", 1),
+                    new imgData("底端对齐", "layout_orderMergeMerge_Split", 1),
+                    new imgData("垂直居中", "align_horizontalToCenterVertically", 1)
+                }
+            });
+            viewModel.dataList.Add(new Data()
+            {
+                label = "大小",
+                images = new List<imgData>{
+                    new imgData("由小到大", "align_bigger", 1),
+                    new imgData("由大到小", "align_smaller", 1)
+                }
+            });
+            viewModel.dataList.Add(new Data()
+            {
+                label = "窗格与窗口",
+                images = new List<imgData>{
+                    new imgData("图层导航", "layout_tree"),
+                    new imgData("选择同类图形", "layout_selectShape"),
+                    new imgData("颜色替换", "layout_colorReplace"),
+                    new imgData("取色", "layout_colorPicker"),
+                    new imgData("删除元素", "layout_deleteShapes")
+                }
+            });
+            viewModel.dataList.Add(new Data()
+            {
+                label = "参考线",
+                images = new List<imgData>{
+                    new imgData("水平中线", "layout_drawLineHorizontal"),
+                    new imgData("垂直中线", "layout_drawLineVertical"),
+                    new imgData("水平三等分", "layout_verticalTrisection"),
+                    new imgData("垂直三等分", "layout_popTrisection"),
+                    new imgData("参考线预设", "line_form"),
+                    new imgData("删除参考线", "layout_removeLines")
+                }
+            });
+            viewModel.dataList.Add(new Data()
+            {
+                label = "旋转",
+                images = new List<imgData>{
+                    new imgData("水平翻转", "rotate_vertical", 1),
+                    new imgData("垂直翻转", "rotate_horizontal", 1),
+                    new imgData("向左旋转90°", "rotate_left", 1),
+                    new imgData("向右旋转90°", "rotate_right", 1)
+                }
+            });
+            viewModel.dataList.Add(new Data()
+            {
+                label = "导出",
+                images = new List<imgData>{
+                    new imgData("导出为PNG图片", "layout_exportToPNG", 1),
+                    new imgData("导出为JPG图片", "layout_exportToJPG", 1),
+                    new imgData("SVG转形状", "layout_parseSVG", 1)
+                }
+            });
+            viewModel.dataList.Add(new Data()
+            {
+                label = "复制",
+                images = new List<imgData>{
+                    new imgData("矩阵复制", "copy_matrix"),
+                    new imgData("环形复制", "copy_ring")
+                }
+            });
 
-            // Assigned last, so the first binding pass already sees all six categories.
+            // Assigned last, so the first binding pass already sees every category.
             this.DataContext = viewModel;
         }
 

@@ -220,6 +220,27 @@ namespace DalraNor.Tests
             Assert.Equal(new[] { s.Shapes[1].Name, s.Shapes[2].Name }.OrderBy(x => x), Selected());
         }
 
+        /// <summary>
+        /// A thumbnail click raises its src, which DesignTaskPane hands to execFunc: every command name
+        /// execFunc dispatches is the src of one of LayoutUserControl's entries.
+        /// </summary>
+        [Fact]
+        public void Design_pane_control_raises_every_command_name_execFunc_runs()
+        {
+            Func<Type, Mono.Cecil.TypeDefinition> load = t => Mono.Cecil.ModuleDefinition.ReadModule(t.Assembly.Location).GetType(t.FullName);
+            var control = load(typeof(SlideRangeData)).Module.GetType("DalraNor.WpfControl.LayoutUserControl");
+            var pane = load(typeof(Export)).Module.GetType("DalraNor.DesignTaskPane");
+            Func<Mono.Cecil.MethodDefinition, IEnumerable<Mono.Cecil.Cil.Instruction>> code = m => m.Body.Instructions;
+            var srcs = code(control.Methods.Single(m => m.IsConstructor && !m.IsStatic))
+                .Where(i => (i.Operand as Mono.Cecil.MethodReference)?.DeclaringType.Name == "imgData")
+                .Select(i => i.Previous.OpCode == Mono.Cecil.Cil.OpCodes.Ldstr ? i.Previous : i.Previous.Previous)
+                .Select(i => (string)i.Operand).ToList();
+            var names = code(pane.Methods.Single(m => m.Name == "execFunc"))
+                .Where(i => i.OpCode == Mono.Cecil.Cil.OpCodes.Ldstr).Select(i => (string)i.Operand).ToList();
+            Assert.Equal(28, names.Count);
+            Assert.Empty(names.Except(srcs));
+        }
+
         [Fact]
         public void Batch_export_numbers_pictures_in_a_folder_named_after_the_presentation()
         {
