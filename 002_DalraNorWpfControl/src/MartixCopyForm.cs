@@ -69,7 +69,7 @@ namespace DalraNor.WpfControl
             // button not named "submit" counts as cancel.
             if ((e.OriginalSource as Button).Name == "submit")
             {
-                OnSubmit(DataList);
+                OnSubmit?.Invoke(DataList);
             }
             else
             {
