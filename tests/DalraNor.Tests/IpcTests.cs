@@ -243,15 +243,18 @@ namespace DalraNor.Tests
         {
             _ = Pipe.Value;
             var slide = Slide();
-            IpcEvent.koutuShape = Picture(slide);
-            IpcEvent.koutuShape.Name = "Cut";
+            var before = IpcEvent.koutuShape = Picture(slide);
+            before.Name = "Cut";
             Func<(string, float, float, float, float)[]> shapes = () => slide.Shapes.Cast<PowerPoint.Shape>().Select(x => (x.Name, x.Left, x.Top, x.Width, x.Height)).ToArray();
+            // Done once the add-in's thread has put a new picture in the shape's place and named it.
+            Func<bool> replaced = () => IpcEvent.koutuShape != before && shapes().Length == 1 && shapes()[0].Item1 == "Cut";
 
             Send(Config.IpcEvent.MUSTANG_KOUTU_IMAGE_REPLACE, new { args = new { option = Png(50, 40), isResize = true } });
-            Assert.True(Until(() => IpcEvent.koutuShape.Width == 120 && slide.Shapes.Count == 1 && shapes()[0].Item1 == "Cut"));
+            Assert.True(Until(replaced));
             Assert.Equal(("Cut", 100f, 50f, 120f, 80f), shapes()[0]);
+            before = IpcEvent.koutuShape;
             Send(Config.IpcEvent.MUSTANG_KOUTU_IMAGE_REPLACE, new { args = new { option = Png(50, 40), isResize = false } });
-            Assert.True(Until(() => shapes().Length == 1 && shapes()[0].Item4 == 50));
+            Assert.True(Until(replaced));
             Assert.Equal(("Cut", 100f, 50f, 50f, 40f), shapes()[0]);
         }
 
