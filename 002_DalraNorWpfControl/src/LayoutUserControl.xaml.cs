@@ -162,8 +162,8 @@ namespace DalraNor.WpfControl
             {
                 label = "导出",
                 images = new List<imgData>{
-                    new imgData("导出为PNG图片", "layout_exportToPNG", 1),
-                    new imgData("导出为JPG图片", "layout_exportToJPG", 1),
+                    new imgData("转为PNG图片", "layout_exportToPNG", 1),
+                    new imgData("转为JPG图片", "layout_exportToJPG", 1),
                     new imgData("SVG转形状", "layout_parseSVG", 1)
                 }
             });
