@@ -227,9 +227,10 @@ namespace DalraNor.Tests
         [Fact]
         public void Design_pane_control_raises_every_command_name_execFunc_runs()
         {
-            Func<Type, Mono.Cecil.TypeDefinition> load = t => Mono.Cecil.ModuleDefinition.ReadModule(t.Assembly.Location).GetType(t.FullName);
-            var control = load(typeof(SlideRangeData)).Module.GetType("DalraNor.WpfControl.LayoutUserControl");
-            var pane = load(typeof(Export)).Module.GetType("DalraNor.DesignTaskPane");
+            // A type read from the built assembly that holds the given type.
+            Func<Type, string, Mono.Cecil.TypeDefinition> read = (near, name) => Mono.Cecil.ModuleDefinition.ReadModule(near.Assembly.Location).GetType(name);
+            var control = read(typeof(SlideRangeData), "DalraNor.WpfControl.LayoutUserControl");
+            var pane = read(typeof(Export), "DalraNor.DesignTaskPane");
             Func<Mono.Cecil.MethodDefinition, IEnumerable<Mono.Cecil.Cil.Instruction>> code = m => m.Body.Instructions;
             var srcs = code(control.Methods.Single(m => m.IsConstructor && !m.IsStatic))
                 .Where(i => (i.Operand as Mono.Cecil.MethodReference)?.DeclaringType.Name == "imgData")
