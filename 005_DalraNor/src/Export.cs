@@ -147,6 +147,11 @@ namespace DalraNor
                 {
                     MessageBox.Show("請選擇您要匯出的物件！");
                 }
+                // The pictures go into a folder beside the presentation, so it must have been saved.
+                else if (AddInInfo.app.ActivePresentation.Path.Length == 0)
+                {
+                    MessageBox.Show("請先儲存簡報，再批次匯出！");
+                }
                 else if (oSelection.Type == Office::PowerPoint.PpSelectionType.ppSelectionShapes)
                 {
                     Office::PowerPoint.ShapeRange shapeRange = oSelection.ShapeRange;
@@ -176,10 +181,12 @@ namespace DalraNor
                         Office::PowerPoint.Shape shape = shapeRange[i];
 
                         System.IO.DirectoryInfo root = new System.IO.DirectoryInfo(savePath);
-                        // The number is the count of files already in the folder plus one, because
-                        // (i - i + 1) is always 1. With 3 files present the next file is _4, and
-                        // the folder is read again before every export.
+                        // The number starts at the count of files already in the folder plus one,
+                        // because (i - i + 1) is always 1, and moves past any name already taken,
+                        // so an earlier picture is never overwritten. With 3 files present the next
+                        // file is _4, and the folder is read again before every export.
                         int number = root.GetFiles().Length + (i - i + 1);
+                        while (System.IO.File.Exists(savePath + presentationName + '_' + number + ".png")) number++;
                         String fileName = presentationName + '_' + number.ToString();
 
                         // A width and height of 0 export the shape at its own size.
@@ -220,6 +227,7 @@ namespace DalraNor
                             {
                                 System.IO.DirectoryInfo root = new System.IO.DirectoryInfo(savePath);
                                 int number = root.GetFiles().Length + (i - i + 1);
+                                while (System.IO.File.Exists(savePath + presentationName + '_' + number + ".png")) number++;
                                 String fileName = presentationName + '_' + number.ToString();
 
                                 shape.Export(savePath + fileName + ".png", Office::PowerPoint.PpShapeFormat.ppShapeFormatPNG,

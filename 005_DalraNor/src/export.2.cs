@@ -176,6 +176,12 @@ namespace DalraNor
                     System.Windows.Forms.MessageBox.Show("没有选中的幻灯片页");
                     return;
                 }
+                // 图片导出到演示文稿旁的文件夹，所以演示文稿须先保存
+                else if (AddInInfo.app.ActivePresentation.Path.Length == 0)
+                {
+                    System.Windows.Forms.MessageBox.Show("请先保存演示文稿，再批量导出！");
+                    return;
+                }
 
                 //选中幻灯片里的元素
                 else if (selection.Type == Microsoft.Office.Interop.PowerPoint.PpSelectionType.ppSelectionShapes)
@@ -213,11 +219,13 @@ namespace DalraNor
                         //获得选中元素中的其中某一个元素
                         Microsoft.Office.Interop.PowerPoint.Shape _pptShape = pptShapeAll[i];
                         System.IO.DirectoryInfo root = new System.IO.DirectoryInfo(filePath);
-                        // The i terms cancel, so the number is the count of all files already in
-                        // the folder plus one. With 3 files, the next export is numbered 4. The
-                        // folder is re-read each pass so every export gets the next number. Files
-                        // of any type count toward it.
+                        // The i terms cancel, so the number starts at the count of all files already
+                        // in the folder plus one, and moves past any name already taken, so an
+                        // earlier picture is never overwritten. With 3 files, the next export is
+                        // numbered 4. The folder is re-read each pass so every export gets the next
+                        // number. Files of any type count toward it.
                         int x_filenumber = root.GetFiles().Length + i - i + 1; //提取文件夹内的文件数，方便文件命名的编写。
+                        while (System.IO.File.Exists(filePath + name + "_PPTPicture_十进位制整型----十进位制整型" + x_filenumber + ".png")) x_filenumber++;
                         string WriteNumberToFileBasic = name + "_PPTPicture_十进位制整型----十进位制整型" + x_filenumber.ToString();
                         _pptShape.Export(filePath + WriteNumberToFileBasic + ".png", PpShapeFormat.ppShapeFormatPNG, 0, 0, PpExportMode.ppRelativeToSlide);
                     }
@@ -261,6 +269,7 @@ namespace DalraNor
                             {
                                 System.IO.DirectoryInfo root = new System.IO.DirectoryInfo(filePath);
                                 int x_filenumber = root.GetFiles().Length + i - i + 1; //文件夹里的文件统计数量获得的个数，为了方便文件命名的编写。
+                                while (System.IO.File.Exists(filePath + name + "_PPTPicture_十进位制整型----十进位制整型" + x_filenumber + ".png")) x_filenumber++;
                                 string WriteNumberToFileBasic = name + "_PPTPicture_十进位制整型----十进位制整型" + x_filenumber.ToString();
                                 _pptShape.Export(filePath + WriteNumberToFileBasic + ".png", PpShapeFormat.ppShapeFormatPNG, 0, 0, PpExportMode.ppRelativeToSlide);
                             }

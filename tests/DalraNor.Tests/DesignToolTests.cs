@@ -257,6 +257,18 @@ namespace DalraNor.Tests
             s.Shapes.Range(new[] { "A", "B" }).Select();
             new Export().exportByBatch();
             Assert.Equal(new[] { "a_1.png", "a_2.png" }, Directory.GetFiles(Path.Combine(dir, "a")).Select(Path.GetFileName).OrderBy(x => x));
+
+            // A gap left by a deleted picture: the next numbers skip the name still taken.
+            File.Delete(Path.Combine(dir, "a", "a_1.png"));
+            new Export().exportByBatch();
+            Assert.Equal(new[] { "a_2.png", "a_3.png", "a_4.png" }, Directory.GetFiles(Path.Combine(dir, "a")).Select(Path.GetFileName).OrderBy(x => x));
+
+            // An unsaved presentation has no folder to export beside: the user is asked to save it.
+            var unsaved = Deck();
+            var root = Path.GetFullPath("/" + App.ActivePresentation.Name);
+            Box(unsaved, "C", 0, 0, 72, 36).Select();
+            Dismissing(() => new Export().exportByBatch());
+            Assert.False(Directory.Exists(root));
         }
 
         [Fact]
