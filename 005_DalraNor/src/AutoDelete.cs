@@ -11,8 +11,9 @@ namespace DalraNor
     class AutoDelete
     {
         /// <summary>
-        /// Deletes the selected shapes. If no shapes are selected, it deletes every shape on each
-        /// selected slide. Any exception ends the loop, and only its message is logged.
+        /// Deletes the selected shapes, or the shape whose text is selected. If slides are selected
+        /// instead, it deletes every shape on each of them. Any exception ends the loop, and only
+        /// its message is logged.
         /// </summary>
         public void deleteShape()
         {
@@ -22,7 +23,7 @@ namespace DalraNor
             try
             {
                 //只要有選到shape，無論是否選到整張投影片，直接刪掉選到的shape
-                if (pSel.Type == PpSelectionType.ppSelectionShapes)
+                if (pSel.Type == PpSelectionType.ppSelectionShapes || pSel.Type == PpSelectionType.ppSelectionText)
                 {
                     ShapeRange sRange = pSel.ShapeRange;
                     // When shapes inside a group are selected, only those children are used, not
@@ -199,8 +200,9 @@ namespace DalraNor
         }
 
         /// <summary>
-        /// Walks every slide in the active presentation, not just the selection, and tests both the
-        /// TextFrame and the TextFrame2 HasText values before calling DeleteText.
+        /// Deletes the blank text boxes: walks every slide in the active presentation, not just the
+        /// selection, and deletes each text box for which both the TextFrame and the TextFrame2
+        /// HasText values report no text.
         /// </summary>
         public void deleteShapeText()
         {
@@ -211,12 +213,14 @@ namespace DalraNor
             {
                 foreach (Slide slide in slides)
                 {
-                    foreach (Microsoft.Office.Interop.PowerPoint.Shape shape in slide.Shapes)
+                    // Walked from the end, so deleting a shape does not skip the one after it.
+                    for (int i = slide.Shapes.Count; i >= 1; --i)
                     {
-                        if (shape.HasTextFrame == Office.MsoTriState.msoTrue)
+                        Microsoft.Office.Interop.PowerPoint.Shape shape = slide.Shapes[i];
+                        if (shape.HasTextFrame == Office.MsoTriState.msoTrue && shape.Type == Office.MsoShapeType.msoTextBox)
                         {
                             if (shape.TextFrame.HasText == 0 && shape.TextFrame2.HasText == 0)
-                                shape.TextFrame.DeleteText();
+                                shape.Delete();
                         }
                     }
                 }
@@ -364,8 +368,8 @@ namespace DalraNor
 
         /// <summary>
         /// Sets all four text margins to zero through TextFrame2. Every shape in the range or on
-        /// each slide is touched, with no HasTextFrame check. An exception stops the remaining
-        /// shapes and is only logged.
+        /// each slide that has a text frame is touched; pictures and lines are skipped. An
+        /// exception stops the remaining shapes and is only logged.
         /// </summary>
         public void deleteTextMargin()
         {
@@ -387,6 +391,8 @@ namespace DalraNor
                     for (int i = 1; i <= sRange.Count; ++i)
                     {
                         Shape shape = sRange[i];
+                        if (shape.HasTextFrame != Office.MsoTriState.msoTrue)
+                            continue;
                         shape.TextFrame2.MarginLeft = 0;
                         shape.TextFrame2.MarginRight = 0;
                         shape.TextFrame2.MarginTop = 0;
@@ -401,6 +407,8 @@ namespace DalraNor
                         {
                             foreach (Shape shape in slide.Shapes)
                             {
+                                if (shape.HasTextFrame != Office.MsoTriState.msoTrue)
+                                    continue;
                                 shape.TextFrame2.MarginLeft = 0;
                                 shape.TextFrame2.MarginRight = 0;
                                 shape.TextFrame2.MarginTop = 0;

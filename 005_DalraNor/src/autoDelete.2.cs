@@ -22,8 +22,9 @@ namespace DalraNor
             Selection selection = AddInInfo.app.ActiveWindow.Selection;
             try
             {
-                if(selection.Type == PpSelectionType.ppSelectionShapes)
+                if(selection.Type == PpSelectionType.ppSelectionShapes || selection.Type == PpSelectionType.ppSelectionText)
                 {
+                    // With text selected, the shape holding the text is the one deleted.
                     ShapeRange shapeRange = selection.ShapeRange;
                     // When shapes inside a group are selected, the action applies to those child
                     // shapes and not to the whole group.
@@ -41,8 +42,8 @@ namespace DalraNor
                 }
                 else
                 {
-                    // Any selection that is not shapes is treated as slides. When no slides are in
-                    // the selection, reading SlideRange throws and the error is only logged.
+                    // Any selection that is not shapes or text is treated as slides. When no slides
+                    // are in the selection, reading SlideRange throws and the error is only logged.
                     foreach (Slide slide in selection.SlideRange)
                     {
                         for (int i = slide.Shapes.Count; i >= 1; i--)
@@ -184,14 +185,16 @@ namespace DalraNor
             {
                 foreach (Slide slide in slides)
                 {
-                    foreach (Shape shape in slide.Shapes)
+                    // Walked from the end, so deleting a shape does not skip the one after it.
+                    for (int i = slide.Shapes.Count; i >= 1; i--)
                     {
-                        // Acts only on shapes that have a text frame and report no text in both
-                        // the old and the new text model. This runs over every slide of the
-                        // presentation, whatever is selected.
-                        if (shape.HasTextFrame == MsoTriState.msoTrue && shape.TextFrame.HasText == 0 && shape.TextFrame2.HasText == 0)
+                        Shape shape = slide.Shapes[i];
+                        // Deletes only text boxes that report no text in both the old and the new
+                        // text model. This runs over every slide of the presentation, whatever is
+                        // selected.
+                        if (shape.HasTextFrame == MsoTriState.msoTrue && shape.Type == MsoShapeType.msoTextBox && shape.TextFrame.HasText == 0 && shape.TextFrame2.HasText == 0)
                         {
-                            shape.TextFrame.DeleteText();
+                            shape.Delete();
                         }
                     }
                 }
@@ -343,12 +346,13 @@ namespace DalraNor
                     {
                         shapeRange = selection.ChildShapeRange;
                     }
-                    // Every selected shape gets zero margins on all four sides. A shape without a
-                    // usable text frame throws, which ends the loop for the remaining shapes, and
-                    // only the error is logged.
+                    // Every selected shape with a text frame gets zero margins on all four sides;
+                    // pictures and lines are skipped.
                     for (int i = 1; i <= shapeRange.Count; i++)
                     {
                         Shape shapei = shapeRange[i];
+                        if (shapei.HasTextFrame != MsoTriState.msoTrue)
+                            continue;
                         shapei.TextFrame2.MarginLeft = 0;
                         shapei.TextFrame2.MarginRight = 0;
                         shapei.TextFrame2.MarginTop = 0;
@@ -359,10 +363,11 @@ namespace DalraNor
                 {
                     foreach (Slide slide in selection.SlideRange)
                     {
-                        // Applies to all shapes on each selected slide, with the same rule: the
-                        // first shape that throws stops all later ones.
+                        // Applies to all shapes on each selected slide, with the same rule.
                         foreach (Shape shape in slide.Shapes)
                         {
+                            if (shape.HasTextFrame != MsoTriState.msoTrue)
+                                continue;
                             shape.TextFrame2.MarginLeft = 0;
                             shape.TextFrame2.MarginRight = 0;
                             shape.TextFrame2.MarginTop = 0;

@@ -286,21 +286,30 @@ namespace DalraNor.Tests
         }
 
         [Fact]
-        public void Delete_borders_hides_lines_of_the_selection_group_members_or_selected_slides()
+        public void Delete_blank_text_boxes_the_edited_shape_and_text_margins_past_pictures()
         {
             var s = Deck(2);
-            var a = Box(s, "A", 0, 0, 10, 10);
-            Box(s, "B", 0, 0, 10, 10); Box(s, "C", 0, 0, 10, 10);
-            var g = s.Shapes.Range(new[] { "B", "C" }).Group();
-            var other = Box(App.ActivePresentation.Slides[2], "D", 0, 0, 10, 10);
-            s.Shapes.Range(new[] { "A", g.Name }).Select();
-            new AutoDelete().deleteShapeLine();
-            Assert.Equal(MsoTriState.msoFalse, a.Line.Visible);
-            Assert.Equal(MsoTriState.msoFalse, g.Line.Visible);
-            Assert.Equal(MsoTriState.msoTrue, other.Line.Visible);
+            Func<PowerPoint.Slide, string[]> names = x => x.Shapes.Cast<PowerPoint.Shape>().Select(y => y.Name).OrderBy(y => y).ToArray();
+            s.Shapes.AddTextbox(MsoTextOrientation.msoTextOrientationHorizontal, 0, 0, 100, 20).Name = "Blank";
+            var text = s.Shapes.AddTextbox(MsoTextOrientation.msoTextOrientationHorizontal, 0, 50, 100, 20);
+            text.Name = "Text";
+            text.TextFrame.TextRange.Text = "kept";
+            Box(s, "Rect", 0, 100, 50, 50);
+            new AutoDelete().deleteShapeText();
+            Assert.Equal(new[] { "Rect", "Text" }, names(s));
+            // Text being edited: only the shape holding it goes.
+            text.TextFrame.TextRange.Select();
+            new AutoDelete().deleteShape();
+            Assert.Equal(new[] { "Rect" }, names(s));
+
+            var file = Path.Combine(TestEnvironment.AppData, "margin.png");
+            new System.Drawing.Bitmap(4, 4).Save(file);
+            var other = App.ActivePresentation.Slides[2];
+            other.Shapes.AddPicture(file, MsoTriState.msoFalse, MsoTriState.msoTrue, 0, 0);
+            var box = other.Shapes.AddTextbox(MsoTextOrientation.msoTextOrientationHorizontal, 0, 0, 100, 20);
             App.ActivePresentation.Slides.Range(new[] { 2 }).Select();
-            new AutoDelete().deleteShapeLine();
-            Assert.Equal(MsoTriState.msoFalse, other.Line.Visible);
+            new AutoDelete().deleteTextMargin();
+            Assert.Equal(0f, box.TextFrame2.MarginLeft);
         }
 
         [Fact]
