@@ -104,28 +104,38 @@ namespace DalraNor
 
             try
             {
-                // A different source range starts a fresh list. Copies made from the old range are
-                // forgotten without being deleted.
-                if (range.Id != prevRange?.Id)
+                // A range with a different first shape starts a fresh list (Id can only be read
+                // from a single shape). Copies made from the old range are forgotten without being
+                // deleted.
+                if (range[1].Id != prevRange?[1].Id)
                 {
                     prevRange = range;
                     ringShapes.Clear();
                 }
 
                 // The copies from the previous ring are deleted before the new ring is drawn, so
-                // repeated runs replace the ring rather than stack rings.
+                // repeated runs replace the ring rather than stack rings. A copy the user already
+                // deleted is skipped, as matrix copy does, so a new ring can still be drawn.
                 foreach(ShapeRange r in ringShapes)
                 {
-                    r.Delete();
+                    try
+                    {
+                        r.Delete();
+                    }
+                    catch (Exception)
+                    {
+
+                    }
                 }
                 ringShapes.Clear();
+                // Each selected shape gets its own ring around its own centre.
                 for (int q = 1; q <= range.Count; q++)
                 {
-                    ShapeRange shapeRange = range;
-                    ShapeRange shapeRange2 = range;
+                    PowerPointShape shapeRange = range[q];
+                    PowerPointShape shapeRange2 = range[q];
 
                     // num3 is the ring radius and num4 is half the copy's width. Both use the same
-                    // range, so the Asin argument is always 1 and num5 is 180. That makes the
+                    // shape, so the Asin argument is always 1 and num5 is 180. That makes the
                     // fallback count 2 when num is zero or less.
                     float num3 = shapeRange.Width / 2f + (float)num2;
                     float num4 = shapeRange2.Width / 2f + (float)num2;
@@ -139,9 +149,9 @@ namespace DalraNor
                     float num8 = shapeRange.Left + num3;
                     float num9 = shapeRange.Top + num3;
 
-                    // The loop runs num times, so a zero or negative count draws no copies even
-                    // though num6 has a fallback.
-                    for (int i = 0; i < num; i++)
+                    // The loop runs num6 times: the given count, or the fallback when it is zero
+                    // or less.
+                    for (int i = 0; i < num6; i++)
                     {
 
                         ShapeRange shapeRange3 = shapeRange2.Duplicate();
