@@ -603,7 +603,8 @@ namespace DalraNor
                                 {
                                     shape.Fill.Visible = msoFalse;
                                 }
-                                if (vm.text)
+                                // Pictures and other shapes without a text frame have no text to clear.
+                                if (vm.text && shape.HasTextFrame == msoTrue)
                                 {
                                     if (shape.TextFrame.HasText == msoTrue || shape.TextFrame2.HasText == msoTrue)
                                     {
@@ -666,7 +667,9 @@ namespace DalraNor
             // This reads the live selection from the active window instead of the cached field, so
             // a rotation right after a selection change sees the current shapes.
             var selection = DalraNor.Utils.AddInInfo.app.ActiveWindow.Selection;
-            if (selection.Type == Microsoft.Office.Interop.PowerPoint.PpSelectionType.ppSelectionNone)
+            // Slides selected in the thumbnail pane have no shape range either.
+            if (selection.Type == Microsoft.Office.Interop.PowerPoint.PpSelectionType.ppSelectionNone
+                || selection.Type == Microsoft.Office.Interop.PowerPoint.PpSelectionType.ppSelectionSlides)
             {
                 MessageBox.Show("请先选择需要操作的图形！");
                 return;
