@@ -115,12 +115,13 @@ namespace DalraNor
                         string newVersion = parseIni.getConfig("version");
                         if (IsGtVersion(newVersion, version))
                         {
-                            // The tray icon is made visible before ShowBalloonTip is called.
+                            // The tray icon is made visible before ShowBalloonTip is called, and
+                            // hidden again only once the balloon has closed.
                             notifyIcon1.Visible = true;
                             notifyIcon1.ShowBalloonTip(0);
                             notifyIcon1.Text = notifyIcon1.BalloonTipText;
                             notifyIcon1.Icon = new System.Drawing.Icon(Env.CurrentDirectory + @"\Ppt.ico");
-                            notifyIcon1.Visible = false;
+                            notifyIcon1.BalloonTipClosed += (s, e) => notifyIcon1.Visible = false;
                         }
                     });
                 }
@@ -133,8 +134,8 @@ namespace DalraNor
         /// <summary>
         /// Parts are compared numerically from the left, and the first part that differs decides.
         /// For example, "1.2.10" against "1.2.9" is true, and "1.3" against "1.3.0" is false. A new
-        /// version with more parts than the old one treats the missing old parts as equal, so
-        /// "1.2.1" against "1.2" is false. A part that is not a number throws FormatException.
+        /// version with more parts than the old one treats the missing old parts as 0, so
+        /// "1.2.1" against "1.2" is true. A part that is not a number throws FormatException.
         /// </summary>
         public bool IsGtVersion(string newVersion, string oldVersion)
         {
@@ -147,8 +148,8 @@ namespace DalraNor
             for (int i = 0; i < newListLength; i++)
             {
                 int no = int.Parse(newList[i].Trim());
-                // A missing old part takes the new part's value, so that position counts as equal.
-                int oo = i >= oldListLength ? no : int.Parse(oldList[i].Trim());
+                // A missing old part counts as 0.
+                int oo = i >= oldListLength ? 0 : int.Parse(oldList[i].Trim());
                 if (no < oo)
                 {
                     break;
@@ -332,12 +333,12 @@ namespace DalraNor
 
         /// <summary>
         /// The new slide goes at the end and copies the last slide's layout. Slides is indexed from
-        /// 1, so an empty presentation has no slides[Count].
+        /// 1, so an empty presentation, which has no slides[Count], takes the master's first layout.
         /// </summary>
         private void createdPPT_Click(object sender, RibbonControlEventArgs e)
         {
             Slides slides = DalraNor.Utils.AddInInfo.app.ActivePresentation.Slides;
-            CustomLayout customLayout = slides[slides.Count].CustomLayout;
+            CustomLayout customLayout = slides.Count > 0 ? slides[slides.Count].CustomLayout : DalraNor.Utils.AddInInfo.app.ActivePresentation.SlideMaster.CustomLayouts[1];
             slides.AddSlide(slides.Count + 1, customLayout);
         }
 
@@ -638,13 +639,14 @@ namespace DalraNor
         }
 
         /// <summary>
-        /// The form is created once and then only activated.
+        /// The form is created once and then only activated, until it is closed.
         /// </summary>
         private void layout_jigsawPuzzle_Click(object sender, RibbonControlEventArgs e)
         {
             if (pictureJigsaw == null)
             {
                 pictureJigsaw = new PictureJigsawForm();
+                pictureJigsaw.Closed += new EventHandler((s, a) => pictureJigsaw = null);
                 pictureJigsaw.Show();
             } else
             {
@@ -689,6 +691,7 @@ namespace DalraNor
                     Image newImage = Tools.ResizeImage(oldImage, (int)shape.Width, (int)shape.Height);
                     oldImage.Dispose();
                     using (var fs = File.Create(path)) newImage.Save(fs, System.Drawing.Imaging.ImageFormat.Png);
+                    newImage.Dispose();
 
                     this.sendMessage("/plugin/open_route", @"'/plugin/koutu'", path);
 

@@ -109,6 +109,8 @@ namespace DalraNor.Tests
                 ((RibbonManager)new Factory().GetRibbonFactory().CreateRibbonManager(new IRibbonExtension[] { menu })).OnLoad();
                 EndCompanion();
                 Assert.Equal(trayText, menu.notifyIcon1.Text);
+                // The tray icon stays up under its balloon.
+                Assert.Equal(remote == "2.0.4", menu.notifyIcon1.Visible);
             }
             finally { local.data = data0; }
         }
@@ -117,7 +119,7 @@ namespace DalraNor.Tests
         [InlineData("1.2.10", "1.2.9", true)]
         [InlineData("1.2", "1.10", false)]
         [InlineData("1.3", "1.3.0", false)]
-        [InlineData("1.2.1", "1.2", false)]
+        [InlineData("1.2.1", "1.2", true)]
         public void IsGtVersion_ComparesNumericPartsFromTheLeft(string newVersion, string oldVersion, bool greater)
         {
             _ = Started.Value;
