@@ -32,7 +32,7 @@ namespace DalraNor
         }
         private TreeView treeView;
         private Microsoft.Office.Interop.PowerPoint.Shape selectShape = null;
-        Microsoft.Office.Interop.PowerPoint.Shape[] shapeRanges;
+        Microsoft.Office.Interop.PowerPoint.Shape[] shapeRanges = new Microsoft.Office.Interop.PowerPoint.Shape[0];
         private System.ComponentModel.IContainer components;
         private System.Windows.Forms.Integration.ElementHost elementHost1;
         private DalraNor.WpfControl.TreeUserControl treeUserControl1;
@@ -82,7 +82,7 @@ namespace DalraNor
 
         private void toggleShape(bool value)
         {
-            // shapeRanges stays null until createTree has run through Run at least once. It holds
+            // shapeRanges stays empty until createTree has run through Run at least once. It holds
             // the shapes from the last rebuild, so a shape added to the slide after that is not
             // toggled.
             foreach (Microsoft.Office.Interop.PowerPoint.Shape item in shapeRanges)

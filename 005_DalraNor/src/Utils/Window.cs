@@ -164,11 +164,12 @@ namespace DalraNor.Utils
         }
         public static void setOwner(Process process)
         {
+            // The process's main window is what gets the owner, not its kernel process handle.
             Action action = () =>
             {
-                WindowManager.setWindow(process.Handle);
+                WindowManager.setWindow(process.MainWindowHandle);
             };
-            if (process.Handle != IntPtr.Zero)
+            if (process.MainWindowHandle != IntPtr.Zero)
             {
                 action();
             }
