@@ -46,6 +46,7 @@ namespace DalraNor.Ipc
                     // Any running process named by Config.Constant.WebName is ended before a new
                     // one is launched.
                     DalraNor.Common.Helper.killProcess(Config.Constant.WebName);
+                    electronProcess?.Dispose();
                     electronProcess = new System.Diagnostics.Process();
                     electronProcess.StartInfo.FileName = EXEPath;
                     // The companion receives the pipe name and the channel separated by a space. A

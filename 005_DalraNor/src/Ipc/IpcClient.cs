@@ -56,7 +56,13 @@ namespace DalraNor.Ipc
             if (task != null)
             {
                 cancelTokenSource.Cancel();
-                task.Dispose();
+                // A task still connecting can't be disposed; one that ended leaves a pipe stream
+                // that was connected once and can't connect again, so a new one takes its place.
+                if (task.IsCompleted)
+                {
+                    task.Dispose();
+                    client = new NamedPipeClientStream(".", pipeName, PipeDirection.InOut, PipeOptions.Asynchronous | PipeOptions.WriteThrough);
+                }
             }
             cancelTokenSource = new CancellationTokenSource();
 
@@ -104,7 +110,8 @@ namespace DalraNor.Ipc
         /// </summary>
         public bool SendMessage(string data, bool isReConnect = true)
         {
-            if (client.IsConnected && client.CanWrite)
+            // The writer is made just after the connection, on the reader task.
+            if (client.IsConnected && client.CanWrite && write != null)
             {
                 write.WriteLine(data);
                 return true;

@@ -63,7 +63,13 @@ namespace DalraNor.Ipc
             if (task != null)
             {
                 cancelTokenSource.Cancel();
-                task.Dispose();
+                // A task still waiting for the helper can't be disposed; once it has ended, the
+                // helper that left is dropped so the pipe can wait for the next one.
+                if (task.IsCompleted)
+                {
+                    task.Dispose();
+                    server.Disconnect();
+                }
             }
             cancelTokenSource = new CancellationTokenSource();
 
@@ -105,7 +111,8 @@ namespace DalraNor.Ipc
         /// </summary>
         public bool SendMessage(string data, bool isReConnect = true)
         {
-            if (server.IsConnected && server.CanWrite)
+            // The writer is made just after the connection, on the reader task.
+            if (server.IsConnected && server.CanWrite && write != null)
             {
                 write.WriteLine(data);
                 return true;

@@ -59,7 +59,13 @@ namespace DalraNor.Utils
         {
             if (task != null) {
                 cancelTokenSource.Cancel();
-                task.Dispose();
+                // A task still connecting can't be disposed; one that ended leaves a pipe stream
+                // that was connected once and can't connect again, so a new one takes its place.
+                if (task.IsCompleted)
+                {
+                    task.Dispose();
+                    client = new NamedPipeClientStream(".", pipeName, PipeDirection.InOut, PipeOptions.Asynchronous | PipeOptions.WriteThrough);
+                }
             }
 
             cancelTokenSource = new CancellationTokenSource();

@@ -60,7 +60,13 @@ namespace DalraNor.Utils
         {
             if (task != null) {
                 cancelTokenSource.Cancel();
-                task.Dispose();
+                // A task still waiting for the peer can't be disposed; once it has ended, the
+                // peer that left is dropped so the pipe can wait for the next one.
+                if (task.IsCompleted)
+                {
+                    task.Dispose();
+                    server.Disconnect();
+                }
             }
 
             cancelTokenSource = new CancellationTokenSource();
