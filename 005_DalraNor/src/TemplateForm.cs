@@ -173,8 +173,10 @@ window.afterHide.call(null)
             String imgPath = Cache.CacheId.Temp;
             Cache.CheckDir(imgPath, true);
 
-            String file_name = "/Download/" + DateTime.Now.ToString("yyyyMMddHHmmss") + "/" + DateTime.Now.ToString("yyyyMMddHHmmssff");
+            // Relative, so the file lands under the cache folder, in a folder made for it.
+            String file_name = @"Download\" + DateTime.Now.ToString("yyyyMMddHHmmss") + @"\" + DateTime.Now.ToString("yyyyMMddHHmmssff");
             String path = Path.Combine(imgPath, file_name + ".ppt");
+            Cache.CheckDir(Path.GetDirectoryName(path), true);
             if (type == "img" && !isSaveFile())
             {
                 downloadCompleteBack();
@@ -230,6 +232,7 @@ window.afterHide.call(null)
                 try
                 {
                     InsertSlide(path);
+                    downloadCompleteBack();
                 }
                 catch (Exception e)
                 {
@@ -286,7 +289,7 @@ window.afterHide.call(null)
         {
             try
             {
-                String js = string.Format(@"window.router.router.push({0});", router);
+                String js = string.Format(@"window.router.router.push('{0}');", router);
                 ExecuteScript(js);
             }
             catch (Exception e)
@@ -419,7 +422,8 @@ window.afterHide.call(null)
         /// <param name="path"></param>
         private void InsertSlide(String path)
         {
-           
+            // The slide goes after the current one.
+            insertIndex = app.ActiveWindow.View.Slide.SlideIndex;
             app.ActivePresentation.Slides.InsertFromFile(path, insertIndex, 1, 1);
         }
 
@@ -431,7 +435,8 @@ window.afterHide.call(null)
         {
             String imgPath = Cache.CacheId.Temp;
             Cache.CheckDir(imgPath, true);
-            String format = base64Str.Split(',')[0].Split(';')[0].Split('/')[1];
+            // "svg+xml" gives the extension "svg".
+            String format = base64Str.Split(',')[0].Split(';')[0].Split('/')[1].Split('+')[0];
             if (format.Length == 0 || format.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
             {
                 throw new ArgumentException("Invalid image format: " + format);
@@ -440,8 +445,9 @@ window.afterHide.call(null)
             String path = imgPath + "\\" + fileName + "." + format;
             if (format.IndexOf("svg") > -1)
             {
+                // The file holds the SVG text itself, decoded from the data URI.
                 StreamWriter sw = new StreamWriter(path, true, System.Text.Encoding.UTF8);
-                sw.WriteLine(base64Str);
+                sw.WriteLine(System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(base64Str.Split(',')[1])));
                 sw.Close();
             }
             else

@@ -214,6 +214,11 @@ namespace DalraNor.Tests
             Assert.Equal("8", (string)Receive()["args"][2]);
             var shapes = slide.Shapes.Cast<PowerPoint.Shape>().Select(x => (x.Left, x.Top, x.Width, x.Height));
             Assert.Equal(new[] { (384f, 216f, 192f, 108f), (430f, 245f, 100f, 50f) }, shapes);
+            // An SVG material is cached as the SVG text in a .svg file.
+            var svg = "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"40\" height=\"20\"/>";
+            Send("download", new { err = "downMaterial", args = new { downUrl = "data:image/svg+xml;base64," + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(svg)), type = "icon", width = 40, height = 20, cancelDownId = "9" } });
+            Assert.Equal("completed", (string)Receive()["args"][1]);
+            Assert.Equal(svg, File.ReadAllText(Directory.GetFiles(Cache.CacheId.Img.path, "*_img.svg").Single()).Trim());
             // The pictures the insert cached are not left for the cache-cleaning test.
             foreach (var f in Directory.GetFiles(Cache.CacheId.Img.path, "*_img.*")) File.Delete(f);
         }

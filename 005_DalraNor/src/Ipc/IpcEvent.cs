@@ -59,6 +59,7 @@ namespace DalraNor.Ipc
                     var isVip = jsonData["data"]["info"]["isVip"].ToString();
                     var image = Image.FromStream(new MemoryStream(GetBytesFromUrl(userPhoto)));
                     Image outPutb = DrawTransparentRoundCornerImage(image);
+                    image.Dispose();
                     Globals.Ribbons.Ribbon1.user_login.Image = outPutb;
                     if (name.Length > 4)
                     {
@@ -178,10 +179,11 @@ namespace DalraNor.Ipc
             System.Net.HttpWebRequest req = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(url);
             System.Net.WebResponse myResp = req.GetResponse();
             System.IO.Stream stream = myResp.GetResponseStream();
-            using (System.IO.BinaryReader br = new System.IO.BinaryReader(stream))
+            // The whole body is read, however large the picture.
+            using (var ms = new System.IO.MemoryStream())
             {
-                b = br.ReadBytes(500000);
-                br.Close();
+                stream.CopyTo(ms);
+                b = ms.ToArray();
             }
             myResp.Close();
             return b;
@@ -382,32 +384,57 @@ namespace DalraNor.Ipc
 
             Thread thread = new Thread(delegate ()
             {
-                Utils.AddInInfo.app.DisplayAlerts = PpAlertLevel.ppAlertsNone;
-                Presentation openedPre = Utils.AddInInfo.app.Presentations.Open(sPath, MsoTriState.msoTrue, MsoTriState.msoFalse, MsoTriState.msoTrue);
-                foreach (Slide slide in openedPre.Slides)
+                // An error on this thread is logged and the file opened directly, as the caller does
+                // for an error before it; the alerts, the opened file and insertIndex are restored
+                // either way.
+                var alerts = Utils.AddInInfo.app.DisplayAlerts;
+                Presentation openedPre = null;
+                try
                 {
-                    int OAindex = -1;
-                    for (int i = 0; i < openedPre.SlideMaster.CustomLayouts.Count; i++)
+                    Utils.AddInInfo.app.DisplayAlerts = PpAlertLevel.ppAlertsNone;
+                    openedPre = Utils.AddInInfo.app.Presentations.Open(sPath, MsoTriState.msoTrue, MsoTriState.msoFalse, MsoTriState.msoTrue);
+                    foreach (Slide slide in openedPre.Slides)
                     {
-                        if (slide.CustomLayout.Name == openedPre.SlideMaster.CustomLayouts[i + 1].Name)
+                        int OAindex = -1;
+                        for (int i = 0; i < openedPre.SlideMaster.CustomLayouts.Count; i++)
                         {
-                            OAindex = i; break;
+                            if (slide.CustomLayout.Name == openedPre.SlideMaster.CustomLayouts[i + 1].Name)
+                            {
+                                OAindex = i; break;
+                            }
                         }
+                        // Only a slide whose layout is not found needs one: the target's first.
+                        CustomLayout custionLayout = OAindex < 0 ? actPre.SlideMaster.CustomLayouts[1] : null;
+                        if (OAindex < 0)
+                        {
+                            Utils.AddInInfo.app.Presentations[tPath].Slides.AddSlide(slideIndex + insertIndex + 1, custionLayout);                    
+                        }
+                        else
+                        {
+                            slide.Copy();
+                            Utils.AddInInfo.app.Presentations[tPath].Slides.Paste(slideIndex + insertIndex + 1);
+                        }       
+                        insertIndex += 1;
                     }
-                    CustomLayout custionLayout = actPre.SlideMaster.CustomLayouts[OAindex + 1];
-                    if (OAindex < 0)
-                    {
-                        Utils.AddInInfo.app.Presentations[tPath].Slides.AddSlide(slideIndex + insertIndex + 1, custionLayout);                    
-                    }
-                    else
-                    {
-                        slide.Copy();
-                        Utils.AddInInfo.app.Presentations[tPath].Slides.Paste(slideIndex + insertIndex + 1);
-                    }       
-                    insertIndex += 1;
                 }
-                openedPre.Close();
-                insertIndex = 0;
+                catch (Exception ex)
+                {
+                    Log.WriteLog(ex.Message, "InsertSlideErr", "err");
+                    try
+                    {
+                        System.Diagnostics.Process.Start(sPath);
+                    }
+                    catch (Exception e)
+                    {
+                        Log.WriteLog(e.Message, "DirectInsertSlideErr", "err");
+                    }
+                }
+                finally
+                {
+                    openedPre?.Close();
+                    insertIndex = 0;
+                    Utils.AddInInfo.app.DisplayAlerts = alerts;
+                }
             });
             thread.Start();
         }
@@ -416,14 +443,16 @@ namespace DalraNor.Ipc
         {
             var imgCache = Cache.CacheId.Img;
             // 图片后缀
-            var suffix = base64Str.Split(',')[0].Split(';')[0].Split('/')[1];
+            // "svg+xml" gives the extension "svg".
+            var suffix = base64Str.Split(',')[0].Split(';')[0].Split('/')[1].Split('+')[0];
             var time = DateTime.Now.ToString("yyyy-MM-dd_HHmmss");
             var path = imgCache.path + @"\" + time + "_img." + suffix;
             
             if (suffix.IndexOf("svg") > -1)
             {
+                // The file holds the SVG text itself, decoded from the data URI.
                 var sw = new StreamWriter(path, true, Encoding.UTF8);
-                sw.WriteLine(base64Str);
+                sw.WriteLine(Encoding.UTF8.GetString(Convert.FromBase64String(base64Str.Split(',')[1])));
                 sw.Close();
               
             }
