@@ -263,6 +263,30 @@ namespace DalraNor.Tests
             Assert.Equal(("Cut", 100f, 50f, 50f, 40f), shapes()[0]);
         }
 
+        [Fact]
+        public void Embedding_a_templates_fonts_copies_each_style_of_a_font_into_its_own_part()
+        {
+            const string rel = "http://schemas.openxmlformats.org/officeDocument/2006/relationships";
+            string src = Path.Combine(TestEnvironment.AppData, "fonts.pptx"), target = Path.Combine(TestEnvironment.AppData, "target.pptx");
+            File.WriteAllBytes(target, Deck());
+            using (var doc = PresentationDocument.Create(src, DocumentFormat.OpenXml.PresentationDocumentType.Presentation))
+            {
+                var pp = doc.AddPresentationPart();
+                pp.Presentation = new P.Presentation();
+                pp.Presentation.AddNamespaceDeclaration("r", rel);
+                foreach (var id in new[] { "fR", "fB" })
+                    using (var s = pp.AddFontPart(FontPartType.FontData, id).GetStream()) s.WriteByte((byte)id[1]);
+                pp.Presentation.EmbeddedFontList = new P.EmbeddedFontList(new P.EmbeddedFont(new P.Font { Typeface = "F" }, new P.RegularFont { Id = "fR" }, new P.BoldFont { Id = "fB" }));
+            }
+            new DalraNor.Utils.ParsePPT().AddEmbedFont(src, target);
+            using (var doc = PresentationDocument.Open(target, false))
+            {
+                var pp = doc.PresentationPart;
+                var styles = pp.Presentation.EmbeddedFontList.GetFirstChild<P.EmbeddedFont>().ChildElements.Skip(1);
+                Assert.Equal("RB", string.Concat(styles.Select(c => { using (var s = pp.GetPartById(c.GetAttribute("id", rel).Value).GetStream()) return (char)s.ReadByte(); })));
+            }
+        }
+
         /// <summary>A two-slide .pptx with one layout.</summary>
         static byte[] Deck()
         {

@@ -84,32 +84,35 @@ namespace DalraNor.Utils
                         {
                             try
                             {
-                                // The last child of a cloned font is taken as the one holding the
-                                // relationship id of its data.
-                                var fontChild = font.LastChild;
-                                var attr = fontChild.GetAttribute("id", nsmapDic.First());
-                                string rId = attr.Value;
+                                // Every child after the first (the typeface) holds the
+                                // relationship id of one style's data: regular, bold, italic or
+                                // bold italic.
+                                foreach (var fontChild in font.ChildElements.Skip(1))
+                                {
+                                    var attr = fontChild.GetAttribute("id", nsmapDic.First());
+                                    string rId = attr.Value;
 
-                                var fontData = sPart.GetPartById(rId);
-                                if (fontData != null) {
-                                    using (var s = fontData.GetStream(FileMode.Open, FileAccess.Read))
-                                    {
-                                        // Every copied font is stored as a font-data (.fntdata)
-                                        // part whatever style it came from.
-                                        var targetPart = tPart.AddFontPart(DPX.FontPartType.FontData);
-                                        s.CopyTo(targetPart.GetStream(FileMode.Open, FileAccess.ReadWrite));
+                                    var fontData = sPart.GetPartById(rId);
+                                    if (fontData != null) {
+                                        using (var s = fontData.GetStream(FileMode.Open, FileAccess.Read))
+                                        {
+                                            // Every copied font is stored as a font-data (.fntdata)
+                                            // part whatever style it came from.
+                                            var targetPart = tPart.AddFontPart(DPX.FontPartType.FontData);
+                                            s.CopyTo(targetPart.GetStream(FileMode.Open, FileAccess.ReadWrite));
 
-                                        string targetId = tPart.GetIdOfPart(targetPart);
+                                            string targetId = tPart.GetIdOfPart(targetPart);
 
-                                        var newAttr = new OPX.OpenXmlAttribute(attr.Prefix, attr.LocalName, attr.NamespaceUri, targetId);
-                                        // The clone's id is pointed at the new target part,
-                                        // because the source id means nothing in the target
-                                        // package.
-                                        fontChild.SetAttribute(newAttr);
-
-                                        tFontList.Append(font);
+                                            var newAttr = new OPX.OpenXmlAttribute(attr.Prefix, attr.LocalName, attr.NamespaceUri, targetId);
+                                            // The clone's id is pointed at the new target part,
+                                            // because the source id means nothing in the target
+                                            // package.
+                                            fontChild.SetAttribute(newAttr);
+                                        }
                                     }
                                 }
+
+                                tFontList.Append(font);
                             }
                             catch (Exception e) {
                                 throw e;
