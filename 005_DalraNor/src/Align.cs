@@ -193,8 +193,9 @@ namespace DalraNor
                         MessageBox.Show("所框选的字号大小一致");
                     }
                     // The step spreads the range evenly over the characters. Sizes 10 to 20 over 6
-                    // characters give a step of 2, so ascending gives 10, 12, 14, 16, 18, 20.
-                    upstep = (max - min) / (selection.Text.Count() - 1);
+                    // characters give a step of 2, so ascending gives 10, 12, 14, 16, 18, 20. A
+                    // single character gets a step of 0.
+                    upstep = (max - min) / Math.Max(selection.Text.Count() - 1, 1);
                     for (int j = 1; j <= selection.Text.Count(); j++)
                     {
                         selection.Characters(j, -1).Font.Size = start_size + upstep * (j - 1) * brandLess;

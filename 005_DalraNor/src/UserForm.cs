@@ -94,7 +94,8 @@ namespace DalraNor
                 string headimage = result["detail"]["userInfo"]["headimage"].ToString();
                 string truename = result["detail"]["userInfo"]["truename"].ToString();
                 string vip = result["detail"]["userInfo"]["good"].ToString();
-                Image imageInfo = DrawTransparentRoundCornerImage(Image.FromStream(new MemoryStream(GetBytesFromUrl(headimage))));
+                Image imageInfo;
+                using (Image source = Image.FromStream(new MemoryStream(GetBytesFromUrl(headimage)))) imageInfo = DrawTransparentRoundCornerImage(source);
                 Globals.Ribbons.Ribbon1.user_login.Image = imageInfo;
                 // Names longer than 4 characters are cut to 4 and followed by "...". For example,
                 // "ABCDEFG" becomes "ABCD...". The newline added next goes onto the label text.
@@ -199,12 +200,11 @@ namespace DalraNor
             byte[] b;
             HttpWebRequest myReq = (HttpWebRequest)HttpWebRequest.Create(url);
             WebResponse myResp = myReq.GetResponse();
-            using (BinaryReader br = new BinaryReader(myResp.GetResponseStream()))
+            // The whole body is read, however large the picture.
+            using (MemoryStream ms = new MemoryStream())
             {
-                // Reads at most 500000 bytes of the response body. Anything beyond that is not
-                // read, so the image decoded from these bytes comes from this prefix only.
-                b = br.ReadBytes(500000);
-                br.Close();
+                myResp.GetResponseStream().CopyTo(ms);
+                b = ms.ToArray();
             }
             myResp.Close();
             return b;

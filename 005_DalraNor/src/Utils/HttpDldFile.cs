@@ -51,6 +51,7 @@ namespace DalraNor.Utils
                 fs = new FileStream(localfile, FileMode.Create);
                 startPos = 0;
             }
+            Stream downstream = null;
             try
             {
                 HttpWebRequest httpext = (HttpWebRequest)WebRequest.Create(url);
@@ -59,7 +60,7 @@ namespace DalraNor.Utils
                     // The cast to int caps the resume offset at files under 2 GB.
                     httpext.AddRange((int)startPos);//设置Range值
                 }
-                Stream downstream = httpext.GetResponse().GetResponseStream();
+                downstream = httpext.GetResponse().GetResponseStream();
                 byte[] Buffer = new byte[512];
                 int Readin = downstream.Read(Buffer, 0, Buffer.Length);
                 long dldAmount = startPos;
@@ -80,6 +81,7 @@ namespace DalraNor.Utils
             catch (Exception)
             {
                 fs.Close();
+                downstream?.Close();
                 flag = false;
             }
             return flag;

@@ -186,6 +186,7 @@ namespace DalraNor.Utils
 
                     //now draw the image
                     gfx.DrawImage(image, new Rectangle(0, 0, bmp.Width, bmp.Height), 0, 0, image.Width, image.Height, GraphicsUnit.Pixel, attributes);
+                    attributes.Dispose();
                 }
 
                 return bmp;
