@@ -83,12 +83,13 @@ namespace DalraNor
             try
             {
                 var currSelection = AddInInfo.app.ActiveWindow.Selection;   //获取当前选中形状区域
-                var currShapeRange = currSelection.ShapeRange;
 
                 var currShapeSelect = currSelection.SlideRange;
                 float currSlideWidth = AddInInfo.app.ActivePresentation.PageSetup.SlideWidth;
                 if (currSelection.Type == PpSelectionType.ppSelectionShapes)
                 {
+                    // Read only here: a slide selection has no shape range.
+                    var currShapeRange = currSelection.ShapeRange;
                     // When shapes inside a group are selected, only those child shapes are moved,
                     // not the whole group.
                     if (currSelection.HasChildShapeRange)
@@ -140,16 +141,27 @@ namespace DalraNor
                 }
                 else  //如果没有选择图形，会对整页PPT的图形做运算
                 {
-                    // With no shape selection, every shape on each slide in the slide range is
-                    // centred across the slide. This happens whatever mode was passed in.
+                    // With no shape selection, the chosen mode (left, centre or right) is applied
+                    // to every shape on each slide in the slide range.
                     foreach (Microsoft.Office.Interop.PowerPoint.Slide slide in currShapeSelect)
                     {
                         for (int j = 1; j <= slide.Shapes.Count; j++)                    //当前页的图形
 
                         {
-                            // Example: on a slide 960 wide, a shape 200 wide gets Left 480 - 100 =
-                            // 380.
-                            slide.Shapes[j].Left = currSlideWidth / 2 - slide.Shapes[j].Width / 2;
+                            // Example: on a slide 960 wide, a shape 200 wide centres at Left 480 -
+                            // 100 = 380.
+                            if (vertical == string.Join("", StringForEncryFont.left.Split(StringForEncryFont.down)))
+                            {
+                                slide.Shapes[j].Left = 0;
+                            }
+                            else if (vertical == string.Join("", StringForEncryFont.center.Split(StringForEncryFont.upMiddle.ToArray())))
+                            {
+                                slide.Shapes[j].Left = currSlideWidth / 2 - slide.Shapes[j].Width / 2;
+                            }
+                            else
+                            {
+                                slide.Shapes[j].Left = currSlideWidth - slide.Shapes[j].Width;
+                            }
 
                         }
                     }
@@ -176,19 +188,19 @@ namespace DalraNor
         [MethodImpl(MethodImplOptions.NoInlining)]
         void horizontalAlign(string horizontal)
         {
-            // These reads sit outside the try, so a failure here reaches the caller instead of the
-            // log.
-            var currSelection = AddInInfo.app.ActiveWindow.Selection;
-            var currShapeRange = currSelection.ShapeRange;
-
-            var currShapeSelect = currSelection.SlideRange;
-            float currSlideHeight = AddInInfo.app.ActivePresentation.PageSetup.SlideHeight;
-
             try
             {
+                // As in verticalAlign, a failure in these reads goes to the log.
+                var currSelection = AddInInfo.app.ActiveWindow.Selection;
+
+                var currShapeSelect = currSelection.SlideRange;
+                float currSlideHeight = AddInInfo.app.ActivePresentation.PageSetup.SlideHeight;
+
                 //判断选择的是shape图形，还是textbox文本框
                 if (currSelection.Type == PpSelectionType.ppSelectionShapes)
                 {
+                    // Read only here: a slide selection has no shape range.
+                    var currShapeRange = currSelection.ShapeRange;
                     if (currSelection.HasChildShapeRange)
                     {
                         currShapeRange = currSelection.ChildShapeRange;
@@ -303,7 +315,6 @@ namespace DalraNor
                     TextRange currTextRange = currSelection.TextRange;                              //获取所选的文本对象
                     float min = currTextRange.Characters(1, -1).Font.Size;        // 获取文字的大小
                     float max = currTextRange.Characters(1, -1).Font.Size;
-                    float startFontSize = type == string.Join("", StringForEncryFont.daoxu.Split(StringForEncryFont.d.ToArray())) ? max : min;     // 递增时开始字体大小为最大号
                     // Characters(j, -1) reads the font size of character j, so one step is made
                     // per character of the selected text.
                     for (int j = 2; j <= currTextRange.Text.Count(); j++)   // 遍历字体的大小
@@ -311,6 +322,8 @@ namespace DalraNor
                         min = Math.Min(currTextRange.Characters(j, -1).Font.Size, min);  // 获取所选字体的大小
                         max = Math.Max(currTextRange.Characters(j, -1).Font.Size, max);
                     }
+                    // Taken once the whole range is known.
+                    float startFontSize = type == string.Join("", StringForEncryFont.daoxu.Split(StringForEncryFont.d.ToArray())) ? max : min;     // 递增时开始字体大小为最大号
                     if (min == max)
                     {
                         MessageBox.Show(StringForMessageBox.toOrder);
@@ -319,7 +332,8 @@ namespace DalraNor
                     // Even step between sizes. Example: 6 characters with sizes ranging from 10 to
                     // 20 give an increment of 2, so ascending sets 10, 12, ..., 20 and descending
                     // sets 20, 18, ..., 10.
-                    float increment = ((max - min) / (currTextRange.Text.Count() - 1));                                  //设置字体增量
+                    // A single character gets an increment of 0.
+                    float increment = ((max - min) / Math.Max(currTextRange.Text.Count() - 1, 1));                                  //设置字体增量
 
                     for (int j = 1; j <= currTextRange.Text.Count(); j++)                             //  循环设置字体大小
                     {
@@ -369,17 +383,22 @@ namespace DalraNor
                             float increment = ((max - min) / (currShapeRange[1].GroupItems.Count - 1));
                             float increment1 = ((max2 - min1) / (currShapeRange[1].GroupItems.Count - 1));
 
+                            // As for several shapes, descending starts from the maximum and
+                            // subtracts.
+                            float currHeight = type == string.Join("", StringForEncryFont.daoxu.Split(StringForEncryFont.d.ToArray())) ? max : min;
+                            float currWidth = type == string.Join("", StringForEncryFont.daoxu.Split(StringForEncryFont.d.ToArray())) ? max2 : min1;
+
                             // 等比例放大高度和宽度
                             for (int j = 1; j <= currShapeRange[1].GroupItems.Count; j++)
                             {
                                 float oldHeight = currShapeRange[1].GroupItems[j].Height;
-                                currShapeRange[1].GroupItems[j].Height = min + increment * (j - 1);
+                                currShapeRange[1].GroupItems[j].Height = currHeight + increment * (j - 1) * sign;
                                 // Top is shifted by half the change in height, which keeps the
                                 // centre in place. Example: a height change from 40 to 60 moves
                                 // Top up by 10.
                                 currShapeRange[1].GroupItems[j].Top = currShapeRange[1].GroupItems[j].Top - (currShapeRange[1].GroupItems[j].Height - oldHeight) / 2;
                                 float oldWidth = currShapeRange[1].GroupItems[j].Width;
-                                currShapeRange[1].GroupItems[j].Width = min1 + increment1 * (j - 1);
+                                currShapeRange[1].GroupItems[j].Width = currWidth + increment1 * (j - 1) * sign;
                                 // Left is shifted by half the change in width for the same reason,
                                 // so the horizontal centre stays put.
                                 currShapeRange[1].GroupItems[j].Left = currShapeRange[1].GroupItems[j].Left - (currShapeRange[1].GroupItems[j].Width - oldWidth) / 2;
