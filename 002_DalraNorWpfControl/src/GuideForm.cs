@@ -151,6 +151,11 @@ namespace DalraNor.WpfControl
                         }
                         list.Add(tmp_List);
                     }
+                    else
+                    {
+                        // An empty entry keeps DataList at the same index as SelectList.
+                        list.Add(new List<Data>());
+                    }
                 }
                 reader.Close();
                 this.DataList = list;
@@ -310,7 +315,8 @@ namespace DalraNor.WpfControl
             // guideName(TextBox)に入力できる最大文字数を設定
             guideName.MaxLength = 10;
 
-            System.Drawing.Image img = System.Drawing.Image.FromStream(new FileStream(AppDomain.CurrentDomain.BaseDirectory + @"appResource\statics\svg\addButton.png", FileMode.Open, FileAccess.Read));
+            // Read into memory, so the file is not held open while the dialog shows the image.
+            System.Drawing.Image img = System.Drawing.Image.FromStream(new MemoryStream(File.ReadAllBytes(AppDomain.CurrentDomain.BaseDirectory + @"appResource\statics\svg\addButton.png")));
             System.Windows.Forms.PictureBox pbox = new System.Windows.Forms.PictureBox();
             pbox.Image = img;
             pbox.Size = new System.Drawing.Size(64, 32);
@@ -425,9 +431,9 @@ namespace DalraNor.WpfControl
             }
             foreach (XmlElement e4 in parentElement.ChildNodes) //この中で削除したいガイド名が同じ要素を誰にするか
             {
-                // This matches on the first attribute, which is Name for sets written by
-                // addDataInXml. Only the first set with that name is removed.
-                if (e4.Attributes[0].Value == setName)
+                // The set at the selected index is removed: SelectList holds one name per set in
+                // file order, and two sets may share a name.
+                if (leng == viewModel.guideIndex)
                 {
                     // Removing a node during foreach is allowed here only because the method
                     // returns right after.

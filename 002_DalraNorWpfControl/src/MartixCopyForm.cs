@@ -57,9 +57,10 @@ namespace DalraNor.WpfControl
 
         private void DataList_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // Throws if nothing subscribed to OnChange. The constructor already assigns Counts and
-            // the other fields, but before the handler is attached, so it does not fire then.
-            OnChange(DataList);
+            // Raised only when something subscribed to OnChange. The constructor already assigns
+            // Counts and the other fields, but before the handler is attached, so it does not fire
+            // then.
+            OnChange?.Invoke(DataList);
         }
 
         public event Action<List<Data>> OnSubmit;
