@@ -64,9 +64,8 @@ namespace DalraNor.RegAsm
             {
                 directoryPath = Path.Combine(RegisterAddin.CurrentDirectory, path);
             }
-            // Every "bin" substring is removed, not only a folder name, so "C:\app\bin\DalraNor"
-            // becomes "C:\app\\DalraNor".
-            directoryPath = directoryPath.Replace("bin", "");
+            // Only a "bin" folder is removed, so "C:\app\bin\DalraNor" becomes "C:\app\DalraNor".
+            directoryPath = directoryPath.Replace(Path.DirectorySeparatorChar + "bin" + Path.DirectorySeparatorChar, Path.DirectorySeparatorChar.ToString());
             // The "|vstolocal" suffix makes the VSTO loader run the add-in from this folder
             // instead of copying it to the ClickOnce cache.
             string manifest = "file:///" + directoryPath + "/DalraNor.vsto|vstolocal";

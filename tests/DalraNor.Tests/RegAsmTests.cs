@@ -21,6 +21,8 @@ namespace DalraNor.Tests
                 Assert.Equal(3, k.GetValue("LoadBehavior"));
                 Assert.EndsWith("/DalraNor/DalraNor.vsto|vstolocal", (string)k.GetValue("Manifest"));
             }
+            // Only a "bin" folder is dropped, not those letters inside another name.
+            Assert.Equal("file:////home/robin/DalraNor/DalraNor.vsto|vstolocal", RegisterAddin.GetConfig("/home/robin/DalraNor").Manifest);
             // What register wrote is what fix checks against.
             Assert.True(new RegisterAddin().FixAddin(RegisterAddin.keyName, false));
             main.Invoke(null, new object[] { new[] { "fix" } });
