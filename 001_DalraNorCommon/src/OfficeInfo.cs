@@ -76,11 +76,16 @@ namespace DalraNor.Common
 
         }
         /// <summary>
-        /// Throws if officeKey is null. Each numeric subkey with an existing OfficeClickToRun.exe
-        /// overwrites the result, so the last match in enumeration order wins.
+        /// A null officeKey (a missing configuration key) finds nothing. Each numeric subkey with an
+        /// existing OfficeClickToRun.exe overwrites the result, so the last match in enumeration
+        /// order wins.
         /// </summary>
         public static void findOfficeInfo(RegistryKey officeKey)
         {
+            if (officeKey == null)
+            {
+                return;
+            }
             var p = @"\Common\InstallRoot";
             foreach (String name
                 in officeKey.GetSubKeyNames().Where(name => Utils.IsNumeric(name)).ToArray())
@@ -102,12 +107,12 @@ namespace DalraNor.Common
             }
         }
         /// <summary>
-        /// Returns the Description text of the matching OfficeID member, or null when no Primary
-        /// key or no match exists.
+        /// Returns the Description text of the matching OfficeID member, or null when hKey is null
+        /// or no Primary key or no match exists.
         /// </summary>
         public static string getOfficeId(RegistryKey hKey)
         {
-            var k = hKey.OpenSubKey(@"Primary");
+            var k = hKey?.OpenSubKey(@"Primary");
             if (k != null)
             {
                 var officeID = ExtensionMethods.EnumHelper.getDescription<OfficeID>((k.GetValue("ProductReleaseIds")).ToString());

@@ -99,6 +99,12 @@ namespace DalraNor.Tests
             var root = Path.Combine(TestEnvironment.AppData, "office");
             Directory.CreateDirectory(root);
             File.WriteAllText(Path.Combine(root, "OfficeClickToRun.exe"), "");
+            // An install recorded for the current user only (none under the local machine) is found.
+            using (var key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Microsoft\Office\ClickToRun\Configuration"))
+                key.CreateSubKey(@"16\Common\InstallRoot").SetValue("Path", root);
+            var found = OfficeInfo.Path;
+            Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(@"SOFTWARE\Microsoft\Office\ClickToRun");
+            Assert.Equal(Path.Combine(root, "OfficeClickToRun.exe"), found?.Replace('\\', '/'));
             using (var key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\DalraNorTests\Configuration"))
             {
                 key.CreateSubKey(@"16\Common\InstallRoot").SetValue("Path", root);
