@@ -20,8 +20,8 @@ namespace DalraNor.Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void waitAccess(Action callBack, int DelayOnRetry = 1000, int NumberOfRetries = 3)
         {
-            // Each IOException costs one sleep of DelayOnRetry milliseconds; other exceptions
-            // leave the loop and reach the caller.
+            // Each IOException but the last costs one sleep of DelayOnRetry milliseconds; the last
+            // one and other exceptions leave the loop and reach the caller.
             for (int i = 1; i <= NumberOfRetries; ++i)
             {
                 try
@@ -30,7 +30,7 @@ namespace DalraNor.Common
                     // Stops after the first successful run so the action is never repeated.
                     break; // When done we can break loop
                 }
-                catch (IOException) when (i <= NumberOfRetries)
+                catch (IOException) when (i < NumberOfRetries)
                 {
                     Thread.Sleep(DelayOnRetry);
                 }

@@ -130,6 +130,17 @@ namespace DalraNor.Tests
             Assert.Throws<ArgumentException>(() => ExtensionMethods.EnumHelper.getDescription<OfficeInfo.OfficeID>("Unknown"));
         }
 
+        [Fact]
+        public void waitAccess_retries_an_IOException_and_rethrows_the_last()
+        {
+            foreach (var wait in new Action<Action, int, int>[] { Helper.waitAccess })
+            {
+                int runs = 0;
+                Assert.Throws<IOException>(() => wait(() => { runs++; throw new IOException(); }, 0, 3));
+                Assert.Equal(3, runs);
+            }
+        }
+
         [Theory]
         [InlineData("42", true)]
         [InlineData("1e3", true)]
