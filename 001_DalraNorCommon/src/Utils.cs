@@ -19,9 +19,8 @@ namespace DalraNor.Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void waitAccess(Action callBack, int DelayOnRetry = 1000, int NumberOfRetries = 3)
         {
-            // The filter i <= NumberOfRetries is always true inside the loop, so an IOException on
-            // the last attempt is also caught. After every attempt fails the method returns
-            // quietly, having slept once more. Other exception types propagate at once.
+            // The filter i < NumberOfRetries lets an IOException on the last attempt reach the
+            // caller, with no sleep after it. Other exception types propagate at once.
             for (int i = 1; i <= NumberOfRetries; ++i)
             {
                 try
@@ -29,7 +28,7 @@ namespace DalraNor.Common
                     callBack.Invoke();
                     break; // When done we can break loop
                 }
-                catch (IOException) when (i <= NumberOfRetries)
+                catch (IOException) when (i < NumberOfRetries)
                 {
                     // You may check error code to filter some exceptions, not every error
                     // can be recovered.

@@ -133,7 +133,7 @@ namespace DalraNor.Tests
         [Fact]
         public void waitAccess_retries_an_IOException_and_rethrows_the_last()
         {
-            foreach (var wait in new Action<Action, int, int>[] { Helper.waitAccess })
+            foreach (var wait in new Action<Action, int, int>[] { Helper.waitAccess, Common.Utils.waitAccess })
             {
                 int runs = 0;
                 Assert.Throws<IOException>(() => wait(() => { runs++; throw new IOException(); }, 0, 3));
