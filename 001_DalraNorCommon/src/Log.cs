@@ -192,6 +192,8 @@ namespace DalraNor.Common
                 // The response body is read and then thrown away. Only a successful round trip
                 // matters here.
                 reader.ReadToEnd();
+                reader.Close();
+                response.Close();
             }
             catch (Exception e)
             {

@@ -83,6 +83,16 @@ namespace DalraNor.Tests
             Assert.True(got.Wait(10000));
             var form = System.Web.HttpUtility.ParseQueryString(new StreamReader(got.Result.Request.InputStream).ReadToEnd());
             got.Result.Response.Close();
+            // Each post frees its connection, so more posts than the per-host limit (2) still arrive.
+            for (int i = 0; i < 2; i++)
+            {
+                var next = http.GetContextAsync();
+                var again = Log.getLogData("again", "", "");
+                again.url = url;
+                System.Threading.Tasks.Task.Run(() => Log.PostFunction(again));
+                Assert.True(next.Wait(10000));
+                next.Result.Response.Close();
+            }
             http.Stop();
             Assert.Equal("/api/log/v1/reports", got.Result.Request.Url.AbsolutePath);
             Assert.Equal(new[] { "1", "0" }, new[] { form["gzip"], form["web"] });
