@@ -205,10 +205,14 @@ namespace DalraNor.Common
         {
             string url = "https://report-api.example/v1/report/transfer";
             byte[] compressedBytes = Log.Compress(Encoding.UTF8.GetBytes(str));
-            HttpUtility.UrlEncode(Encoding.Default.GetString(compressedBytes));
+            var reqParam = Encoding.UTF8.GetBytes(HttpUtility.UrlEncode(Encoding.Default.GetString(compressedBytes)));
             var request = WebRequest.Create(url) as HttpWebRequest;
             request.Method = "POST";
             request.ContentType = "application/x-www-form-urlencoded";
+            request.ContentLength = reqParam.Length;
+            var st = request.GetRequestStream();
+            st.Write(reqParam, 0, reqParam.Length);
+            st.Close();
             var responseStream = (request.GetResponse() as HttpWebResponse).GetResponseStream();
             StreamReader sr = new StreamReader(responseStream, Encoding.UTF8);
             sr.ReadToEnd();
