@@ -22,7 +22,7 @@ namespace DalraNor.Common
                 return null;
             }
 
-            return ((DescriptionAttribute)f.GetCustomAttribute(typeof(DescriptionAttribute))).Description;
+            return ((DescriptionAttribute)f.GetCustomAttribute(typeof(DescriptionAttribute)))?.Description;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

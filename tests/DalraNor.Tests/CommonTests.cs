@@ -135,6 +135,7 @@ namespace DalraNor.Tests
             Assert.Equal("Office 2019 家庭和学生版", EnumHelper.getDescription<OfficeInfo.OfficeID>("HomeStudent2019Retail"));
             Assert.Equal("described", EnumHelper.GetDescription(Plain.A));
             Assert.Null(EnumHelper.GetDescription((Plain)7));
+            Assert.Null(EnumHelper.GetDescription(Plain.B));
             Assert.Null(ExtensionMethods.EnumHelper.GetDescription(Plain.B));
             Assert.Equal("Office 365 个人版、家庭版", ExtensionMethods.EnumHelper.getDescription<OfficeInfo.OfficeID>("O365HomePremRetail"));
             Assert.Throws<ArgumentException>(() => ExtensionMethods.EnumHelper.getDescription<OfficeInfo.OfficeID>("Unknown"));
