@@ -152,6 +152,25 @@ namespace DalraNor.Tests
             }
         }
 
+        [Fact]
+        public void getInstallData_stamps_the_report_in_epoch_milliseconds()
+        {
+            var tz = Environment.GetEnvironmentVariable("TZ");
+            // A local zone away from UTC (here UTC+8) must not shift the stamp.
+            Environment.SetEnvironmentVariable("TZ", "Asia/Shanghai");
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                var report = Log.getInstallData();
+                Assert.InRange(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() - report.report_time.Value, 0, 60000);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", tz);
+                TimeZoneInfo.ClearCachedData();
+            }
+        }
+
         [Theory]
         [InlineData("42", true)]
         [InlineData("1e3", true)]
