@@ -51,11 +51,14 @@ namespace DalraNor.Common
                     // reflects the last hive searched, not necessarily the one where Path was
                     // found.
                     officeID = getOfficeId(k);
+                    k?.Close();
                     if (String.IsNullOrEmpty(Path))
                     {
                         // Only consulted when the native view found nothing; a 32-bit install
                         // recorded under WOW6432Node reports x86.
-                        findOfficeInfo(root.OpenSubKey(@"SOFTWARE\WOW6432Node\Microsoft\Office\ClickToRun\Configuration"));
+                        var wow = root.OpenSubKey(@"SOFTWARE\WOW6432Node\Microsoft\Office\ClickToRun\Configuration");
+                        findOfficeInfo(wow);
+                        wow?.Close();
                     }
                     root.Close();
                     if (!String.IsNullOrEmpty(Path))
@@ -103,6 +106,7 @@ namespace DalraNor.Common
                         is64Bit = is64;
                         Platform = (is64 ? "x64" : "x86");
                     }
+                    sub.Close();
                 }
             }
         }
@@ -116,6 +120,7 @@ namespace DalraNor.Common
             if (k != null)
             {
                 var officeID = ExtensionMethods.EnumHelper.getDescription<OfficeID>((k.GetValue("ProductReleaseIds")).ToString());
+                k.Close();
                 if (officeID != null)
                 {
                     return officeID;
