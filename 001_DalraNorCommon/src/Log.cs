@@ -123,9 +123,8 @@ namespace DalraNor.Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string ToBase64(string str, bool gzip = true)
         {
-            // The text is trimmed and encoded with the system ANSI code page rather than UTF-8, so
-            // characters outside that page can be lost before gzip and Base64 are applied.
-            var tmp = Encoding.Default.GetBytes(str.Trim());
+            // The text is trimmed and encoded as UTF-8 before gzip and Base64 are applied.
+            var tmp = Encoding.UTF8.GetBytes(str.Trim());
             if (gzip == true)
             {
                 tmp = Log.Compress(tmp);
