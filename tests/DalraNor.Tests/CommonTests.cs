@@ -97,7 +97,7 @@ namespace DalraNor.Tests
             Assert.Equal("/api/log/v1/reports", got.Result.Request.Url.AbsolutePath);
             Assert.Equal(new[] { "1", "0" }, new[] { form["gzip"], form["web"] });
             var gz = new System.IO.Compression.GZipStream(new MemoryStream(Convert.FromBase64String(form["data"])), System.IO.Compression.CompressionMode.Decompress);
-            var json = Newtonsoft.Json.Linq.JObject.Parse(new StreamReader(gz, System.Text.Encoding.Default).ReadToEnd());
+            var json = Newtonsoft.Json.Linq.JObject.Parse(new StreamReader(gz, System.Text.Encoding.UTF8).ReadToEnd());
             Assert.Null(json["url"]);
             Assert.Equal("/api/log/v1/reports", (string)json["path"]);
             Assert.Equal("boom", (string)json["data"]["message"]);
