@@ -262,13 +262,20 @@ namespace DalraNor.Tests
             File.Delete(Path.Combine(dir, "a", "a_1.png"));
             new Export().exportByBatch();
             Assert.Equal(new[] { "a_2.png", "a_3.png", "a_4.png" }, Directory.GetFiles(Path.Combine(dir, "a")).Select(Path.GetFileName).OrderBy(x => x));
+            // The other version's batch export numbers its pictures the same way.
+            new export().exportByBatch();
+            File.Delete(Directory.GetFiles(Path.Combine(dir, "a文稿元素图片")).Min());
+            new export().exportByBatch();
+            Assert.Equal(new[] { "2", "3", "4" }, Directory.GetFiles(Path.Combine(dir, "a文稿元素图片")).Select(x => x.Substring(x.Length - 5, 1)).OrderBy(x => x));
 
             // An unsaved presentation has no folder to export beside: the user is asked to save it.
             var unsaved = Deck();
             var root = Path.GetFullPath("/" + App.ActivePresentation.Name);
             Box(unsaved, "C", 0, 0, 72, 36).Select();
             Dismissing(() => new Export().exportByBatch());
+            Dismissing(() => new export().exportByBatch());
             Assert.False(Directory.Exists(root));
+            Assert.False(Directory.Exists(root + "文稿元素图片"));
         }
 
         [Fact]
@@ -296,6 +303,9 @@ namespace DalraNor.Tests
             text.TextFrame.TextRange.Text = "kept";
             Box(s, "Rect", 0, 100, 50, 50);
             new AutoDelete().deleteShapeText();
+            Assert.Equal(new[] { "Rect", "Text" }, names(s));
+            s.Shapes.AddTextbox(MsoTextOrientation.msoTextOrientationHorizontal, 0, 0, 100, 20).Name = "Blank";
+            new autoDelete().deleteShapeText();
             Assert.Equal(new[] { "Rect", "Text" }, names(s));
             // Text being edited: only the shape holding it goes.
             text.TextFrame.TextRange.Select();
