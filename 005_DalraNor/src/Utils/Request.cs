@@ -31,6 +31,8 @@ namespace DalraNor.Utils
             // Common.Constants.GB2312 encoding, whatever the response declares.
             StreamReader sr = new StreamReader(ToStream(), Encoding.GetEncoding(Common.Constants.GB2312));
             string html = sr.ReadToEnd();
+            // Closing the reader closes the response stream, which frees the connection.
+            sr.Close();
             return html;
         }
 
