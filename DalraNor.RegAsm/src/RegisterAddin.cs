@@ -81,17 +81,17 @@ namespace DalraNor.RegAsm
         }
         private RegistryKey[] getAllHKeys(bool isLocalMachine)
         {
-            RegistryHive hiveXX = RegistryHive.CurrentUser;
+            RegistryHive hive = RegistryHive.CurrentUser;
             if (isLocalMachine)
             {
-                hiveXX = RegistryHive.LocalMachine;
+                hive = RegistryHive.LocalMachine;
             }
             // Both views are written so that 32-bit and 64-bit Office each find the entry.
             RegistryView[] views = new[] { RegistryView.Registry32, RegistryView.Registry64 };
             List<RegistryKey> result = new List<RegistryKey>();
             foreach (RegistryView v in views)
             {
-                result.Add(RegistryKey.OpenBaseKey(hiveXX, v));
+                result.Add(RegistryKey.OpenBaseKey(hive, v));
             }
             return result.ToArray();
         }
