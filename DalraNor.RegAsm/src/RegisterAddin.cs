@@ -37,14 +37,13 @@ namespace DalraNor.RegAsm
             if (Env.isDebug)
             {
                 keyName = "DalraNorAddinDebug";
-                // This local name hides the vstoName constant inside this block.
-                string vstoName = "Debug/DalraNor.vsto";
-                string d = Env.getModulePath("DalraNorAddinDebug", "");
+                string debugManifest = "Debug/DalraNor.vsto";
+                string debugDirectory = Env.getModulePath("DalraNorAddinDebug", "");
                 // The debug folder is used only when its manifest is actually present; otherwise
                 // the current directory stays.
-                if (File.Exists(Path.Combine(d, vstoName)))
+                if (File.Exists(Path.Combine(debugDirectory, debugManifest)))
                 {
-                    CurrentDirectory = d;
+                    CurrentDirectory = debugDirectory;
                 }
             }
         }
