@@ -135,8 +135,8 @@ namespace DalraNor.RegAsm
             {
                 RegistryKey[] keys = getKeys(keyName, isLocalMachine);
                 Config values = RegisterAddin.GetConfig();
-                string loadBehaviorKeyPath = "LoadBehavior";
-                string manifestKeyPath = "Manifest";
+                string loadBehaviorValueName = "LoadBehavior";
+                string manifestValueName = "Manifest";
                 bool isOk = true;
                 foreach (RegistryKey addKey in keys)
                 {
@@ -144,22 +144,22 @@ namespace DalraNor.RegAsm
                     {
                         // A missing LoadBehavior or one that is not a DWORD makes this cast throw,
                         // so the method returns false.
-                        if (((int)(addKey.GetValue(loadBehaviorKeyPath))) != values.LoadBehavior)
+                        if (((int)(addKey.GetValue(loadBehaviorValueName))) != values.LoadBehavior)
                         {
                             isOk = false;
                             if (isFix)
                             {
                                 isOk = true;
-                                addKey.SetValue(loadBehaviorKeyPath, values.LoadBehavior, RegistryValueKind.DWord);
+                                addKey.SetValue(loadBehaviorValueName, values.LoadBehavior, RegistryValueKind.DWord);
                             }
                         }
-                        if (((string)(addKey.GetValue(manifestKeyPath))) != values.Manifest)
+                        if (((string)(addKey.GetValue(manifestValueName))) != values.Manifest)
                         {
                             isOk = false;
                             if (isFix)
                             {
                                 isOk = true;
-                                addKey.SetValue(manifestKeyPath, values.Manifest);
+                                addKey.SetValue(manifestValueName, values.Manifest);
                             }
                         }
                     }
