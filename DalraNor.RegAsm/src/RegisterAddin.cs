@@ -316,10 +316,10 @@ namespace DalraNor.RegAsm
                         hasAdd = true;
                         // The key name is captured before closing because it is only printed after
                         // the delete.
-                        string hkeyM = addKey.ToString();
+                        string addKeyName = addKey.ToString();
                         addKey.Close();
                         hkey.DeleteSubKey(keyPath, true);
-                        Console.WriteLine(String.Format("{0} View:{1}", hkeyM, hkey.View));
+                        Console.WriteLine(String.Format("{0} View:{1}", addKeyName, hkey.View));
                         hkey.Close();
                     }
                 }
