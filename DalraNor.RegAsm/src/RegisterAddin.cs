@@ -118,12 +118,12 @@ namespace DalraNor.RegAsm
             
             RegistryKey[] keys = getKeys(keyName, isLocalMachine);
             bool hasKey = false;
-            foreach (RegistryKey row in keys)
+            foreach (RegistryKey addKey in keys)
             {
-                if (row != null)
+                if (addKey != null)
                 {
                     hasKey = true;
-                    row.Close();
+                    addKey.Close();
                 }
             }
             return hasKey;
