@@ -44,8 +44,8 @@ namespace DalraNor.Common
                 // hive that yields an install path. The hive key is closed either way.
                 foreach (var root in new RegistryKey[] { Registry.getHiveRegistryKey(RegistryHive.LocalMachine), Registry.getHiveRegistryKey(RegistryHive.CurrentUser) })
                 {
-                    var azrKey = @"SOFTWARE\Microsoft\Office\ClickToRun\Configuration";
-                    var k = root.OpenSubKey(azrKey);
+                    var configKeyPath = @"SOFTWARE\Microsoft\Office\ClickToRun\Configuration";
+                    var k = root.OpenSubKey(configKeyPath);
                     findOfficeInfo(k);
                     // officeID is overwritten on each hive pass, so after a fallthrough it
                     // reflects the last hive searched, not necessarily the one where Path was
@@ -89,17 +89,17 @@ namespace DalraNor.Common
             {
                 return;
             }
-            var p = @"\Common\InstallRoot";
+            var installRootKey = @"\Common\InstallRoot";
             foreach (String name
                 in officeKey.GetSubKeyNames().Where(name => Utils.IsNumeric(name)).ToArray())
             {
-                RegistryKey sub = officeKey.OpenSubKey(name + p);
+                RegistryKey sub = officeKey.OpenSubKey(name + installRootKey);
                 if (sub != null)
                 {
-                    var p2 = sub.GetValue("Path").ToString() + @"\OfficeClickToRun.exe";
-                    if (System.IO.File.Exists(p2))
+                    var exePath = sub.GetValue("Path").ToString() + @"\OfficeClickToRun.exe";
+                    if (System.IO.File.Exists(exePath))
                     {
-                        Path = p2;
+                        Path = exePath;
                         // 64-bit only when read through the 64-bit registry view and not from the
                         // WOW6432Node branch.
                         var is64 = officeKey.View.ToString() == "Registry64" && !officeKey.Name.ToString().Contains(@"WOW6432Node");
@@ -135,10 +135,10 @@ namespace DalraNor.Common
         /// </summary>
         public static bool IsVersion2016OrLater()
         {
-            var c = (fileVersionInfo.ProductVersion ?? fileVersionInfo.FileVersion).Split(new char[] { '.' }).First();
-            int i = 0;
-            int.TryParse(c, out i);
-            return i >= 16; //15.5452.1000
+            var majorText = (fileVersionInfo.ProductVersion ?? fileVersionInfo.FileVersion).Split(new char[] { '.' }).First();
+            int major = 0;
+            int.TryParse(majorText, out major);
+            return major >= 16; //15.5452.1000
         }
     }
 }
