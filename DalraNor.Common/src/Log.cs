@@ -58,24 +58,24 @@ namespace DalraNor.Common
                 // The check tests whether "System" contains the frame name, not the other way
                 // round, so only frames whose whole name is a substring of "System" are dropped.
                 string systemFrames = "System";
-                string iFrames = string.Empty;
+                string callChain = string.Empty;
                 string frameName = string.Empty;
 
                 // 倒过来, 从 Main 开始
                 for (int i = 1; i < stacks.Length; i++)
                 {
-                    StackFrame sFame = stacks[i];
+                    StackFrame frame = stacks[i];
                     // A frame with no IL offset ends the walk, so callers above such a frame never
                     // show up in the trace.
-                    if (sFame.GetILOffset() == -1)
+                    if (frame.GetILOffset() == -1)
                     {
                         break;
                     }
-                    frameName = sFame.GetMethod().Name;
+                    frameName = frame.GetMethod().Name;
                     if (!systemFrames.Contains(frameName))
                     {
                         // 去除调用的堆栈
-                        iFrames = frameName + "-->" + iFrames;
+                        callChain = frameName + "-->" + callChain;
                     }
                 }
 
@@ -95,7 +95,7 @@ namespace DalraNor.Common
                     writer.WriteLine(@"Message:" + msg);
                     // Trimming removes the trailing "-->" that the loop always leaves after the
                     // last name.
-                    writer.WriteLine(@"StackTrace:" + iFrames.TrimEnd('-', '>'));
+                    writer.WriteLine(@"StackTrace:" + callChain.TrimEnd('-', '>'));
                     writer.WriteLine(@"---------------------");
                     writer.WriteLine();
                     writer.Close();
@@ -108,7 +108,7 @@ namespace DalraNor.Common
                     sw.WriteLine(@"Source:" + filePath);
                     sw.WriteLine(@"Last:" + funcName);
                     sw.WriteLine(@"Message:" + msg);
-                    sw.WriteLine(@"StackTrace:" + iFrames.TrimEnd('-', '>'));
+                    sw.WriteLine(@"StackTrace:" + callChain.TrimEnd('-', '>'));
                     sw.WriteLine(@"---------------------");
                     sw.WriteLine();
                     sw.Close();
