@@ -124,12 +124,12 @@ namespace DalraNor.Common
         public static string ToBase64(string str, bool gzip = true)
         {
             // The text is trimmed and encoded as UTF-8 before gzip and Base64 are applied.
-            var tmp = Encoding.UTF8.GetBytes(str.Trim());
+            var bytes = Encoding.UTF8.GetBytes(str.Trim());
             if (gzip == true)
             {
-                tmp = Log.Compress(tmp);
+                bytes = Log.Compress(bytes);
             }
-            return Convert.ToBase64String(tmp);
+            return Convert.ToBase64String(bytes);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
