@@ -167,20 +167,20 @@ namespace DalraNor.Common
                     {"gzip",gzip?"1":"0"},
                     {"web","0"}
                 };
-                var responseData = new StringBuilder();
-                var tmpIndex = 0;
+                var formData = new StringBuilder();
+                var fieldCount = 0;
                 foreach (var keyValue in dict)
                 {
-                    if (tmpIndex > 0)
+                    if (fieldCount > 0)
                     {
-                        responseData.Append('&');
+                        formData.Append('&');
                     }
                     // Each value is URL-encoded because Base64 text can contain '+', '/' and '='.
                     var value = HttpUtility.UrlEncode(keyValue.Value);
-                    responseData.AppendFormat("{0}={1}", keyValue.Key, value);
-                    tmpIndex++;
+                    formData.AppendFormat("{0}={1}", keyValue.Key, value);
+                    fieldCount++;
                 }
-                var reqParam = Encoding.UTF8.GetBytes(responseData.ToString());
+                var reqParam = Encoding.UTF8.GetBytes(formData.ToString());
                 int length = reqParam.Length;
                 request.ContentLength = length;
                 var st = request.GetRequestStream();
