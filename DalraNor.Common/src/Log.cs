@@ -224,8 +224,7 @@ namespace DalraNor.Common
         {
             // This is a local time of the form yyyyMMddHHmmss, for example 20240305143000.
             // getLogData parses it as a number, so it is not a Unix time.
-            String ts = DateTime.Now.ToString("yyyyMMddHHmmss");
-            return ts;
+            return DateTime.Now.ToString("yyyyMMddHHmmss");
         }
 
 
