@@ -231,11 +231,11 @@ namespace DalraNor.Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static ReportData getInstallData()
         {
-            long miniTime = DateTime.UtcNow.Ticks;
+            long nowTicks = DateTime.UtcNow.Ticks;
             DateTime d1970 = new DateTime(1970, 1, 1, 0, 0, 0, 0);
             // Ticks are 100 ns units, so dividing by 10000 gives milliseconds since 1970, which is
             // 13 digits. UTC time is used, so the value does not depend on the machine's time zone.
-            long ts = (miniTime - d1970.Ticks) / 10000; //除10000调整为13位      
+            long ts = (nowTicks - d1970.Ticks) / 10000; //除10000调整为13位      
             var log = new ReportData{
                 url = "https://report-api.example",
                 path= "/v1/report/transfer",
