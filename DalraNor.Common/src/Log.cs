@@ -277,7 +277,7 @@ namespace DalraNor.Common
         {
             // The trace holds a single frame made only from the caller-supplied function and file.
             // line and column stay 0.
-            var stempList = new List<ReportData.STACKTRACE>(){
+            var stackTrace = new List<ReportData.STACKTRACE>(){
                 new ReportData.STACKTRACE{
                  func = funcName,
                  file = filePath
@@ -312,7 +312,7 @@ namespace DalraNor.Common
                         method = "POST",
                         ua     = null
                      },
-                     stacktrace  = stempList
+                     stacktrace  = stackTrace
                     },
                 },
             };
