@@ -28,9 +28,8 @@ namespace DalraNor.Common {
        /// builder sets them to null.
        /// </summary>
        public ReportData(){
-            var lev = "";
-            app = lev;
-            project = lev;
+            app = "";
+            project = "";
        }
         public class RUNTIME {
             public string plat;   
