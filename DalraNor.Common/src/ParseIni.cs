@@ -18,7 +18,7 @@ namespace DalraNor.Common
 		private string localINI;
 		public string mainKey;
         private FileIniDataParser parser;
-        private IniDataParser parser2;
+        private IniDataParser textParser;
         public IniData data;
 
 		private ParseIni() { }
@@ -56,8 +56,8 @@ namespace DalraNor.Common
             {
 				try
 				{
-					this.parser2 = new IniDataParser();
-					data = this.parser2.Parse(value);
+					this.textParser = new IniDataParser();
+					data = this.textParser.Parse(value);
 
 				}
 				catch
