@@ -418,7 +418,7 @@ namespace DalraNor.WpfControl
         private void subtractBtn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             XmlElement parentElement = viewModel.XmlDoc.DocumentElement;
-            int leng = 0;
+            int index = 0;
             string setName;
 
             setName = viewModel.SelectList[viewModel.guideIndex];
@@ -429,15 +429,15 @@ namespace DalraNor.WpfControl
                 System.Windows.MessageBox.Show("デフォルトガイドセットは削除出来ません。");
                 return;
             }
-            foreach (XmlElement e4 in parentElement.ChildNodes) //この中で削除したいガイド名が同じ要素を誰にするか
+            foreach (XmlElement guideSet in parentElement.ChildNodes) //この中で削除したいガイド名が同じ要素を誰にするか
             {
                 // The set at the selected index is removed: SelectList holds one name per set in
                 // file order, and two sets may share a name.
-                if (leng == viewModel.guideIndex)
+                if (index == viewModel.guideIndex)
                 {
                     // Removing a node during foreach is allowed here only because the method
                     // returns right after.
-                    parentElement.RemoveChild(e4);
+                    parentElement.RemoveChild(guideSet);
                     System.Windows.MessageBox.Show("ガイドセットを削除しました。再起動してください。");
                     viewModel.XmlDoc.Save(xmlPath);
                     viewModel.readXml(new System.ComponentModel.PropertyChangedEventHandler(OnDataChanged));
@@ -446,7 +446,7 @@ namespace DalraNor.WpfControl
                     this.viewModel.guideIndex = 0;  // 追加した時は、追加したindexを表示させるの対し、0になるよね。
                     return;
                 }
-                leng++;
+                index++;
             }
         }
     }
