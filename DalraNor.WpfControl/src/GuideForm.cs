@@ -398,9 +398,9 @@ namespace DalraNor.WpfControl
         XmlElement setChildXmlElement(XmlDocument xmlDoc, string counts, string min, string max, string label, string name)
         {
             XmlElement setChildElement = xmlDoc.CreateElement("Template");
-            XmlAttribute setNameAttribute = xmlDoc.CreateAttribute("Counts");
-            setNameAttribute.InnerText = counts;//これがガイドの中身
-            setChildElement.SetAttributeNode(setNameAttribute);
+            XmlAttribute setCountsAttribute = xmlDoc.CreateAttribute("Counts");
+            setCountsAttribute.InnerText = counts;//これがガイドの中身
+            setChildElement.SetAttributeNode(setCountsAttribute);
             XmlAttribute setMinAttribute = xmlDoc.CreateAttribute("Minimum");
             setMinAttribute.InnerText = min;//これがガイドの中身
             setChildElement.SetAttributeNode(setMinAttribute);
@@ -410,9 +410,9 @@ namespace DalraNor.WpfControl
             XmlAttribute setLabelAttribute = xmlDoc.CreateAttribute("Label");
             setLabelAttribute.InnerText = label;//これがガイドの中身
             setChildElement.SetAttributeNode(setLabelAttribute);
-            XmlAttribute setOnAttribute = xmlDoc.CreateAttribute("Name");
-            setOnAttribute.InnerText = name;//名前ガイドの中身
-            setChildElement.SetAttributeNode(setOnAttribute);
+            XmlAttribute setNameAttribute = xmlDoc.CreateAttribute("Name");
+            setNameAttribute.InnerText = name;//名前ガイドの中身
+            setChildElement.SetAttributeNode(setNameAttribute);
             return setChildElement;
         }
         private void subtractBtn_Click(object sender, System.Windows.RoutedEventArgs e)
