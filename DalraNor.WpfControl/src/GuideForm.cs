@@ -126,15 +126,15 @@ namespace DalraNor.WpfControl
                 XmlElement node = XmlDoc.DocumentElement;
 
                 List<object> list = new List<object>();
-                List<string> slist = new List<string>();
+                List<string> nameList = new List<string>();
                 foreach (XmlElement element in node.ChildNodes)
                 {
                     // The set name is read before the child check, so a set with no templates
                     // still appears in SelectList.
-                    slist.Add(element.GetAttribute("Name"));
+                    nameList.Add(element.GetAttribute("Name"));
                     if (element.ChildNodes.Count > 0)
                     {
-                        List<Data> tmp_List = new List<Data>();
+                        List<Data> templateList = new List<Data>();
                         foreach (XmlElement childE in element.ChildNodes)
                         {
                             string counts = childE.GetAttribute("Counts");
@@ -147,9 +147,9 @@ namespace DalraNor.WpfControl
                             // back as an empty string rather than null.
                             Data data = new Data(label, counts, min, max,name);
                             data.PropertyChanged += change;
-                            tmp_List.Add(data);
+                            templateList.Add(data);
                         }
-                        list.Add(tmp_List);
+                        list.Add(templateList);
                     }
                     else
                     {
@@ -159,7 +159,7 @@ namespace DalraNor.WpfControl
                 }
                 reader.Close();
                 this.DataList = list;
-                this.SelectList = slist;
+                this.SelectList = nameList;
 
                 return list;
             }
