@@ -255,26 +255,26 @@ window.afterHide.call(null)
         private void resetSize()
         {
 
-            double screenWidth = SystemParameters.PrimaryScreenHeight;
-            double screenHeight = SystemParameters.PrimaryScreenWidth;
+            double screenHeight = SystemParameters.PrimaryScreenHeight;
+            double screenWidth = SystemParameters.PrimaryScreenWidth;
 
 
-            double windowWidth = 670;
-            double windowHeight = 370;
-            double windowTop = screenWidth * 0.15;//距离屏幕上方的距离
-            double windowLeft = screenHeight - (screenHeight * 0.32);//距离屏幕左方的距离
+            double windowHeight = 670;
+            double windowWidth = 370;
+            double windowTop = screenHeight * 0.15;//距离屏幕上方的距离
+            double windowLeft = screenWidth - (screenWidth * 0.32);//距离屏幕左方的距离
 
 
-            webViewForm.Height = windowWidth;//窗体高
-            webViewForm.Width = windowHeight;//窗体宽
-            webViewForm.MinHeight = windowWidth;//窗体最小高度
-            webViewForm.MinWidth = windowHeight;//窗体最小宽度
+            webViewForm.Height = windowHeight;//窗体高
+            webViewForm.Width = windowWidth;//窗体宽
+            webViewForm.MinHeight = windowHeight;//窗体最小高度
+            webViewForm.MinWidth = windowWidth;//窗体最小宽度
             webViewForm.Left = windowLeft;//窗体距离屏幕左方的位置
             webViewForm.Top = windowTop;//窗体距离屏幕上方的位置
             webViewForm.WindowStartupLocation = System.Windows.WindowStartupLocation.Manual;
 
-            webViewForm.webPopup.Height = windowWidth;
-            webViewForm.webPopup.Width = windowHeight * 0.8;
+            webViewForm.webPopup.Height = windowHeight;
+            webViewForm.webPopup.Width = windowWidth * 0.8;
             webViewForm.webPopup.VerticalAlignment = VerticalAlignment.Top;
 
         }
@@ -403,9 +403,9 @@ window.afterHide.call(null)
         /// <returns></returns>
         public bool isSaveFile()
         {
-            Presentation temSlide = app.ActivePresentation;
-            int pathLen = temSlide.Path.Length;
-            MsoTriState isRead = temSlide.ReadOnly;
+            Presentation presentation = app.ActivePresentation;
+            int pathLen = presentation.Path.Length;
+            MsoTriState isRead = presentation.ReadOnly;
             if (pathLen == 0 || isRead == MsoTriState.msoTrue)
             {
                 System.Windows.MessageBox.Show("请先保存文档后再进行此功能!");
