@@ -17,7 +17,7 @@ namespace DalraNor.Ipc
     public class IpcEvent
     {
         Log Log;
-        private string tempId;
+        private string cancelDownId;
         private NamedPipeIpc namedPipeIpc;
         public System.Net.WebClient webClient;
         public static Shape koutuShape;
@@ -34,7 +34,7 @@ namespace DalraNor.Ipc
         public IpcEvent(NamedPipeIpc value)
         {
             Log = new Log();
-            tempId = "";
+            cancelDownId = "";
             temPath = "";
             namedPipeIpc = value;
         }
@@ -58,9 +58,9 @@ namespace DalraNor.Ipc
                     var name = jsonData["data"]["info"]["name"].ToString();
                     var isVip = jsonData["data"]["info"]["isVip"].ToString();
                     var image = Image.FromStream(new MemoryStream(GetBytesFromUrl(userPhoto)));
-                    Image outPutb = DrawTransparentRoundCornerImage(image);
+                    Image roundAvatar = DrawTransparentRoundCornerImage(image);
                     image.Dispose();
-                    Globals.Ribbons.Ribbon1.user_login.Image = outPutb;
+                    Globals.Ribbons.Ribbon1.user_login.Image = roundAvatar;
                     if (name.Length > 4)
                     {
                         name = name.Substring(0, 4) + "...";
@@ -268,7 +268,7 @@ namespace DalraNor.Ipc
                 {
                     channel = Message.Channel.eval,
                     key = "mcmJs",
-                    args = new object[] { "insertState", state.ToString(), tempId }
+                    args = new object[] { "insertState", state.ToString(), cancelDownId }
                 };
                 namedPipeIpc.SendMessage(msg);
             }
@@ -362,9 +362,9 @@ namespace DalraNor.Ipc
         public bool isSaveFile()
         {
             var appPre = Utils.AddInInfo.app.ActivePresentation;
-            int pathName = appPre.Path.Length;
+            int pathLength = appPre.Path.Length;
             MsoTriState isReadOnly = appPre.ReadOnly;
-            if (pathName == 0 || isReadOnly == MsoTriState.msoTrue)
+            if (pathLength == 0 || isReadOnly == MsoTriState.msoTrue)
             {
                 System.Windows.MessageBox.Show("请先保存当前演示文稿文件名，再进行插入款式操作！");
                 return false;
@@ -395,19 +395,19 @@ namespace DalraNor.Ipc
                     openedPre = Utils.AddInInfo.app.Presentations.Open(sPath, MsoTriState.msoTrue, MsoTriState.msoFalse, MsoTriState.msoTrue);
                     foreach (Slide slide in openedPre.Slides)
                     {
-                        int OAindex = -1;
+                        int layoutIndex = -1;
                         for (int i = 0; i < openedPre.SlideMaster.CustomLayouts.Count; i++)
                         {
                             if (slide.CustomLayout.Name == openedPre.SlideMaster.CustomLayouts[i + 1].Name)
                             {
-                                OAindex = i; break;
+                                layoutIndex = i; break;
                             }
                         }
                         // Only a slide whose layout is not found needs one: the target's first.
-                        CustomLayout custionLayout = OAindex < 0 ? actPre.SlideMaster.CustomLayouts[1] : null;
-                        if (OAindex < 0)
+                        CustomLayout customLayout = layoutIndex < 0 ? actPre.SlideMaster.CustomLayouts[1] : null;
+                        if (layoutIndex < 0)
                         {
-                            Utils.AddInInfo.app.Presentations[tPath].Slides.AddSlide(slideIndex + insertIndex + 1, custionLayout);                    
+                            Utils.AddInInfo.app.Presentations[tPath].Slides.AddSlide(slideIndex + insertIndex + 1, customLayout);                    
                         }
                         else
                         {
@@ -471,8 +471,8 @@ namespace DalraNor.Ipc
             try
             {
                 FileStream fs = new FileStream(path, FileMode.Create);
-                var by = Convert.FromBase64String(data);
-                fs.Write(by, 0, by.Length);
+                var bytes = Convert.FromBase64String(data);
+                fs.Write(bytes, 0, bytes.Length);
                 fs.Close();
             }
             catch (Exception ex)
@@ -490,7 +490,7 @@ namespace DalraNor.Ipc
                 var downUrl = jsonData["args"]["downUrl"]?.ToString();
                 var downCacheType = jsonData["args"]["type"]?.ToString();
                 var downCachePath = jsonData["args"]["downCachePath"]?.ToString();
-                tempId = jsonData["args"]["cancelDownId"]?.ToString();
+                cancelDownId = jsonData["args"]["cancelDownId"]?.ToString();
                 if (type == "downMaterial")
                 {
                     var svgData = jsonData["args"]["svgData"]?.ToString();
