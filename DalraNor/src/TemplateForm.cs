@@ -38,7 +38,7 @@ namespace DalraNor
         public WebViewTemplateForm webViewForm;
         private Menu menu;
         public WebClient webClient;
-        String temPath = "";
+        String lastMaterialPath = "";
         int insertIndex;
         public TemplateForm(Menu menu, Router router)
         {
@@ -383,7 +383,7 @@ window.afterHide.call(null)
                         float top = app.ActivePresentation.PageSetup.SlideHeight - height;
                         Slide s = app.ActiveWindow.View.Slide;
                         s.Shapes.AddPicture(path, MsoTriState.msoTrue, MsoTriState.msoTrue, left / 2, top / 2, width, height);
-                        temPath = path;
+                        lastMaterialPath = path;
 
                     }
                 }

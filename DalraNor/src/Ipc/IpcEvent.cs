@@ -21,7 +21,7 @@ namespace DalraNor.Ipc
         private NamedPipeIpc namedPipeIpc;
         public System.Net.WebClient webClient;
         public static Shape koutuShape;
-        private string temPath;
+        private string lastMaterialPath;
         private int insertIndex;
 
         public enum DownLoadState
@@ -35,7 +35,7 @@ namespace DalraNor.Ipc
         {
             Log = new Log();
             cancelDownId = "";
-            temPath = "";
+            lastMaterialPath = "";
             namedPipeIpc = value;
         }
         public void login(string data)
@@ -344,7 +344,7 @@ namespace DalraNor.Ipc
                         float left = Utils.AddInInfo.app.ActivePresentation.PageSetup.SlideWidth - width;
                         float top = Utils.AddInInfo.app.ActivePresentation.PageSetup.SlideHeight - height;
                         Utils.AddInInfo.app.ActiveWindow.View.Slide.Shapes.AddPicture(path, MsoTriState.msoTrue, MsoTriState.msoTrue, left / 2, top / 2, width, height);
-                        temPath = path;
+                        lastMaterialPath = path;
                     }
                 }
             }
