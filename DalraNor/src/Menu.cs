@@ -147,14 +147,14 @@ namespace DalraNor
             var oldListLength = oldList.Length;
             for (int i = 0; i < newListLength; i++)
             {
-                int no = int.Parse(newList[i].Trim());
+                int newPart = int.Parse(newList[i].Trim());
                 // A missing old part counts as 0.
-                int oo = i >= oldListLength ? 0 : int.Parse(oldList[i].Trim());
-                if (no < oo)
+                int oldPart = i >= oldListLength ? 0 : int.Parse(oldList[i].Trim());
+                if (newPart < oldPart)
                 {
                     break;
                 }
-                else if (no > oo)
+                else if (newPart > oldPart)
                 {
                     isGt = true;
                     break;
@@ -306,8 +306,7 @@ namespace DalraNor
 
             try
             {
-                dynamic slides = DalraNor.Utils.AddInInfo.app.ActiveWindow.View.Slide;
-                Slide currentSlide = slides;
+                Slide currentSlide = DalraNor.Utils.AddInInfo.app.ActiveWindow.View.Slide;
                 float left = DalraNor.Utils.AddInInfo.app.ActivePresentation.PageSetup.SlideWidth / 2 - 50;
                 float top = DalraNor.Utils.AddInInfo.app.ActivePresentation.PageSetup.SlideHeight / 2 - 50;
 
@@ -416,10 +415,10 @@ namespace DalraNor
         /// </summary>
         public void sendMessage(string key, params string[] args)
         {
-            var p = IpcApp.namedPipeIpc;
-            if (p != null)
+            var pipe = IpcApp.namedPipeIpc;
+            if (pipe != null)
             {
-                p.SendMessage(new Message
+                pipe.SendMessage(new Message
                 {
                     channel = Message.Channel.eval,
                     key = key,
@@ -445,11 +444,9 @@ namespace DalraNor
             openTemplateTaskPane(Config.Router.photo);
         }
 
-        private void tem_icon_ClickAsync(object sender, RibbonControlEventArgs e)
+        private void tem_icon_Click(object sender, RibbonControlEventArgs e)
         {
             openTemplateTaskPane(Config.Router.icon);
-
-            return;
         }
 
         private void tem_graphical_Click(object sender, RibbonControlEventArgs e)
@@ -964,7 +961,7 @@ namespace DalraNor
             this.tem_icon.Label = "图标";
             this.tem_icon.Name = "tem_icon";
             this.tem_icon.ShowImage = true;
-            this.tem_icon.Click += new RibbonControlEventHandler(this.tem_icon_ClickAsync);
+            this.tem_icon.Click += new RibbonControlEventHandler(this.tem_icon_Click);
             // 
             // tem_illustration
             // 
