@@ -46,9 +46,7 @@ namespace DalraNor.Ipc
 
         public static implicit operator string(Message message)
         {
-            var ret = JsonConvert.SerializeObject(message);
-
-            return ret;
+            return JsonConvert.SerializeObject(message);
         }
     }
 }
