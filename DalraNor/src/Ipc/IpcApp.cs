@@ -57,11 +57,11 @@ namespace DalraNor.Ipc
             }
 
         }
-        static void Server_onMessage(string obj)
+        static void Server_onMessage(string line)
         {
             // The message must be a JSON object with ACTION and DATA. If either is missing, the
             // indexer yields null and ToString throws.
-            JObject requestObj = (JObject)JsonConvert.DeserializeObject(obj);
+            JObject requestObj = (JObject)JsonConvert.DeserializeObject(line);
             string action = requestObj[Common.Constants.ACTION].ToString();
             string data = requestObj[Common.Constants.DATA].ToString();
 

@@ -49,9 +49,9 @@ namespace DalraNor.Utils
         /// Runs on the pipe reader thread. Missing "target" or "type" throws here, and a non-object
         /// payload fails the cast.
         /// </summary>
-        private static void Server_onMessage(string obj)
+        private static void Server_onMessage(string line)
         {
-            JObject json = (JObject)JsonConvert.DeserializeObject(obj);
+            JObject json = (JObject)JsonConvert.DeserializeObject(line);
 
             string target = json["target"].ToString();
             string type = json["type"].ToString();
@@ -84,19 +84,19 @@ namespace DalraNor.Utils
                 {
                     // Any type other than "event" is matched against owner and activate commands.
                     // Unknown types are ignored.
-                    string type1 = json["type"]?.ToString();
-                    if (type1 == "setOwner")
+                    string command = json["type"]?.ToString();
+                    if (command == "setOwner")
                     {
                         // A non-numeric key leaves pid at 0, which is then passed on.
                         int.TryParse(key, out int pid);
                         DalraNor.Utils.WindowManager.setOwner(pid);
                     }
-                    else if (type1 == "removeOwner")
+                    else if (command == "removeOwner")
                     {
                         int.TryParse(key, out int pid);
                         DalraNor.Utils.WindowManager.remove(pid);
                     }
-                    else if(type1 == "activate")
+                    else if(command == "activate")
                     {
                         AddInInfo.app.Activate();
                     }
