@@ -29,17 +29,17 @@ namespace DalraNor.Utils
 
         public bool IsConnected => client.IsConnected;
 
-        Action<string> onMessageX;
+        Action<string> _onMessage;
 
         public event Action<string> onMessage
         {
             add
             {
-                onMessageX += value;
+                _onMessage += value;
             }
             remove
             {
-                onMessageX -= value;
+                _onMessage -= value;
             }
         }
 
@@ -89,7 +89,7 @@ namespace DalraNor.Utils
 
                     // Empty lines are dropped. A null from ReadLine at end of stream is skipped,
                     // and the loop then ends once IsConnected turns false.
-                    if(!string.IsNullOrEmpty(msg)) onMessageX?.Invoke(msg);
+                    if(!string.IsNullOrEmpty(msg)) _onMessage?.Invoke(msg);
                 };
             }, cancelTokenSource, TaskCreationOptions.LongRunning);
         }

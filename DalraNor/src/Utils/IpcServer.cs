@@ -29,17 +29,17 @@ namespace DalraNor.Utils
 
         public bool IsConnected => server.IsConnected;
 
-        Action<string> onMessageX;
+        Action<string> _onMessage;
 
         public event Action<string> onMessage
         {
             add
             {
-                onMessageX += value;
+                _onMessage += value;
             }
             remove
             {
-                onMessageX -= value;
+                _onMessage -= value;
             }
         }
 
@@ -89,7 +89,7 @@ namespace DalraNor.Utils
                     string msg = reader.ReadLine();
 
                     // Handlers run on this background thread, not the UI thread.
-                    if (!string.IsNullOrEmpty(msg)) onMessageX?.Invoke(msg);
+                    if (!string.IsNullOrEmpty(msg)) _onMessage?.Invoke(msg);
                 }
             }, cancelTokenSource, TaskCreationOptions.LongRunning);
         }
