@@ -38,10 +38,10 @@ namespace DalraNor.Utils
         {
             // Starts the query with "?", or with "&" when the path already has a query, so the
             // pairs are appended rather than opening a second query.
-            string res = "?";
+            string query = "?";
             if (path.Contains("?"))
             {
-                res = "&";
+                query = "&";
             }
 
             if (values == null)
@@ -57,11 +57,11 @@ namespace DalraNor.Utils
                 // Pairs are written as key:value rather than key=value; the server side must parse
                 // this form. Example: {"a","1"} gives "?a:1&client:...&version:...&" before
                 // trimming.
-                res += value.Key + ":" + value.Value + "&";
+                query += value.Key + ":" + value.Value + "&";
             }
 
             // Drops the trailing "&"; the two added pairs guarantee there is always one to drop.
-            res = res.Remove(res.Length - 1, 1);
+            query = query.Remove(query.Length - 1, 1);
 
             string host = Constant.COM_SERVER_HOST;
 
@@ -70,7 +70,7 @@ namespace DalraNor.Utils
             if (!path.StartsWith(host))
                 path = host + path;
 
-            return path + res;
+            return path + query;
         }
 
         /// <summary>
@@ -238,7 +238,7 @@ namespace DalraNor.Utils
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static List<PowerPoint.Slide> getSlides(IEnumerable<DalraNor.WpfControl.SlideRangeData.SlidePage> pages, bool hasHiddenSilde = false)
         {
-            List<int> indexs = pages.Cast<DalraNor.WpfControl.SlideRangeData.SlidePage>()
+            List<int> indexs = pages
                 .Select(p =>
                 {
                     int start = Math.Min(p.startPage, p.endPage);
@@ -357,7 +357,7 @@ namespace DalraNor.Utils
 
             byte[] data = new byte[dibSize];
 
-            WriteIntToByteArray(data, 0, 4, true, (UInt32)40);
+            WriteIntToByteArray(data, 0, 4, true, 40);
             WriteIntToByteArray(data, 4, 4, true, (UInt32)width);
             WriteIntToByteArray(data, 8, 4, true, (UInt32)height);
             // One plane and 32 bits per pixel.
