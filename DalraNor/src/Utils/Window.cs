@@ -58,7 +58,7 @@ namespace DalraNor.Utils
         private static readonly IntPtr HWND_TOP = new IntPtr(-3);
         private static readonly IntPtr HWND_BOTTOM = new IntPtr(-4);
 
-        static List<IntPtr> intPtList = new List<IntPtr>();
+        static List<IntPtr> handleList = new List<IntPtr>();
         static List<Form> formList = new List<Form>();
         static List<System.Windows.Window> windowList = new List<System.Windows.Window>();
         static List<Process> processList = new List<Process>();
@@ -114,9 +114,9 @@ namespace DalraNor.Utils
             }
             // Only the first registration of a handle applies owner and position. Duplicates are
             // ignored until remove is called.
-            if (!intPtList.Contains(hWnd))
+            if (!handleList.Contains(hWnd))
             {
-                intPtList.Add(hWnd);
+                handleList.Add(hWnd);
                 setElectron(hWnd);
             }
         }
@@ -129,9 +129,9 @@ namespace DalraNor.Utils
             }
             // Removal only stops the handle from being set up again after a slide show. Its
             // current owner is left unchanged.
-            if (intPtList.Contains(hWnd))
+            if (handleList.Contains(hWnd))
             {
-                intPtList.Remove(hWnd);
+                handleList.Remove(hWnd);
             }
 
         }
@@ -224,9 +224,9 @@ namespace DalraNor.Utils
                 WindowManager.setWindow(new WindowInteropHelper(window).Handle);
                 window.Activate();
             }
-            foreach (IntPtr pnt in WindowManager.intPtList)
+            foreach (IntPtr hWnd in WindowManager.handleList)
             {
-                WindowManager.setElectron(pnt);
+                WindowManager.setElectron(hWnd);
             }
         }
     }
