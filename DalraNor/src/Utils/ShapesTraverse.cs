@@ -106,8 +106,8 @@ namespace DalraNor.Utils
                         var isGroup = shape.Type == MsoShapeType.msoGroup;
                         // The callback returning false keeps a group in the result but skips its
                         // children.
-                        var r = callback != null ? callback(shape, isGroup) : true;
-                        if (isGroup && r)
+                        var enterGroup = callback != null ? callback(shape, isGroup) : true;
+                        if (isGroup && enterGroup)
                         {
                             // Each nested call raises StartEvent and EndEvent again, so one run
                             // fires them once per group entered.
