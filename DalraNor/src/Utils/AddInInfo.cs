@@ -64,7 +64,7 @@ namespace DalraNor.Utils
         {
             // The add-in is looked up before the host check, although only the non-WPS branch uses
             // it.
-            var cOMAddIn = getCOMAddin(Consts.MongoExeProgId);
+            var comAddIn = getCOMAddin(Consts.MongoExeProgId);
             blankPre = null;
             if (isWps)
             {
@@ -77,7 +77,7 @@ namespace DalraNor.Utils
             }
             else
             {
-                if (cOMAddIn != null && cOMAddIn.Connect)
+                if (comAddIn != null && comAddIn.Connect)
                 {
                     if (app.Presentations.Count == 1)
                     {
