@@ -14,7 +14,7 @@ namespace DalraNor.Utils
         /// <returns></returns>
         public bool Download(string url, string localfile)
         {
-            bool flag = false;
+            bool downloaded = false;
             long startPos = 0;
             FileStream fs;
             // 打开网络连接
@@ -54,13 +54,13 @@ namespace DalraNor.Utils
             Stream downstream = null;
             try
             {
-                HttpWebRequest httpext = (HttpWebRequest)WebRequest.Create(url);
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
                 if (startPos > 0)
                 {
                     // The cast to int caps the resume offset at files under 2 GB.
-                    httpext.AddRange((int)startPos);//设置Range值
+                    request.AddRange((int)startPos);//设置Range值
                 }
-                downstream = httpext.GetResponse().GetResponseStream();
+                downstream = request.GetResponse().GetResponseStream();
                 byte[] Buffer = new byte[512];
                 int Readin = downstream.Read(Buffer, 0, Buffer.Length);
                 long dldAmount = startPos;
@@ -69,22 +69,22 @@ namespace DalraNor.Utils
                     dldAmount += Readin;
                     // Example: 1024 of 4096 bytes gives 25. A total of 0 would divide by zero and
                     // end in the catch.
-                    int pe = (int)((dldAmount * 100) / totalLength);
-                    Console.WriteLine("已完成下载：" + pe.ToString() + "%。");
+                    int percent = (int)((dldAmount * 100) / totalLength);
+                    Console.WriteLine("已完成下载：" + percent.ToString() + "%。");
                     fs.Write(Buffer, 0, Readin);
                     Readin = downstream.Read(Buffer, 0, Buffer.Length);//继续读入
                 }
                 fs.Close();
                 downstream.Close();
-                flag = true;
+                downloaded = true;
             }
             catch (Exception)
             {
                 fs.Close();
                 downstream?.Close();
-                flag = false;
+                downloaded = false;
             }
-            return flag;
+            return downloaded;
         }
 
 
