@@ -77,7 +77,7 @@ namespace DalraNor.Utils
                     {
                         // The relationship ids are in the namespace the source declares under the
                         // "r" prefix; if there is no such prefix, First() throws.
-                        var nsmapDic = sPre.NamespaceDeclarations
+                        var relNamespaces = sPre.NamespaceDeclarations
                             .Where(ns => ns.Key == "r")
                             .Select(ns => ns.Value);
                         foreach (var font in embedFonts)
@@ -89,7 +89,7 @@ namespace DalraNor.Utils
                                 // bold italic.
                                 foreach (var fontChild in font.ChildElements.Skip(1))
                                 {
-                                    var attr = fontChild.GetAttribute("id", nsmapDic.First());
+                                    var attr = fontChild.GetAttribute("id", relNamespaces.First());
                                     string rId = attr.Value;
 
                                     var fontData = sPart.GetPartById(rId);
