@@ -53,13 +53,13 @@ namespace DalraNor
             }
         }
         private void resetSize() {
-            var heigh = SystemParameters.PrimaryScreenHeight;
+            var height = SystemParameters.PrimaryScreenHeight;
             var width = SystemParameters.PrimaryScreenWidth;
             double minWidth = 700f;
             double minHeight = 550f;
             // The same margin is used for top and left, based on the primary screen height. For
             // example, a height of 1080 gives 162 pixels from the top-left.
-            double margin = heigh *0.15;
+            double margin = height *0.15;
             var pane = webViewForm;
             // The window opens at its minimum size of 700x550, and it can grow but not shrink
             // below that.
@@ -79,7 +79,7 @@ namespace DalraNor
         public static void login(string data)
         {
             //设置本地存储数据
-            string path = System.Environment.GetEnvironmentVariable("appdata") + "\\db_cache\\resources\\"; ;
+            string path = System.Environment.GetEnvironmentVariable("appdata") + "\\db_cache\\resources\\";
             if (!Directory.Exists(path))
             {
                 Directory.CreateDirectory(path);
