@@ -20,9 +20,9 @@ namespace DalraNor
         private void logForm_Load(object sender, EventArgs e)
         {
             // 程序启动的时候从最新从的日志文件中读出日志并粘贴到标logbox中
-            DateTime temp = DateTime.Now;
+            DateTime now = DateTime.Now;
             // Only today's log is shown, named yyyy_MM_dd.log in the log cache folder.
-            string sDate = Path.Combine(logCache.path,$"{temp:yyyy_MM_dd}.log");
+            string logFile = Path.Combine(logCache.path,$"{now:yyyy_MM_dd}.log");
             if (Environment.Is64BitOperatingSystem)
             {
                 textBox1.Text = new Microsoft.VisualBasic.Devices.ComputerInfo().OSFullName + "64位";
@@ -34,15 +34,15 @@ namespace DalraNor
             textBox2.Text = OfficeInfo.Path;
             try
             {
-                string sLine = "";
-                StreamReader sr = new StreamReader(sDate, System.Text.Encoding.UTF8);
+                string text = "";
+                StreamReader sr = new StreamReader(logFile, System.Text.Encoding.UTF8);
                 string line;
                 while ((line = sr.ReadLine()) != null)
                 {
-                    sLine = sLine + line.ToString() + "\r\n";
+                    text = text + line + "\r\n";
                 }
                 sr.Close();
-                richTextBox1.Text = sLine;
+                richTextBox1.Text = text;
             }
             catch (IOException ex)
             {
