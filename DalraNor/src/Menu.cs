@@ -211,12 +211,12 @@ namespace DalraNor
         /// </summary>
         private void initUserImg()
         {
-            var defaultAvatar = Cache.CachePath.userPng;
-            if (System.IO.File.Exists(defaultAvatar))
+            var cachedAvatar = Cache.CachePath.userPng;
+            if (System.IO.File.Exists(cachedAvatar))
             {
-                var isValidImg = Tools.IsValidGDIPlusImage(defaultAvatar);
+                var isValidImg = Tools.IsValidGDIPlusImage(cachedAvatar);
                 if (isValidImg) { 
-                    var img = DrawTransparentRoundCornerImage(System.Drawing.Image.FromFile(defaultAvatar));
+                    var img = DrawTransparentRoundCornerImage(System.Drawing.Image.FromFile(cachedAvatar));
                     Globals.Ribbons.Ribbon1.user_login.Image = img;
                 }
             }
@@ -567,9 +567,9 @@ namespace DalraNor
         private void other_log_Click(object sender, RibbonControlEventArgs e)
         {
             string path = Cache.CacheId.Log.path;
-            var txtPath = DateTime.Now.ToString("yyyy_MM_dd") + @".log";
+            var logFileName = DateTime.Now.ToString("yyyy_MM_dd") + @".log";
 
-            if (!File.Exists(Path.Combine(path, txtPath)))
+            if (!File.Exists(Path.Combine(path, logFileName)))
             {
                 System.Windows.MessageBox.Show(@"暂无日志");
             }
