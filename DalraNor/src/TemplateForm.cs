@@ -170,12 +170,12 @@ window.afterHide.call(null)
         }
         public void downloadFile(String url, String type)
         {
-            String imgPath = Cache.CacheId.Temp;
-            Cache.CheckDir(imgPath, true);
+            String cacheDir = Cache.CacheId.Temp;
+            Cache.CheckDir(cacheDir, true);
 
             // Relative, so the file lands under the cache folder, in a folder made for it.
             String file_name = @"Download\" + DateTime.Now.ToString("yyyyMMddHHmmss") + @"\" + DateTime.Now.ToString("yyyyMMddHHmmssff");
-            String path = Path.Combine(imgPath, file_name + ".ppt");
+            String path = Path.Combine(cacheDir, file_name + ".ppt");
             Cache.CheckDir(Path.GetDirectoryName(path), true);
             if (type == "img" && !isSaveFile())
             {
