@@ -70,21 +70,21 @@ namespace DalraNor
                 matrixShapeRange = range[1].Name;
                 for (int v = 1; v <= range.Count; v++)
                 {
-                    PowerPointShape obj = range[v];
+                    PowerPointShape source = range[v];
                     for (int i = 1; i <= row; i++)
                     {
                         for (int j = 1; j <= col; j++)
                         {
-                            PowerPointShape shape = obj.Duplicate()[1];
+                            PowerPointShape shape = source.Duplicate()[1];
 
                             // Row offsets start at zero, so the first row of copies shares the
                             // source's Top. With height 50 and gap 10, row 3 sits at Top+120.
-                            shape.Top = obj.Top + (obj.Height * (i - 1)) + (ygap * (i - 1));
+                            shape.Top = source.Top + (source.Height * (i - 1)) + (ygap * (i - 1));
                             // Column offsets start at j rather than j-1, so the first copy sits
                             // one width plus one gap to the right of the source and the source
                             // itself stays as column zero. With width 100 and gap 10, j=1 gives
                             // Left+110 and j=2 gives Left+220.
-                            shape.Left = obj.Left + (obj.Width * (j)) + (xgap * j);
+                            shape.Left = source.Left + (source.Width * (j)) + (xgap * j);
                             // The index is row-major within each source object's grid, so every
                             // copy's name is kept for the next run to delete.
                             matrixShapes[((v - 1) * col * row) + ((i - 1) * col) + (j - 1)] = shape.Name;
@@ -99,8 +99,8 @@ namespace DalraNor
         public void copyRing(List<DalraNor.WpfControl.RingCopyForm.Data> dataList, ShapeRange range)
         {
 
-            int num = (int)double.Parse(dataList[0].Counts);
-            int num2 = (int)double.Parse(dataList[1].Counts);
+            int count = (int)double.Parse(dataList[0].Counts);
+            int distance = (int)double.Parse(dataList[1].Counts);
 
             try
             {
@@ -131,98 +131,97 @@ namespace DalraNor
                 // Each selected shape gets its own ring around its own centre.
                 for (int q = 1; q <= range.Count; q++)
                 {
-                    PowerPointShape shapeRange = range[q];
-                    PowerPointShape shapeRange2 = range[q];
+                    PowerPointShape shape = range[q];
 
-                    // num3 is the ring radius and num4 is half the copy's width. Both use the same
-                    // shape, so the Asin argument is always 1 and num5 is 180. That makes the
-                    // fallback count 2 when num is zero or less.
-                    float num3 = shapeRange.Width / 2f + (float)num2;
-                    float num4 = shapeRange2.Width / 2f + (float)num2;
-                    double num5 = Math.Asin((num4 / num3)) * 360.0 / 3.141592653589793;
-                    double num6 = (double)((num > 0) ? num : ((int)(360.0 / num5)));
-                    // num7 is the angular step in degrees. For example, num=8 gives 45°.
-                    double num7 = 360.0 / num6;
+                    // radius is the ring radius and copyRadius is the copy's own radius. Both use
+                    // the same shape, so the Asin argument is always 1 and copyAngle is 180. That
+                    // makes the fallback count 2 when count is zero or less.
+                    float radius = shape.Width / 2f + distance;
+                    float copyRadius = shape.Width / 2f + distance;
+                    double copyAngle = Math.Asin((copyRadius / radius)) * 360.0 / Math.PI;
+                    double copies = (count > 0) ? count : ((int)(360.0 / copyAngle));
+                    // step is the angular step in degrees. For example, count=8 gives 45°.
+                    double step = 360.0 / copies;
 
 
                     // The centre is the range's Left and Top shifted by the radius on both axes.
-                    float num8 = shapeRange.Left + num3;
-                    float num9 = shapeRange.Top + num3;
+                    float centerX = shape.Left + radius;
+                    float centerY = shape.Top + radius;
 
-                    // The loop runs num6 times: the given count, or the fallback when it is zero
+                    // The loop runs copies times: the given count, or the fallback when it is zero
                     // or less.
-                    for (int i = 0; i < num6; i++)
+                    for (int i = 0; i < copies; i++)
                     {
 
-                        ShapeRange shapeRange3 = shapeRange2.Duplicate();
+                        ShapeRange copy = shape.Duplicate();
 
-                        double num10 = i * num7;
+                        double angle = i * step;
 
                         // Angles are measured clockwise from the top. Each quadrant folds the
                         // angle back into 0–90° so that tan gives a positive ratio. dy=r/√(tan²+1)
                         // and dx=dy·tan then place the copy's centre on the circle. For example,
                         // at 45° with r=100, dx=dy≈70.7.
-                        if (num10 >= 0.0 && num10 < 90.0)
+                        if (angle >= 0.0 && angle < 90.0)
                         {
-                            num10 = i * num7;
-                            double num11 = Math.Tan((num10 * 3.141592653589793) / 180.0);
-                            double num12 = num3 / Math.Sqrt(num11 * num11 + 1.0);
-                            double num13 = num12 * num11;
-                            shapeRange3.Left = (float)(num8 + num13 - (double)num4);
-                            shapeRange3.Top = (float)(num9 - num12 - (double)num4);
+                            angle = i * step;
+                            double tan = Math.Tan((angle * Math.PI) / 180.0);
+                            double dy = radius / Math.Sqrt(tan * tan + 1.0);
+                            double dx = dy * tan;
+                            copy.Left = (float)(centerX + dx - copyRadius);
+                            copy.Top = (float)(centerY - dy - copyRadius);
                         }
-                        else if (num10 == 90.0)
+                        else if (angle == 90.0)
                         {
-                            shapeRange3.Left = num8 + num3 - num4;
-                            shapeRange3.Top = num9 - num4;
+                            copy.Left = centerX + radius - copyRadius;
+                            copy.Top = centerY - copyRadius;
                         }
-                        else if (num10 < 180.0)
+                        else if (angle < 180.0)
                         {
-                            num10 = 180.0 - i * num7;
-                            double num14 = Math.Tan((num10 * 3.141592653589793) / 180.0);
-                            double num15 = num3 / Math.Sqrt(num14 * num14 + 1.0);
-                            double num16 = num15 * num14;
-                            shapeRange3.Left = (float)(num8 + num16 - (double)num4);
-                            shapeRange3.Top = (float)(num9 + num15 - (double)num4);
+                            angle = 180.0 - i * step;
+                            double tan = Math.Tan((angle * Math.PI) / 180.0);
+                            double dy = radius / Math.Sqrt(tan * tan + 1.0);
+                            double dx = dy * tan;
+                            copy.Left = (float)(centerX + dx - copyRadius);
+                            copy.Top = (float)(centerY + dy - copyRadius);
                         }
-                        else if (num10 == 180.0)
+                        else if (angle == 180.0)
                         {
-                            shapeRange3.Left = num8 - num4;
-                            shapeRange3.Top = num9 + num3 - num4;
+                            copy.Left = centerX - copyRadius;
+                            copy.Top = centerY + radius - copyRadius;
 
                         }
-                        else if (num10 < 270.0)
+                        else if (angle < 270.0)
                         {
-                            num10 = i * num7 - 180.0;
-                            double num17 = Math.Tan((num10 * 3.141592653589793) / 180.0);
-                            double num18 = num3 / Math.Sqrt(num17 * num17 + 1.0);
-                            double num19 = num18 * num17;
-                            shapeRange3.Left = (float)(num8 - num19 - (double)num4);
-                            shapeRange3.Top = (float)(num9 + num18 - (double)num4);
+                            angle = i * step - 180.0;
+                            double tan = Math.Tan((angle * Math.PI) / 180.0);
+                            double dy = radius / Math.Sqrt(tan * tan + 1.0);
+                            double dx = dy * tan;
+                            copy.Left = (float)(centerX - dx - copyRadius);
+                            copy.Top = (float)(centerY + dy - copyRadius);
                         }
-                        else if (num10 == 270.0)
+                        else if (angle == 270.0)
                         {
-                            shapeRange3.Left = num8 - num3 - num4;
-                            shapeRange3.Top = num9 - num4;
+                            copy.Left = centerX - radius - copyRadius;
+                            copy.Top = centerY - copyRadius;
                         }
-                        else if (num10 < 360.0)
+                        else if (angle < 360.0)
                         {
-                            num10 = 360.0 - i * num7;
-                            double num20 = Math.Tan((num10 * 3.141592653589793) / 180.0);
-                            double num21 = num3 / Math.Sqrt(num20 * num20 + 1.0);
-                            double num22 = num21 * num20;
-                            shapeRange3.Left = (float)(num8 - (double)num22 - (double)num4);
-                            shapeRange3.Top = (float)(num9 - num21 - (double)num4);
+                            angle = 360.0 - i * step;
+                            double tan = Math.Tan((angle * Math.PI) / 180.0);
+                            double dy = radius / Math.Sqrt(tan * tan + 1.0);
+                            double dx = dy * tan;
+                            copy.Left = (float)(centerX - dx - copyRadius);
+                            copy.Top = (float)(centerY - dy - copyRadius);
                         }
-                        else if (num10 == 360.0)
+                        else if (angle == 360.0)
                         {
-                            shapeRange3.Left = num8 - num4;
-                            shapeRange3.Top = num9 - num3 - num4;
+                            copy.Left = centerX - copyRadius;
+                            copy.Top = centerY - radius - copyRadius;
                         }
 
-                        if(!ringShapes.Contains(shapeRange3))
+                        if(!ringShapes.Contains(copy))
                         {
-                            ringShapes.Add(shapeRange3);
+                            ringShapes.Add(copy);
                         }
 
                     }
@@ -261,42 +260,40 @@ namespace DalraNor
                         // object that gets copied, not a path.
                         if (shapeRange[1].Type == MsoShapeType.msoAutoShape || shapeRange[1].Type == MsoShapeType.msoFreeform)
                         {
-                            string[] array = new string[count - 1];
+                            string[] pathNames = new string[count - 1];
                             for (int j = 1; j < count; ++j)
                             {
-                                PowerPointShape Shape = shapeRange[j];
-                                if (Shape.Type == MsoShapeType.msoAutoShape)
+                                PowerPointShape path = shapeRange[j];
+                                if (path.Type == MsoShapeType.msoAutoShape)
                                 {
                                     // Inserting a corner node and then deleting node 2 makes the
                                     // autoshape expose editable nodes, which turns it into a
                                     // freeform. This changes the shape on the slide.
-                                    Shape.Nodes.Insert(1, MsoSegmentType.msoSegmentLine, MsoEditingType.msoEditingCorner, 0, 0, 0, 0, 0, 0);
-                                    Shape.Nodes.Delete(2);
+                                    path.Nodes.Insert(1, MsoSegmentType.msoSegmentLine, MsoEditingType.msoEditingCorner, 0, 0, 0, 0, 0, 0);
+                                    path.Nodes.Delete(2);
                                 }
 
-                                ShapeNodes shapeNodes = Shape.Nodes;
-                                List<float> list = new List<float>();
-                                List<float> list2 = new List<float>();
+                                ShapeNodes shapeNodes = path.Nodes;
 
-                                int num = shapeNodes.Count;
-                                for (int k = 1; k <= num; ++k)
+                                int nodeCount = shapeNodes.Count;
+                                for (int k = 1; k <= nodeCount; ++k)
                                 {
-                                    float num2 = Shape.Nodes[k].Points[1, 1];
-                                    float num3 = Shape.Nodes[k].Points[1, 2];
+                                    float x = path.Nodes[k].Points[1, 1];
+                                    float y = path.Nodes[k].Points[1, 2];
 
                                     // One copy of the last shape is centred on each node. Only the
                                     // first coordinate pair of each node's points is used.
                                     PowerPointShape item = shapeRange[count].Duplicate()[1];
-                                    item.Left = num2 - item.Width / 2;
-                                    item.Top = num3 - item.Height / 2;
+                                    item.Left = x - item.Width / 2;
+                                    item.Top = y - item.Height / 2;
                                 }
 
-                                array[j - 1] = Shape.Name;
+                                pathNames[j - 1] = path.Name;
                             }
 
                             Slide activeSlide = AddInInfo.app.ActiveWindow.View.Slide;
                             // At the end the paths are reselected, not the copies.
-                            activeSlide.Shapes.Range(array).Select(Microsoft.Office.Core.MsoTriState.msoTrue);
+                            activeSlide.Shapes.Range(pathNames).Select(Microsoft.Office.Core.MsoTriState.msoTrue);
                             return;
                         }
                     }
