@@ -105,23 +105,23 @@ namespace DalraNor
 
                     if (ranges != null)
                     {
-                        float restLeft;
+                        float restTop;
                         // This follows the same rules as verticalAlign, but uses Top and Height
                         // against the slide height.
                         if (ranges.Count == 1)  // 只有一个shape
                         {
-                            if (horizontal == "top") { restLeft = 0; }
-                            else if (horizontal == "center") { restLeft = (AddInInfo.app.ActivePresentation.PageSetup.SlideHeight / 2 - ranges[1].Height / 2); }
-                            else { restLeft = (AddInInfo.app.ActivePresentation.PageSetup.SlideHeight - ranges[1].Height); }
-                            ranges[1].Top = restLeft;
+                            if (horizontal == "top") { restTop = 0; }
+                            else if (horizontal == "center") { restTop = (AddInInfo.app.ActivePresentation.PageSetup.SlideHeight / 2 - ranges[1].Height / 2); }
+                            else { restTop = (AddInInfo.app.ActivePresentation.PageSetup.SlideHeight - ranges[1].Height); }
+                            ranges[1].Top = restTop;
                             return;
                         }
                         for (int i = 2; i <= ranges.Count; i++)
                         {
-                            if (horizontal == "top") { restLeft = ranges[1].Top; }
-                            else if (horizontal == "center") { restLeft = ranges[1].Top + ranges[1].Height / 2 - ranges[i].Height / 2; }
-                            else { restLeft = ranges[1].Top + ranges[1].Height - ranges[i].Height; }
-                            ranges[i].Top = restLeft;
+                            if (horizontal == "top") { restTop = ranges[1].Top; }
+                            else if (horizontal == "center") { restTop = ranges[1].Top + ranges[1].Height / 2 - ranges[i].Height / 2; }
+                            else { restTop = ranges[1].Top + ranges[1].Height - ranges[i].Height; }
+                            ranges[i].Top = restTop;
                         }
                     }
                     else  //应用于所选幻灯片
@@ -130,11 +130,11 @@ namespace DalraNor
                         {
                             for (int i = 1; i <= slide.Shapes.Count; i++)
                             {
-                                float restLeft;
-                                if (horizontal == "top") { restLeft = 0; }
-                                else if (horizontal == "center") { restLeft = slideHeight / 2 - slide.Shapes[i].Height / 2; }
-                                else { restLeft = slideHeight - slide.Shapes[i].Height; }
-                                slide.Shapes[i].Top = restLeft;
+                                float restTop;
+                                if (horizontal == "top") { restTop = 0; }
+                                else if (horizontal == "center") { restTop = slideHeight / 2 - slide.Shapes[i].Height / 2; }
+                                else { restTop = slideHeight - slide.Shapes[i].Height; }
+                                slide.Shapes[i].Top = restTop;
                             }
                         }
                     }
@@ -160,7 +160,7 @@ namespace DalraNor
         {
             // The sign applied to each step: -1 grades downward from the maximum and +1 upward
             // from the minimum.
-            float brandLess = type == "ydesc" ? -1 : 1;
+            float sign = type == "ydesc" ? -1 : 1;
             var sl = AddInInfo.app.ActiveWindow.Selection;
             try
             {
@@ -182,10 +182,10 @@ namespace DalraNor
                     // selected characters.
                     for (int j = 2; j <= selection.Text.Count(); j++)
                     {
-                        var thizTextLenth = selection.Characters(j, -1).Font.Size;
+                        var thisSize = selection.Characters(j, -1).Font.Size;
 
-                        min = Math.Min(thizTextLenth, min);
-                        max = Math.Max(thizTextLenth, max);
+                        min = Math.Min(thisSize, min);
+                        max = Math.Max(thisSize, max);
                     }
                     start_size = type == "ydesc" ? max : min;
                     if (min == max)
@@ -198,7 +198,7 @@ namespace DalraNor
                     upstep = (max - min) / Math.Max(selection.Text.Count() - 1, 1);
                     for (int j = 1; j <= selection.Text.Count(); j++)
                     {
-                        selection.Characters(j, -1).Font.Size = start_size + upstep * (j - 1) * brandLess;
+                        selection.Characters(j, -1).Font.Size = start_size + upstep * (j - 1) * sign;
                     }
                 }
                 else // 选中多个图形
@@ -209,12 +209,12 @@ namespace DalraNor
                     // instead of the group.
                     if (sl.HasChildShapeRange)
                         shapeRange = sl.ChildShapeRange;
-                    var shapeRangeCunt = shapeRange.Count;
+                    var shapeRangeCount = shapeRange.Count;
 
-                    if (shapeRangeCunt == 1)
+                    if (shapeRangeCount == 1)
                     {
                         // A lone group has its members graded by index, from the start size
-                        // and in the direction of brandLess, as several shapes are below.
+                        // and in the direction of sign, as several shapes are below.
                         if (shapeRange[1].Type == MsoShapeType.msoGroup)
                         {
                             float minh = shapeRange[1].GroupItems[1].Height;//min y
@@ -244,10 +244,10 @@ namespace DalraNor
                                 // After each resize, Top is moved by half the change so the shape
                                 // keeps its centre. A height going from 40 to 60 moves Top up by
                                 // 10.
-                                shapeRange[1].GroupItems[i].Height = (start_sizeh + upstep_h * (i - 1) * brandLess);
+                                shapeRange[1].GroupItems[i].Height = (start_sizeh + upstep_h * (i - 1) * sign);
                                 shapeRange[1].GroupItems[i].Top = shapeRange[1].GroupItems[i].Top - (shapeRange[1].GroupItems[i].Height - origh) / 2;
                                 float origw = shapeRange[1].GroupItems[i].Width;
-                                shapeRange[1].GroupItems[i].Width = (start_sizew + upstep_w * (i - 1) * brandLess);
+                                shapeRange[1].GroupItems[i].Width = (start_sizew + upstep_w * (i - 1) * sign);
                                 shapeRange[1].GroupItems[i].Left = shapeRange[1].GroupItems[i].Left - (shapeRange[1].GroupItems[i].Width - origw) / 2;
                             }
                         }
@@ -256,14 +256,14 @@ namespace DalraNor
                             MessageBox.Show("请选择一个或多个元素");
                         }
                     }
-                    else if (shapeRangeCunt >= 2)
+                    else if (shapeRangeCount >= 2)
                     {
                         float minh = shapeRange[1].Height;
                         float maxh = shapeRange[1].Height;
                         float minw = shapeRange[1].Width;
                         float maxw = shapeRange[1].Width;
 
-                        for (int i = 2; i <= shapeRangeCunt; i++)/*for循环是用来决定前景的大小，min=*** max=***
+                        for (int i = 2; i <= shapeRangeCount; i++)/*for循环是用来决定前景的大小，min=*** max=***
                         ***是指最大或者最小数值，循环的结果是this的数值大于max，或者小于min，this数值就被赋值成为max或者min*/
                         {
                             float thisH = shapeRange[i].Height;
@@ -278,22 +278,22 @@ namespace DalraNor
                         // The step is (max - min) / (count - 1), so the first shape gets the start
                         // size and the last gets the other extreme. Heights 30 to 90 over 4 shapes
                         // give 30, 50, 70, 90.
-                        float upstep_h = (maxh - minh) / (shapeRangeCunt - 1);//这四行进行计算，公式：（max-min）/（数量-1）
-                        float upstep_w = (maxw - minw) / (shapeRangeCunt - 1);
+                        float upstep_h = (maxh - minh) / (shapeRangeCount - 1);//这四行进行计算，公式：（max-min）/（数量-1）
+                        float upstep_w = (maxw - minw) / (shapeRangeCount - 1);
                         float start_sizeh = type == "ydesc" ? maxh : minh;
                         float start_sizew = type == "ydesc" ? maxw : minw;
 
                         // Shapes are sized in selection order, not by their position on the slide.
-                        for (int i = 1; i <= shapeRangeCunt; i++)
+                        for (int i = 1; i <= shapeRangeCount; i++)
                         {
                             float origh = shapeRange[i].Height;
-                            shapeRange[i].Height = (start_sizeh + upstep_h * (i - 1) * brandLess);
+                            shapeRange[i].Height = (start_sizeh + upstep_h * (i - 1) * sign);
                             // Width and Left are handled the same way below, so each shape keeps
                             // its centre point.
                             shapeRange[i].Top = shapeRange[i].Top - (shapeRange[i].Height - origh) / 2;
 
                             float origw = shapeRange[i].Width;
-                            shapeRange[i].Width = (start_sizew + upstep_w * (i - 1) * brandLess);
+                            shapeRange[i].Width = (start_sizew + upstep_w * (i - 1) * sign);
                             shapeRange[i].Left = shapeRange[i].Left - (shapeRange[i].Width - origw) / 2;
                         }
                     }
