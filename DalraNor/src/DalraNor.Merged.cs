@@ -84,7 +84,7 @@ namespace DalraNor
             {
                 var currSelection = AddInInfo.app.ActiveWindow.Selection;   //获取当前选中形状区域
 
-                var currShapeSelect = currSelection.SlideRange;
+                var currSlideRange = currSelection.SlideRange;
                 float currSlideWidth = AddInInfo.app.ActivePresentation.PageSetup.SlideWidth;
                 if (currSelection.Type == PpSelectionType.ppSelectionShapes)
                 {
@@ -143,7 +143,7 @@ namespace DalraNor
                 {
                     // With no shape selection, the chosen mode (left, centre or right) is applied
                     // to every shape on each slide in the slide range.
-                    foreach (Microsoft.Office.Interop.PowerPoint.Slide slide in currShapeSelect)
+                    foreach (Microsoft.Office.Interop.PowerPoint.Slide slide in currSlideRange)
                     {
                         for (int j = 1; j <= slide.Shapes.Count; j++)                    //当前页的图形
 
@@ -193,7 +193,7 @@ namespace DalraNor
                 // As in verticalAlign, a failure in these reads goes to the log.
                 var currSelection = AddInInfo.app.ActiveWindow.Selection;
 
-                var currShapeSelect = currSelection.SlideRange;
+                var currSlideRange = currSelection.SlideRange;
                 float currSlideHeight = AddInInfo.app.ActivePresentation.PageSetup.SlideHeight;
 
                 //判断选择的是shape图形，还是textbox文本框
@@ -250,7 +250,7 @@ namespace DalraNor
                 else  //如果没有选择图形，会对整页PPT的图形做运算
                 {
                     float currShapeTop;
-                    foreach (Microsoft.Office.Interop.PowerPoint.Slide slide in currShapeSelect)
+                    foreach (Microsoft.Office.Interop.PowerPoint.Slide slide in currSlideRange)
                     {
                         // Unlike verticalAlign, this branch applies the chosen mode (top, centre
                         // or bottom) to every shape on the slide.
@@ -364,29 +364,29 @@ namespace DalraNor
                         {
                             float min = currShapeRange[1].GroupItems[1].Height;
                             float max = currShapeRange[1].GroupItems[1].Height;
-                            float min1 = currShapeRange[1].GroupItems[1].Width;
-                            float max2 = currShapeRange[1].GroupItems[1].Width;
+                            float minWidth = currShapeRange[1].GroupItems[1].Width;
+                            float maxWidth = currShapeRange[1].GroupItems[1].Width;
 
                             // 获取组内的最大和最小高度，宽度
                             for (int i = 2; i <= currShapeRange[1].GroupItems.Count; i++)
                             {
-                                float left = currShapeRange[1].GroupItems[i].Height;
-                                float right = currShapeRange[1].GroupItems[i].Width;
-                                min = Math.Min(left, min);
-                                max = Math.Max(left, max);
-                                min1 = Math.Min(right, min1);
-                                max2 = Math.Max(right, max2);
+                                float height = currShapeRange[1].GroupItems[i].Height;
+                                float width = currShapeRange[1].GroupItems[i].Width;
+                                min = Math.Min(height, min);
+                                max = Math.Max(height, max);
+                                minWidth = Math.Min(width, minWidth);
+                                maxWidth = Math.Max(width, maxWidth);
                             }
 
 
                             //确认每个成员的高度和宽度的增量
                             float increment = ((max - min) / (currShapeRange[1].GroupItems.Count - 1));
-                            float increment1 = ((max2 - min1) / (currShapeRange[1].GroupItems.Count - 1));
+                            float widthIncrement = ((maxWidth - minWidth) / (currShapeRange[1].GroupItems.Count - 1));
 
                             // As for several shapes, descending starts from the maximum and
                             // subtracts.
                             float currHeight = type == string.Join("", StringForEncryFont.daoxu.Split(StringForEncryFont.d.ToArray())) ? max : min;
-                            float currWidth = type == string.Join("", StringForEncryFont.daoxu.Split(StringForEncryFont.d.ToArray())) ? max2 : min1;
+                            float currWidth = type == string.Join("", StringForEncryFont.daoxu.Split(StringForEncryFont.d.ToArray())) ? maxWidth : minWidth;
 
                             // 等比例放大高度和宽度
                             for (int j = 1; j <= currShapeRange[1].GroupItems.Count; j++)
@@ -398,7 +398,7 @@ namespace DalraNor
                                 // Top up by 10.
                                 currShapeRange[1].GroupItems[j].Top = currShapeRange[1].GroupItems[j].Top - (currShapeRange[1].GroupItems[j].Height - oldHeight) / 2;
                                 float oldWidth = currShapeRange[1].GroupItems[j].Width;
-                                currShapeRange[1].GroupItems[j].Width = currWidth + increment1 * (j - 1) * sign;
+                                currShapeRange[1].GroupItems[j].Width = currWidth + widthIncrement * (j - 1) * sign;
                                 // Left is shifted by half the change in width for the same reason,
                                 // so the horizontal centre stays put.
                                 currShapeRange[1].GroupItems[j].Left = currShapeRange[1].GroupItems[j].Left - (currShapeRange[1].GroupItems[j].Width - oldWidth) / 2;
@@ -417,21 +417,21 @@ namespace DalraNor
                         // maximum across the range.
                         float min = currShapeRange[1].Height;
                         float max = currShapeRange[1].Height;
-                        float min1 = currShapeRange[1].Width;
-                        float max2 = currShapeRange[1].Width;
+                        float minWidth = currShapeRange[1].Width;
+                        float maxWidth = currShapeRange[1].Width;
                         for (int i = 2; i <= n; i++)
                         {
-                            float heght = currShapeRange[i].Height;
+                            float height = currShapeRange[i].Height;
                             float width = currShapeRange[i].Width;
-                            min = Math.Min(heght, min);
-                            max = Math.Max(heght, max);
-                            min1 = Math.Min(width, min1);
-                            max2 = Math.Max(width, max2);
+                            min = Math.Min(height, min);
+                            max = Math.Max(height, max);
+                            minWidth = Math.Min(width, minWidth);
+                            maxWidth = Math.Max(width, maxWidth);
                         }
                         float increment = ((max - min) / (n - 1));//计算高度增量值
-                        float increment1 = ((max2 - min1) / (n - 1));
+                        float widthIncrement = ((maxWidth - minWidth) / (n - 1));
                         float currHeight = type == string.Join("", StringForEncryFont.daoxu.Split(StringForEncryFont.d.ToArray())) ? max : min;//若是递增则应用最大高度，递减则应用最小高度
-                        float currWidth = type == string.Join("", StringForEncryFont.daoxu.Split(StringForEncryFont.d.ToArray())) ? max2 : min1;
+                        float currWidth = type == string.Join("", StringForEncryFont.daoxu.Split(StringForEncryFont.d.ToArray())) ? maxWidth : minWidth;
                         // Shapes take sizes in selection-range order, not in their current size
                         // order. Example: heights 30, 50, 40 give an increment of 10, so ascending
                         // sets 30, 40, 50.
@@ -443,7 +443,7 @@ namespace DalraNor
                             currShapeRange[i].Height = currHeight + increment * (i - 1) * sign;
                             currShapeRange[i].Top = currShapeRange[i].Top - (currShapeRange[i].Height - oldHeight) / 2;
                             float oldWidth = currShapeRange[i].Width;
-                            currShapeRange[i].Width = currWidth + increment1 * (i - 1) * sign;
+                            currShapeRange[i].Width = currWidth + widthIncrement * (i - 1) * sign;
                             currShapeRange[i].Left = currShapeRange[i].Left - (currShapeRange[i].Width - oldWidth) / 2;
                         }
                     }
