@@ -340,29 +340,29 @@ namespace DalraNor
                 }
                 // Types that are not listed in the form stay false, so only the checked categories
                 // are passed to select.
-                bool pic = false, table = false, chart = false, video = false, line = false;
+                bool size = false, shape = false, gradient = false, fillColor = false, fillType = false;
                 foreach(var item in dataList)
                 {
                     switch (item.type)
                     {
                         case SeleteShapeForm.DataType.Size:
-                            pic = item.isChecked;
+                            size = item.isChecked;
                             break;
                         case SeleteShapeForm.DataType.Shape:
-                            table = item.isChecked;
+                            shape = item.isChecked;
                             break;
                         case SeleteShapeForm.DataType.Gradient:
-                            chart = item.isChecked;
+                            gradient = item.isChecked;
                             break;
                         case SeleteShapeForm.DataType.FillColor:
-                            video = item.isChecked;
+                            fillColor = item.isChecked;
                             break;
                         case SeleteShapeForm.DataType.FillType:
-                            line = item.isChecked;
+                            fillType = item.isChecked;
                             break;
                     }
                 }
-                this.selete.select(pic, table, chart, video, line);
+                this.selete.select(size, shape, gradient, fillColor, fillType);
             };
             seleteShapeForm.UnChecked += () =>
             {
@@ -623,9 +623,9 @@ namespace DalraNor
                                 text.TextFrame.DeleteText();
                                 text.TextFrame2.DeleteText();
                             }
-                            foreach (var e in shapeList)
+                            foreach (var shape in shapeList)
                             {
-                                e.Delete();
+                                shape.Delete();
                             }
                         }
                     }
@@ -822,8 +822,8 @@ namespace DalraNor
                     }
                     // Each DataList entry is expected to be a List<GuideForm.Data>. Any other
                     // entry type throws an InvalidCastException.
-                    var f = (List<GuideForm.Data>)vm.DataList[vm.guideIndex];
-                    guide.addGuides(f, vm.centerLine);
+                    var guides = (List<GuideForm.Data>)vm.DataList[vm.guideIndex];
+                    guide.addGuides(guides, vm.centerLine);
                 }
             };
             guideForm.Closed += (s, e) =>
