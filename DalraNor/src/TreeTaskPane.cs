@@ -32,7 +32,7 @@ namespace DalraNor
         }
         private TreeView treeView;
         private Microsoft.Office.Interop.PowerPoint.Shape selectShape = null;
-        Microsoft.Office.Interop.PowerPoint.Shape[] shapeRanges = new Microsoft.Office.Interop.PowerPoint.Shape[0];
+        Microsoft.Office.Interop.PowerPoint.Shape[] drawnShapes = new Microsoft.Office.Interop.PowerPoint.Shape[0];
         private System.ComponentModel.IContainer components;
         private System.Windows.Forms.Integration.ElementHost elementHost1;
         private DalraNor.WpfControl.TreeUserControl treeUserControl1;
@@ -82,10 +82,10 @@ namespace DalraNor
 
         private void toggleShape(bool value)
         {
-            // shapeRanges stays empty until createTree has run through Run at least once. It holds
+            // drawnShapes stays empty until createTree has run through Run at least once. It holds
             // the shapes from the last rebuild, so a shape added to the slide after that is not
             // toggled.
-            foreach (Microsoft.Office.Interop.PowerPoint.Shape item in shapeRanges)
+            foreach (Microsoft.Office.Interop.PowerPoint.Shape item in drawnShapes)
             {
                 item.Visible = value ? Core.MsoTriState.msoTrue : Core.MsoTriState.msoFalse;
             }
@@ -113,7 +113,7 @@ namespace DalraNor
                     shapesTraverse.EndEvent += () => { itemList.RemoveAt(itemList.Count - 1); };
                     // The returned shapes are kept so the show-all and hide-all buttons can act on
                     // exactly the shapes drawn in the tree.
-                    shapeRanges = shapesTraverse.Run((range, isGroup) =>
+                    drawnShapes = shapesTraverse.Run((range, isGroup) =>
                     {
                         var item = this.createItem(range);
                         // The last collection in itemList is the current nesting level. It starts
@@ -172,17 +172,17 @@ namespace DalraNor
                   // visibility does not also select the shape.
                   e.Handled = true;
                   this.toggleAction(treeViewItem);
-                  // flag is read after the toggle, so it is the parent's new state. Every child
+                  // visible is read after the toggle, so it is the parent's new state. Every child
                   // row is then set to that same state, and its icon is disabled while the parent
                   // is hidden.
-                  bool flag = shape.Visible == Core.MsoTriState.msoTrue ? true : false;
+                  bool visible = shape.Visible == Core.MsoTriState.msoTrue;
                   foreach (var item in treeViewItem.Items)
                   {
                       var child = item as TreeViewItem;
                       if (child != null)
                       {
-                          ((TreeViewDataContext)child.DataContext).icon.IsEnabled = flag;
-                          this.toggleAction(child, flag);
+                          ((TreeViewDataContext)child.DataContext).icon.IsEnabled = visible;
+                          this.toggleAction(child, visible);
                       }
                   }
               };
@@ -265,15 +265,15 @@ namespace DalraNor
             //选中层级时，在对应的层级部分显示已选中高亮区域
             try
             {
-                var v_Selection = DalraNor.Utils.AddInInfo.app.ActiveWindow.Selection;
-                if (v_Selection != null)
+                var selection = DalraNor.Utils.AddInInfo.app.ActiveWindow.Selection;
+                if (selection != null)
                 {
-                    var v_ShapeRange = v_Selection.ShapeRange;
+                    var shapeRange = selection.ShapeRange;
                     // ShapeRange is indexed starting at 1, hence i + 1. A row already highlighted
                     // is not reset to the default color here.
-                    for (int i = 0; i < v_ShapeRange.Count; i++)
+                    for (int i = 0; i < shapeRange.Count; i++)
                     {
-                        if (v_ShapeRange[i + 1].Name == dataContext.shape.Name)
+                        if (shapeRange[i + 1].Name == dataContext.shape.Name)
                         {
                             dataContext.stack.Background = TreeViewInfo.highlightColor;
                             dataContext.textBlock.Background = TreeViewInfo.highlightColor;
@@ -300,7 +300,7 @@ namespace DalraNor
             TreeViewDataContext dataContext = (TreeViewDataContext)treeViewItem.DataContext;
             // Any Visible value other than 0, which is msoFalse, is treated as shown and becomes
             // hidden. For example, msoTrue (-1) turns into msoFalse.
-            dataContext.shape.Visible = dataContext.shape.Visible == 0 ? Core.MsoTriState.msoTrue : Core.MsoTriState.msoFalse;
+            dataContext.shape.Visible = dataContext.shape.Visible == Core.MsoTriState.msoFalse ? Core.MsoTriState.msoTrue : Core.MsoTriState.msoFalse;
             this.setAction(treeViewItem);
         }
 
