@@ -97,13 +97,13 @@ namespace DalraNor
         {
             // Criteria are combined with AND: a shape must pass every enabled check to be added.
             // The reference shape is always in the result.
-            safeShapeRange((shapeRange, hasChild) =>
+            safeShapeRange((first, hasChild) =>
             {
-                var list = new List<Shape>() { shapeRange };
-                var parent = hasChild ? shapeRange.ParentGroup : null;
+                var list = new List<Shape>() { first };
+                var parent = hasChild ? first.ParentGroup : null;
                 new ShapesTraverse(parent).Run((rang, isGroup) =>
                 {
-                    if (ReferenceEquals(rang, shapeRange))
+                    if (ReferenceEquals(rang, first))
                     {
                         return false;
                     }
@@ -115,12 +115,12 @@ namespace DalraNor
                         if (size)
                         {
                             // Exact float comparison. A width of 100.0 does not match 100.01.
-                            result = rang.Width == shapeRange.Width && rang.Height == shapeRange.Height;
+                            result = rang.Width == first.Width && rang.Height == first.Height;
                             if (!result) { return result; }
                         }
                         if (shape)
                         {
-                            result = rang.Type == shapeRange.Type;
+                            result = rang.Type == first.Type;
                             if (!result) { return result; }
                         }
                         if (gradient)
@@ -129,17 +129,17 @@ namespace DalraNor
                             // below for every later shape in this traversal, because the captured
                             // flag stays changed.
                             fillColor = true;
-                            result = rang.Fill.GradientColorType == shapeRange.Fill.GradientColorType;
+                            result = rang.Fill.GradientColorType == first.Fill.GradientColorType;
                             if (!result) { return result; }
                         }
                         if (fillColor)
                         {
-                            result = rang.Fill.ForeColor.RGB == shapeRange.Fill.ForeColor.RGB;
+                            result = rang.Fill.ForeColor.RGB == first.Fill.ForeColor.RGB;
                             if (!result) { return result; }
                         }
                         if (fillType)
                         {
-                            result = rang.Fill.Type == shapeRange.Fill.Type;
+                            result = rang.Fill.Type == first.Fill.Type;
                             return result;
                         }
                         return result;
@@ -226,17 +226,17 @@ namespace DalraNor
 
                     foreach (Shape rang in slide.Shapes)
                     {
-                        bool cr;
+                        bool matches;
                         if (type == ResourceRead.ResourceValue("OrderBySizeValue"))
                         {
                             // Exact float equality on both dimensions.
-                            cr = rang.Height == shape.Height && rang.Width == shape.Width;
+                            matches = rang.Height == shape.Height && rang.Width == shape.Width;
                         }
                         else
                         {
-                            cr = rang.Type == shape.Type;
+                            matches = rang.Type == shape.Type;
                         }
-                        if (cr)
+                        if (matches)
                         {
                             list.Add(rang.Name);
                         }
@@ -261,7 +261,7 @@ namespace DalraNor
         {
             // Fill-colour mode: the reference must have a solid fill, and matches must share shape
             // type, fill type and fore colour.
-            oriderByFillType(ResourceRead.ResourceValue("OrderByFillColorValue"));
+            orderByFillType(ResourceRead.ResourceValue("OrderByFillColorValue"));
         }
 
         /// <summary>
@@ -272,7 +272,7 @@ namespace DalraNor
         {
             // Fill-type mode reuses the same key as type selection in orderByType. Only the key
             // for fill colour is tested below, so any other key means fill-type matching.
-            oriderByFillType(ResourceRead.ResourceValue("OrderByTypeValue"));
+            orderByFillType(ResourceRead.ResourceValue("OrderByTypeValue"));
         }
 
         /// <summary>
@@ -280,7 +280,7 @@ namespace DalraNor
         /// </summary>
         /// <param name="type"></param>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void oriderByFillType(string type)
+        private void orderByFillType(string type)
         {
             Selection selection = AddInInfo.app.ActiveWindow.Selection;
             try
@@ -340,19 +340,19 @@ namespace DalraNor
 
                         foreach (Shape rang in slide.Shapes)
                         {
-                            bool cs;
+                            bool matches;
                             if (type == ResourceRead.ResourceValue("OrderByFillColorValue"))
                             {
                                 // Shape type and fill type must match as well as the RGB value. A
                                 // solid red rectangle does not match a solid red picture
                                 // placeholder of another type.
-                                cs = rang.Type == shape.Type && rang.Fill.Type == shape.Fill.Type && rang.Fill.ForeColor.RGB == shape.Fill.ForeColor.RGB;
+                                matches = rang.Type == shape.Type && rang.Fill.Type == shape.Fill.Type && rang.Fill.ForeColor.RGB == shape.Fill.ForeColor.RGB;
                             }
                             else
                             {
-                                cs = rang.Type == shape.Type && rang.Fill.Type == shape.Fill.Type;
+                                matches = rang.Type == shape.Type && rang.Fill.Type == shape.Fill.Type;
                             }
-                            if (cs)
+                            if (matches)
                             {
                                 list.Add(rang.Name);
                             }
@@ -476,11 +476,11 @@ namespace DalraNor
                 else if (selection.Type == PpSelectionType.ppSelectionSlides) // 幻灯片选择
                 {
                     Slides slides = AddInInfo.app.ActivePresentation.Slides;
-                    SlideRange sli = selection.SlideRange;
+                    SlideRange slideRange = selection.SlideRange;
                     List<int> selectionList = new List<int>();
                     List<int> shapesList = new List<int>();
 
-                    foreach (Slide rang in sli)
+                    foreach (Slide rang in slideRange)
                     {
                         // Slides are tracked by SlideIndex, which is 1-based and unique, so the
                         // set difference is exact.
