@@ -38,9 +38,9 @@ namespace DalraNor
                 //选中幻灯片里的元素
                 else if (selection.Type == Microsoft.Office.Interop.PowerPoint.PpSelectionType.ppSelectionShapes)
                 {
-                    foreach (Shape sel in selection.ShapeRange)
+                    foreach (Shape shape in selection.ShapeRange)
                     {
-                        sel.Copy(); //从演示文稿中选中的形状区域拷贝形状 
+                        shape.Copy(); //从演示文稿中选中的形状区域拷贝形状 
                         // PasteSpecial returns a ShapeRange, and [1] is its first and only shape,
                         // because the index is 1-based. This overwrites the system clipboard on
                         // every pass.
@@ -51,9 +51,9 @@ namespace DalraNor
                         shp.ScaleHeight(1.0f, MsoTriState.msoTrue, MsoScaleFrom.msoScaleFromMiddle); //缩放像素高度-MsoScaleFrom.msoScaleFromMiddle-以形状的中心位置为基准
                         // Centre the picture on the removed shape, so the picture's size may
                         // differ while its midpoint stays the same.
-                        shp.Left = sel.Left + sel.Width / 2 - shp.Width / 2; //绝对位置计算left
-                        shp.Top = sel.Top + sel.Height / 2 - shp.Height / 2; //绝对位置计算top
-                        sel.Delete();
+                        shp.Left = shape.Left + shape.Width / 2 - shp.Width / 2; //绝对位置计算left
+                        shp.Top = shape.Top + shape.Height / 2 - shp.Height / 2; //绝对位置计算top
+                        shape.Delete();
                         // Passing msoTrue replaces the current selection, so once the loop ends
                         // only the last picture remains selected.
                         shp.Select(MsoTriState.msoTrue); //选中
@@ -114,17 +114,17 @@ namespace DalraNor
                 //选中幻灯片里的元素
                 else if (selection.Type == Microsoft.Office.Interop.PowerPoint.PpSelectionType.ppSelectionShapes)
                 {
-                    foreach (Shape sel in selection.ShapeRange)
+                    foreach (Shape shape in selection.ShapeRange)
                     {
                         //存储东西到系统剪切板
-                        sel.Copy(); //从演示文稿中选中的形状区域拷贝形状 
+                        shape.Copy(); //从演示文稿中选中的形状区域拷贝形状 
 
                         //粘贴剪切板里的东西到PPT里
                         Shape shp = sCurrent.Shapes.PasteSpecial(PpPasteDataType.ppPasteJPG, MsoTriState.msoFalse, "", 0, "", MsoTriState.msoFalse)[1]; //粘贴成JPG
                         shp.ScaleHeight(1.0f, MsoTriState.msoTrue, MsoScaleFrom.msoScaleFromMiddle); //缩放像素高度-MsoScaleFrom.msoScaleFromMiddle-以形状的中心位置为基准
-                        shp.Left = sel.Left + sel.Width / 2 - shp.Width / 2; //绝对位置计算left
-                        shp.Top = sel.Top + sel.Height / 2 - shp.Height / 2; //绝对位置计算top
-                        sel.Delete();
+                        shp.Left = shape.Left + shape.Width / 2 - shp.Width / 2; //绝对位置计算left
+                        shp.Top = shape.Top + shape.Height / 2 - shp.Height / 2; //绝对位置计算top
+                        shape.Delete();
                         shp.Select(MsoTriState.msoTrue); //选中
                     }
                 }
@@ -186,7 +186,7 @@ namespace DalraNor
                 //选中幻灯片里的元素
                 else if (selection.Type == Microsoft.Office.Interop.PowerPoint.PpSelectionType.ppSelectionShapes)
                 {
-                    ShapeRange pptShapeAll = selection.ShapeRange;
+                    ShapeRange shapeRange = selection.ShapeRange;
                     //取得PPT文件的名字，并去掉扩展名
                     string name = AddInInfo.app.ActivePresentation.Name;
                     // The ".pptx" check runs first. Otherwise stripping ".ppt" from "a.pptx" would
@@ -214,20 +214,20 @@ namespace DalraNor
 
                     // The shape count is read once before the loop. Exporting does not change the
                     // selection.
-                    for (int i = 1, pptShapeAllCount = pptShapeAll.Count; i <= pptShapeAllCount; i++)
+                    for (int i = 1, count = shapeRange.Count; i <= count; i++)
                     {
                         //获得选中元素中的其中某一个元素
-                        Microsoft.Office.Interop.PowerPoint.Shape _pptShape = pptShapeAll[i];
+                        Microsoft.Office.Interop.PowerPoint.Shape shape = shapeRange[i];
                         System.IO.DirectoryInfo root = new System.IO.DirectoryInfo(filePath);
-                        // The i terms cancel, so the number starts at the count of all files already
+                        // The number starts at the count of all files already
                         // in the folder plus one, and moves past any name already taken, so an
                         // earlier picture is never overwritten. With 3 files, the next export is
                         // numbered 4. The folder is re-read each pass so every export gets the next
                         // number. Files of any type count toward it.
-                        int x_filenumber = root.GetFiles().Length + i - i + 1; //提取文件夹内的文件数，方便文件命名的编写。
-                        while (System.IO.File.Exists(filePath + name + "_PPTPicture_十进位制整型----十进位制整型" + x_filenumber + ".png")) x_filenumber++;
-                        string WriteNumberToFileBasic = name + "_PPTPicture_十进位制整型----十进位制整型" + x_filenumber.ToString();
-                        _pptShape.Export(filePath + WriteNumberToFileBasic + ".png", PpShapeFormat.ppShapeFormatPNG, 0, 0, PpExportMode.ppRelativeToSlide);
+                        int number = root.GetFiles().Length + 1; //提取文件夹内的文件数，方便文件命名的编写。
+                        while (System.IO.File.Exists(filePath + name + "_PPTPicture_十进位制整型----十进位制整型" + number + ".png")) number++;
+                        string fileName = name + "_PPTPicture_十进位制整型----十进位制整型" + number.ToString();
+                        shape.Export(filePath + fileName + ".png", PpShapeFormat.ppShapeFormatPNG, 0, 0, PpExportMode.ppRelativeToSlide);
                     }
 
                     //调用文件资源管理器打开文件夹
@@ -264,14 +264,14 @@ namespace DalraNor
                         // shapes of type msoPicture are exported, and other shapes are skipped.
                         for (int i = 1; i <= sld.Shapes.Count; i++)
                         {
-                            Shape _pptShape = sld.Shapes[i];
-                            if (_pptShape.Type == MsoShapeType.msoPicture)
+                            Shape shape = sld.Shapes[i];
+                            if (shape.Type == MsoShapeType.msoPicture)
                             {
                                 System.IO.DirectoryInfo root = new System.IO.DirectoryInfo(filePath);
-                                int x_filenumber = root.GetFiles().Length + i - i + 1; //文件夹里的文件统计数量获得的个数，为了方便文件命名的编写。
-                                while (System.IO.File.Exists(filePath + name + "_PPTPicture_十进位制整型----十进位制整型" + x_filenumber + ".png")) x_filenumber++;
-                                string WriteNumberToFileBasic = name + "_PPTPicture_十进位制整型----十进位制整型" + x_filenumber.ToString();
-                                _pptShape.Export(filePath + WriteNumberToFileBasic + ".png", PpShapeFormat.ppShapeFormatPNG, 0, 0, PpExportMode.ppRelativeToSlide);
+                                int number = root.GetFiles().Length + 1; //文件夹里的文件统计数量获得的个数，为了方便文件命名的编写。
+                                while (System.IO.File.Exists(filePath + name + "_PPTPicture_十进位制整型----十进位制整型" + number + ".png")) number++;
+                                string fileName = name + "_PPTPicture_十进位制整型----十进位制整型" + number.ToString();
+                                shape.Export(filePath + fileName + ".png", PpShapeFormat.ppShapeFormatPNG, 0, 0, PpExportMode.ppRelativeToSlide);
                             }
                         }
                     }
