@@ -182,10 +182,10 @@ namespace DalraNor
 
                         System.IO.DirectoryInfo root = new System.IO.DirectoryInfo(savePath);
                         // The number starts at the count of files already in the folder plus one,
-                        // because (i - i + 1) is always 1, and moves past any name already taken,
+                        // and moves past any name already taken,
                         // so an earlier picture is never overwritten. With 3 files present the next
                         // file is _4, and the folder is read again before every export.
-                        int number = root.GetFiles().Length + (i - i + 1);
+                        int number = root.GetFiles().Length + 1;
                         while (System.IO.File.Exists(savePath + presentationName + '_' + number + ".png")) number++;
                         String fileName = presentationName + '_' + number.ToString();
 
@@ -226,7 +226,7 @@ namespace DalraNor
                             if (shape.Type == Microsoft.Office.Core.MsoShapeType.msoPicture)
                             {
                                 System.IO.DirectoryInfo root = new System.IO.DirectoryInfo(savePath);
-                                int number = root.GetFiles().Length + (i - i + 1);
+                                int number = root.GetFiles().Length + 1;
                                 while (System.IO.File.Exists(savePath + presentationName + '_' + number + ".png")) number++;
                                 String fileName = presentationName + '_' + number.ToString();
 
