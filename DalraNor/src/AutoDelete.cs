@@ -219,7 +219,7 @@ namespace DalraNor
                         Microsoft.Office.Interop.PowerPoint.Shape shape = slide.Shapes[i];
                         if (shape.HasTextFrame == Office.MsoTriState.msoTrue && shape.Type == Office.MsoShapeType.msoTextBox)
                         {
-                            if (shape.TextFrame.HasText == 0 && shape.TextFrame2.HasText == 0)
+                            if (shape.TextFrame.HasText == Office.MsoTriState.msoFalse && shape.TextFrame2.HasText == Office.MsoTriState.msoFalse)
                                 shape.Delete();
                         }
                     }

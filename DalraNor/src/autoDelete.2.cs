@@ -192,7 +192,7 @@ namespace DalraNor
                         // Deletes only text boxes that report no text in both the old and the new
                         // text model. This runs over every slide of the presentation, whatever is
                         // selected.
-                        if (shape.HasTextFrame == MsoTriState.msoTrue && shape.Type == MsoShapeType.msoTextBox && shape.TextFrame.HasText == 0 && shape.TextFrame2.HasText == 0)
+                        if (shape.HasTextFrame == MsoTriState.msoTrue && shape.Type == MsoShapeType.msoTextBox && shape.TextFrame.HasText == MsoTriState.msoFalse && shape.TextFrame2.HasText == MsoTriState.msoFalse)
                         {
                             shape.Delete();
                         }
