@@ -25,10 +25,10 @@ namespace DalraNor.WpfControl
             SlideRangeData slideRangeData = slideRange.getData();
             // The event is raised without a null check. Subscribe before the user can click
             // confirm.
-            Onsubmie(viewModel, slideRangeData);
+            OnSubmit(viewModel, slideRangeData);
         }
 
-        public event Action<ViewModel, SlideRangeData> Onsubmie;
+        public event Action<ViewModel, SlideRangeData> OnSubmit;
 
         public class ViewModel : BaseViewModel
         {

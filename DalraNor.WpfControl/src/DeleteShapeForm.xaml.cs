@@ -94,7 +94,7 @@ namespace DalraNor.WpfControl
         /// Explicit accessors store handlers in a private delegate so the click handler can invoke
         /// it directly.
         /// </summary>
-        public event Action<ViewModel, SlideRangeData> Onsubmie
+        public event Action<ViewModel, SlideRangeData> OnSubmit
         {
             add { this._onsubmit += value; }
             remove { this._onsubmit -= value; }

@@ -451,7 +451,7 @@ namespace DalraNor
             colorReplace = new ColorReplaceForm();
             WindowManager.setOwner(colorReplace);
             
-            colorReplace.Onsubmie += (viewModel, slideRangData) =>
+            colorReplace.OnSubmit += (viewModel, slideRangData) =>
             {
                 Action<List<Microsoft.Office.Interop.PowerPoint.Slide>> callback = (slides) =>
                 {
@@ -576,7 +576,7 @@ namespace DalraNor
             deleteShapeForm = new DeleteShapeForm();
             WindowManager.setOwner(deleteShapeForm);
             deleteShapeForm.Show();
-            deleteShapeForm.Onsubmie += (vm, slideRangeData) =>
+            deleteShapeForm.OnSubmit += (vm, slideRangeData) =>
             {
                 Action<List<Microsoft.Office.Interop.PowerPoint.Slide>> callback = (slides) =>
                 {
