@@ -32,7 +32,7 @@ namespace DalraNor.WpfControl
             InitializeComponent();
             this.DataContext = viewModel;
             // Stops the preview browser from being disposed when it unloads. Disposal is left to
-            // popupUnLoadedHanlde instead, so closing the popup does not destroy it.
+            // popupUnLoadedHandle instead, so closing the popup does not destroy it.
             this.wpfBrowserPreview.Unloaded -= wpfBrowserPreview.webBrowser.WebBrowser_Disposed;
         }
         public void togglePopup(bool isOpen)
@@ -51,7 +51,7 @@ namespace DalraNor.WpfControl
             this.togglePopup(false);
         }
 
-        private void popupUnLoadedHanlde(object sender, RoutedEventArgs e)
+        private void popupUnLoadedHandle(object sender, RoutedEventArgs e)
         {
             // Checks IsDisposed first so that a repeated Unloaded event does not dispose the
             // browser twice.
