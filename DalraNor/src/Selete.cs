@@ -71,11 +71,11 @@ namespace DalraNor
                 // A null parent makes the traversal cover the slide instead of a group.
                 var parent = hasChild ? shape.ParentGroup : null;
                 // 反向选择图形
-                new ShapesTraverse(parent).Run((rang, isGroup) =>
+                new ShapesTraverse(parent).Run((item, isGroup) =>
                 {
-                    if (!ReferenceEquals(rang, shape))
+                    if (!ReferenceEquals(item, shape))
                     {
-                        list.Add(rang);
+                        list.Add(item);
                     }
                     // The callback returns false for every shape it visits.
                     return false;
@@ -101,9 +101,9 @@ namespace DalraNor
             {
                 var list = new List<Shape>() { first };
                 var parent = hasChild ? first.ParentGroup : null;
-                new ShapesTraverse(parent).Run((rang, isGroup) =>
+                new ShapesTraverse(parent).Run((item, isGroup) =>
                 {
-                    if (ReferenceEquals(rang, first))
+                    if (ReferenceEquals(item, first))
                     {
                         return false;
                     }
@@ -115,12 +115,12 @@ namespace DalraNor
                         if (size)
                         {
                             // Exact float comparison. A width of 100.0 does not match 100.01.
-                            result = rang.Width == first.Width && rang.Height == first.Height;
+                            result = item.Width == first.Width && item.Height == first.Height;
                             if (!result) { return result; }
                         }
                         if (shape)
                         {
-                            result = rang.Type == first.Type;
+                            result = item.Type == first.Type;
                             if (!result) { return result; }
                         }
                         if (gradient)
@@ -129,22 +129,22 @@ namespace DalraNor
                             // below for every later shape in this traversal, because the captured
                             // flag stays changed.
                             fillColor = true;
-                            result = rang.Fill.GradientColorType == first.Fill.GradientColorType;
+                            result = item.Fill.GradientColorType == first.Fill.GradientColorType;
                             if (!result) { return result; }
                         }
                         if (fillColor)
                         {
-                            result = rang.Fill.ForeColor.RGB == first.Fill.ForeColor.RGB;
+                            result = item.Fill.ForeColor.RGB == first.Fill.ForeColor.RGB;
                             if (!result) { return result; }
                         }
                         if (fillType)
                         {
-                            result = rang.Fill.Type == first.Fill.Type;
+                            result = item.Fill.Type == first.Fill.Type;
                             return result;
                         }
                         return result;
                     };
-                    if (compareFunc()) { list.Add(rang); }
+                    if (compareFunc()) { list.Add(item); }
                     return false;
                 });
                 selectShapes(list);
@@ -224,21 +224,21 @@ namespace DalraNor
 
                     List<String> list = new List<String>();
 
-                    foreach (Shape rang in slide.Shapes)
+                    foreach (Shape item in slide.Shapes)
                     {
                         bool matches;
                         if (type == ResourceRead.ResourceValue("OrderBySizeValue"))
                         {
                             // Exact float equality on both dimensions.
-                            matches = rang.Height == shape.Height && rang.Width == shape.Width;
+                            matches = item.Height == shape.Height && item.Width == shape.Width;
                         }
                         else
                         {
-                            matches = rang.Type == shape.Type;
+                            matches = item.Type == shape.Type;
                         }
                         if (matches)
                         {
-                            list.Add(rang.Name);
+                            list.Add(item.Name);
                         }
                     }
                     // The reference shape always matches itself, so the name list is never empty
@@ -338,7 +338,7 @@ namespace DalraNor
 
                         List<String> list = new List<String>();
 
-                        foreach (Shape rang in slide.Shapes)
+                        foreach (Shape item in slide.Shapes)
                         {
                             bool matches;
                             if (type == ResourceRead.ResourceValue("OrderByFillColorValue"))
@@ -346,15 +346,15 @@ namespace DalraNor
                                 // Shape type and fill type must match as well as the RGB value. A
                                 // solid red rectangle does not match a solid red picture
                                 // placeholder of another type.
-                                matches = rang.Type == shape.Type && rang.Fill.Type == shape.Fill.Type && rang.Fill.ForeColor.RGB == shape.Fill.ForeColor.RGB;
+                                matches = item.Type == shape.Type && item.Fill.Type == shape.Fill.Type && item.Fill.ForeColor.RGB == shape.Fill.ForeColor.RGB;
                             }
                             else
                             {
-                                matches = rang.Type == shape.Type && rang.Fill.Type == shape.Fill.Type;
+                                matches = item.Type == shape.Type && item.Fill.Type == shape.Fill.Type;
                             }
                             if (matches)
                             {
-                                list.Add(rang.Name);
+                                list.Add(item.Name);
                             }
                         }
                         slide.Shapes.Range(list.ToArray()).Select(MsoTriState.msoTrue);
@@ -397,11 +397,11 @@ namespace DalraNor
             List<String> list = new List<String>();
             try
             {
-                foreach (Shape rang in slide.Shapes)
+                foreach (Shape item in slide.Shapes)
                 {
-                    if (rang.Id == id)
+                    if (item.Id == id)
                     {
-                        list.Add(rang.Name);
+                        list.Add(item.Name);
                     }
                 }
                 // Ids are compared, but the selection is made by name, so a shape sharing the
@@ -434,13 +434,13 @@ namespace DalraNor
                     if (selection.HasChildShapeRange)
                     {
                         shapes = selection.ChildShapeRange;
-                        foreach (Shape rang in shapes)
+                        foreach (Shape item in shapes)
                         {
-                            selectionList.Add(rang.Name);
+                            selectionList.Add(item.Name);
                         }
-                        foreach (Shape rang in shapes[1].ParentGroup.GroupItems)
+                        foreach (Shape item in shapes[1].ParentGroup.GroupItems)
                         {
-                            shapesList.Add(rang.Name);
+                            shapesList.Add(item.Name);
                         }
                         for (int i = 0; i < selectionList.Count(); i++)
                         {
@@ -451,14 +451,14 @@ namespace DalraNor
                     }
                     else
                     {
-                        foreach (Shape rang in shapes)
+                        foreach (Shape item in shapes)
                         {
-                            selectionList.Add(rang.Name);
+                            selectionList.Add(item.Name);
                         }
 
-                        foreach (Shape rang in slide.Shapes)
+                        foreach (Shape item in slide.Shapes)
                         {
-                            shapesList.Add(rang.Name);
+                            shapesList.Add(item.Name);
                         }
                         for (int i = 0; i < selectionList.Count(); i++)
                         {
@@ -480,16 +480,16 @@ namespace DalraNor
                     List<int> selectionList = new List<int>();
                     List<int> shapesList = new List<int>();
 
-                    foreach (Slide rang in slideRange)
+                    foreach (Slide item in slideRange)
                     {
                         // Slides are tracked by SlideIndex, which is 1-based and unique, so the
                         // set difference is exact.
-                        selectionList.Add(rang.SlideIndex);
+                        selectionList.Add(item.SlideIndex);
                     }
 
-                    foreach (Slide rang in slides)
+                    foreach (Slide item in slides)
                     {
-                        shapesList.Add(rang.SlideIndex);
+                        shapesList.Add(item.SlideIndex);
                     }
                     for (int i = 0; i < selectionList.Count(); i++)
                     {
