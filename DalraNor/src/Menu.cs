@@ -56,7 +56,7 @@ namespace DalraNor
 
                 // French system language gets the short tab label; every other language gets the
                 // longer one.
-                rename();// 中英界面转换
+                initTabLabel();// 中英界面转换
                 deleteExpiredTemp();// 清理过期的临时文件
 
                 // 通知栏设置
@@ -81,7 +81,7 @@ namespace DalraNor
 
         }
 
-        private void rename() {
+        private void initTabLabel() {
             if (SystemInfo.osLanguage == "fr-fr")
             {
                 tab1.Label = "DalraNor";
